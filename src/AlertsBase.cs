@@ -1,0 +1,292 @@
+using System;
+using Xamarin.Forms;
+using Plugin.Toasts;
+using Acr.UserDialogs;
+using System.Threading.Tasks;
+
+//--------------------------------------------------------------------
+//
+//  AlertsBase.cs
+//
+//  Windows toast and Android pop-up messages
+//
+//--------------------------------------------------------------------
+
+namespace FennoVan
+	{
+	//----------------------------------------------------------------
+	//  AlertsBase Class
+	//----------------------------------------------------------------
+
+	public class AlertsBase
+		{
+		//-------------------------------------------------------------
+		//  AlertsBase Fields
+		//-------------------------------------------------------------
+
+		public ContentPage AppPage;
+		/// <summary>
+		/// Set only while the alert dialog is being started, so a second alert requested at the
+		/// same moment is dropped rather than stacked.
+		/// </summary>
+		public bool AlertShowing;
+		bool SystemAlert;
+		bool NoAdapterAlert;
+		/// <summary>
+		/// Called after every alert closes, so it must be set through BaseAlerts or SetHandler
+		/// before the first alert is shown.
+		/// </summary>
+		public AlertHandler HandleAlert;
+
+		/// <summary>
+		/// Toast durations in seconds, passed through TimeSpan.FromSeconds.
+		/// </summary>
+		const double QuickDuration = 2;
+		const double LongDuration = 4;
+
+		public bool IsBaseAlert
+			{
+			get
+				{
+				return SystemAlert || NoAdapterAlert;
+				}
+			}
+
+		// App alerts codes
+		public enum EventIds
+			{
+			Closed,
+			NoAdapter,
+			SystemError,
+			AdapterError,
+			/// <summary>
+			/// Keep this entry last; its numeric value is the count of the entries before it, so a
+			/// new code must go above it.
+			/// </summary>
+			LastEventId // Must be last. This is used to register page alerts.
+			}
+
+		//-------------------------------------------------------------
+		// AlertsBase Delegates
+		//-------------------------------------------------------------
+
+		public delegate void AlertHandler(EventIds AlertCode);
+
+		//-------------------------------------------------------------
+		//  AlertsBase Methods
+		//-------------------------------------------------------------
+
+		public AlertsBase()
+			{
+			}
+
+		/// <summary>
+		/// Also sets the library's default OK button text, so calling this once at start is enough
+		/// for every dialog.
+		/// </summary>
+		public void BaseAlerts(ContentPage AppPage, AlertHandler HandleAlertEvent)
+			{
+			this.AppPage = AppPage;
+			SetHandler(HandleAlertEvent);
+
+			AlertConfig.DefaultOkText = Language.Base.Alert_OK;
+			}
+
+		public void SetHandler(AlertHandler HandleAlertEvent)
+			{
+			HandleAlert = HandleAlertEvent;
+			}
+
+		public void ShowQuickInfoMessage(string Message)
+			{
+			ShowQuickMessage(Plugin.Toasts.ToastNotificationType.Info, Message);
+			}
+
+		public void ShowQuickErrorMessage(string Message)
+			{
+			ShowQuickMessage(Plugin.Toasts.ToastNotificationType.Error, Message);
+			}
+
+		public void ShowQuickSuccessMessage(string Message)
+			{
+			ShowQuickMessage(Plugin.Toasts.ToastNotificationType.Success, Message);
+			}
+
+		public void ShowQuickMessage(Plugin.Toasts.ToastNotificationType NotificationType, string Message)
+			{
+			// Toasts are marshalled to the UI thread, so these methods may be called from
+			// background threads.
+			Device.BeginInvokeOnMainThread(() =>
+				{
+				ShowMessage(NotificationType, Message, QuickDuration);
+				});
+			}
+
+		public void ShowInfoMessage(string Message)
+			{
+			ShowLongMessage(Plugin.Toasts.ToastNotificationType.Info, Message);
+			}
+
+		public void ShowErrorMessage(string Message)
+			{
+			ShowLongMessage(Plugin.Toasts.ToastNotificationType.Error, Message);
+			}
+
+		public void ShowSuccessMessage(string Message)
+			{
+			ShowLongMessage(Plugin.Toasts.ToastNotificationType.Success, Message);
+			}
+
+		public void ShowLongMessage(Plugin.Toasts.ToastNotificationType NotificationType, string Message)
+			{
+			Device.BeginInvokeOnMainThread(() =>
+				{
+				ShowMessage(NotificationType, Message, LongDuration);
+				});
+			}
+
+		/// <summary>
+		/// Being async void, any exception here would go unobserved, so all failures are swallowed
+		/// and a missing toast service just shows nothing.
+		/// </summary>
+		async void ShowMessage(Plugin.Toasts.ToastNotificationType NotificationType, string Message, double Duration)
+			{
+			try
+				{
+				if (AppBase.IsEnding)
+					return;
+
+				var Notificator = DependencyService.Get<IToastNotificator>();
+
+				if (Notificator != null)
+					{
+					bool Tapped = await Notificator.Notify(NotificationType, AppData.Title, Message, TimeSpan.FromSeconds(Duration));
+					}
+				}
+
+			catch
+				{
+				}
+			}
+
+		public void ShowAlert(string Message)
+			{
+			Device.BeginInvokeOnMainThread(() =>
+				{
+				ShowAlertUI(Message);
+				});
+			}
+
+		public Task ShowAlertWait(string Message)
+			{
+			try
+				{
+				// A null return is awaited by ShowAlertUI, and awaiting null throws, so callers
+				// get no result while the app is ending or an alert is up.
+				if (AppBase.IsEnding)
+					return null;
+
+				if (AlertShowing)
+					return null;
+
+				// The flag is cleared as soon as the dialog task is created, not when the user
+				// closes the dialog.
+				AlertShowing = true;
+				Task Tsk = UserDialogs.Instance.AlertAsync(Message, AppData.Title);
+				AlertShowing = false;
+				return Tsk;
+				}
+
+			catch
+				{
+				return null;
+				}
+			}
+
+		public virtual async void ShowAlertUI(string Message)
+			{
+			if (AppBase.IsEnding)
+				return;
+			
+			// The flags are read only after the dialog closes, so the handler sees the reason for
+			// the alert that was just dismissed.
+			await ShowAlertWait(Message);
+
+			// A system error wins over a missing adapter when both flags are set; each flag is
+			// cleared before the handler runs so it fires once.
+			if (SystemAlert)
+				{
+				SystemAlert = false;
+				HandleAlert(AlertsBase.EventIds.SystemError);
+				}
+
+			else if (NoAdapterAlert)
+				{
+				NoAdapterAlert = false;
+				HandleAlert(AlertsBase.EventIds.NoAdapter);
+				}
+
+			else
+				HandleAlert(AlertsBase.EventIds.Closed);
+			}
+
+		public void ShowNoAdapterAlert()
+			{
+			// Every adapter and Bluetooth alert sets the same flag, so the handler always receives
+			// NoAdapter for all of them.
+			NoAdapterAlert = true;
+			ShowAlert(Language.Base.Alert_NoAdapter);
+			}
+
+		public void ShowBluetoothOffAlert()
+			{
+			NoAdapterAlert = true;
+			ShowAlert(Language.Base.Alert_BluetoothOff);
+			}
+
+		public void ShowNoConnectionAlert()
+			{
+			NoAdapterAlert = true;
+			ShowAlert(Language.Base.Alert_NoAdapterConnection);
+			}
+
+		public void ShowNoAdapterConnectionAlert()
+			{
+			NoAdapterAlert = true;
+			ShowAlert(Language.Base.Alert_NoAdapterConnection);
+			}
+
+		public void ShowLostAdapterConnectionAlert()
+			{
+			NoAdapterAlert = true;
+			ShowAlert(Language.Base.Alert_LostAdapterConnection);
+			}
+
+		public void ShowSystemError(string Message)
+			{
+			Helper.LogException(Message);
+			ShowSystemError();
+			}
+
+		public void ShowSystemError(string Message, Exception ex)
+			{
+			Helper.LogException(Message, ex);
+			ShowSystemError();
+			}
+
+		/// <summary>
+		/// The flag must be set before ShowAlert queues the dialog, since ShowAlertUI reads it once
+		/// the dialog closes.
+		/// </summary>
+		public void ShowSystemError()
+			{
+			SystemAlert = true;
+			Helper.SendException();
+			ShowAlert(Language.Base.Alert_SystemError);
+			}
+
+		public void Dispose()
+			{
+			}
+		}
+	}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace FennoVan
+{
+	public class Owner : OwnerBase
+	{
+        public Owner()
+		{
+		    BaseOwner();
+		}
+	}
+}

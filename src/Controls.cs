@@ -1,0 +1,37 @@
+using Xamarin.Forms;
+
+namespace FennoVan
+{
+    /// <summary>
+    /// App-specific title and icon lookup built on ControlsBase.
+    /// </summary>
+    public class Controls : ControlsBase
+    {
+        /// <summary>
+        /// Fills the title text and icon file for a page. Splash, and any value not listed, leaves
+        /// both ref arguments exactly as the caller passed them, so callers should set defaults
+        /// first.
+        /// </summary>
+        public static void GetTitleName(App.Pages AppPage, ref string TitleName, ref string IconFile)
+        {
+            switch (AppPage)
+            {
+                case FennoVan.App.Pages.EULA: TitleName = Language.Base.Home_EULA; IconFile = App.EULAIcon; break;
+                case FennoVan.App.Pages.Home: TitleName = Language.Base.Home_Home; IconFile = App.HomeIcon; break;
+                case FennoVan.App.Pages.Trip: TitleName = Language.Base.Home_Trip; IconFile = App.TripIcon; break;
+                case FennoVan.App.Pages.Drive: TitleName = Language.Base.Home_Drive; IconFile = App.DriveIcon; break;
+                case FennoVan.App.Pages.Repair: TitleName = Language.Base.Home_Repair; IconFile = App.RepairIcon; break;
+                // All fault-related pages, dealer pages included, show the Faults title and icon
+                // so the header stays the same while drilling down.
+                case FennoVan.App.Pages.Faults: case FennoVan.App.Pages.Fault: case FennoVan.App.Pages.FaultSave: case FennoVan.App.Pages.Dealers: case FennoVan.App.Pages.Dealer: TitleName = Language.Base.Home_Faults; IconFile = App.FaultsIcon; break;
+                case FennoVan.App.Pages.Info: TitleName = Language.Base.Home_Info; IconFile = App.InfoIcon; break;
+                case FennoVan.App.Pages.Logging: TitleName = Language.Base.Home_Logging; IconFile = App.LoggingIcon; break;
+                case FennoVan.App.Pages.IFTA: TitleName = Language.Base.Home_IFTA; IconFile = App.IFTAIcon; break;
+                case FennoVan.App.Pages.Remoting: TitleName = Language.Base.Home_Remoting; IconFile = App.RemotingIcon; break;
+                case FennoVan.App.Pages.Settings: TitleName = Language.Base.Home_Settings; IconFile = App.SettingsIcon; break;
+                case FennoVan.App.Pages.About: TitleName = Language.Base.Home_About; IconFile = App.AboutIcon; break;
+                default: break;
+            }
+        }
+    }
+}

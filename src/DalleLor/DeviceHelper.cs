@@ -1,0 +1,212 @@
+using Android.App;
+using Android.Content.PM;
+using Android.Net;
+using Android.Provider;
+using android = Android;
+using FennoVan;
+using System;
+using Xamarin.Forms;
+
+namespace DalleLor
+{
+    /// <summary>
+    /// Holds the current activity and application context, so every member here needs
+    /// MainActivity.OnCreate to have set Activity and Context first.
+    /// </summary>
+    public static class DeviceHelper
+    {
+        public static DeviceBase.Types DeviceType;
+        public static Activity Activity;
+        public static android.Content.Context Context;
+
+        public static void SetRotation(bool ForcePortrait)
+        {
+            if (ForcePortrait)
+            {
+                Activity.RequestedOrientation = ScreenOrientation.Portrait;
+            }
+        }
+
+        public static void LockRotation(bool ForcePortrait, bool AllowRotation)
+        {
+            if (ForcePortrait)
+            {
+                Activity.RequestedOrientation = ScreenOrientation.Portrait;
+            }
+            else if (!AllowRotation)
+            {
+                // Casts the current configuration orientation straight to a requested orientation,
+                // fixing the screen in whichever way it is held now.
+                Activity.RequestedOrientation = (ScreenOrientation)Activity.Resources.Configuration.Orientation;
+            }
+        }
+
+        public static bool AllowRotation(bool ForcePortrait)
+        {
+            if (ForcePortrait)
+            {
+                Activity.RequestedOrientation = ScreenOrientation.Portrait;
+                return false;
+            }
+
+            // User lets the device sensor and the user's rotation setting decide the orientation
+            // again.
+            Activity.RequestedOrientation = ScreenOrientation.User;
+            return true;
+        }
+
+        public static bool OrientationChanged(double PageWidth)
+        {
+            return OrientationChanged(ref PageWidth);
+        }
+
+        /// <summary>
+        /// Returns true and stores the screen width in PageWidth only when rotation is allowed and
+        /// the width differs from the last value seen, so a caller can skip layout work when
+        /// nothing changed.
+        /// </summary>
+        public static bool OrientationChanged(ref double PageWidth)
+        {
+            if (!AppBase.AllowRotation || PageWidth == AppBase.ScreenSize.Width) return false;
+
+            PageWidth = AppBase.ScreenSize.Width;
+            return true;
+        }
+
+        public static void GetBrightnessMode()
+        {
+            // Stays -1 when the setting cannot be read; the other brightness methods treat a
+            // negative value as "do nothing".
+            var BrightnessMode = -1;
+
+            try
+            {
+                BrightnessMode = android.Provider.Settings.System.GetInt(Activity.ContentResolver,
+                                                                          android.Provider.Settings.System.ScreenBrightnessMode);
+            }
+            catch { }
+
+            AppData.BrightnessMode = BrightnessMode;
+        }
+
+        public static void SetBrightnessMode(bool AppBrightness)
+        {
+            try
+            {
+                // Without a saved mode there is nothing to restore later, so the system setting is
+                // left alone.
+                if (AppData.BrightnessMode < 0) return;
+
+                if (AppBrightness)
+                {
+                    // Mode 0 turns off automatic brightness so the window brightness of 1.0 below
+                    // takes effect at full level.
+                    android.Provider.Settings.System.PutInt(Activity.ContentResolver,
+                                                             android.Provider.Settings.System.ScreenBrightnessMode,
+                                                             0);
+                    SetActivityBrightness(1.0f);
+                }
+                else
+                {
+                    RestoreBrightnessMode();
+                    // A negative window brightness hands control back to the system setting.
+                    SetActivityBrightness(-1.0f);
+                }
+            }
+            catch { }
+        }
+
+        public static void RestoreBrightnessMode()
+        {
+            try
+            {
+                if (AppData.BrightnessMode < 0) return;
+
+                android.Provider.Settings.System.PutInt(Activity.ContentResolver,
+                                                         android.Provider.Settings.System.ScreenBrightnessMode,
+                                                         AppData.BrightnessMode);
+            }
+            catch { }
+        }
+
+        public static void SetActivityBrightness(float ScreenBrightness)
+        {
+            // Attributes gives back a copy, so it has to be assigned back before the change
+            // applies to the window.
+            var Params = Activity.Window.Attributes;
+            Params.ScreenBrightness = ScreenBrightness;
+            Activity.Window.Attributes = Params;
+        }
+
+        public static bool AppExists(string PackageName)
+        {
+            return Activity.PackageManager.GetLaunchIntentForPackage(PackageName) != null;
+        }
+
+        public static bool StartApp(string PackageName)
+        {
+            return StartApp(PackageName, "");
+        }
+
+        public static bool StartApp(string PackageName, string Parameters)
+        {
+            try
+            {
+                // GetLaunchIntentForPackage returns null for a package with no launcher entry; the
+                // catch below then turns that into false.
+                var Intent = Activity.PackageManager.GetLaunchIntentForPackage(PackageName);
+                Intent.PutExtra("parameters", Parameters);
+                Activity.StartActivity(Intent);
+                return true;
+            }
+            catch { return false; }
+        }
+
+        public static void HideKeyboard()
+        {
+            var imm = (android.Views.InputMethods.InputMethodManager)Context.GetSystemService(android.Content.Context.InputMethodService);
+            // CurrentFocus is null when no view has focus, and this line does not check for that.
+            imm.HideSoftInputFromWindow(Activity.CurrentFocus.WindowToken, android.Views.InputMethods.HideSoftInputFlags.None);
+        }
+
+        public static void PlayRingtone()
+        {
+            try
+            {
+                android.Net.Uri notification = android.Media.RingtoneManager.GetDefaultUri(android.Media.RingtoneType.Notification);
+                var ringtone = android.Media.RingtoneManager.GetRingtone(Context, notification);
+                ringtone.Play();
+            }
+            catch { }
+        }
+
+        public static void DialPhoneNo(string PhoneNo)
+        {
+            var UriString = "tel:" + PhoneNo;
+            var uri = android.Net.Uri.Parse(UriString);
+            var Intent = new android.Content.Intent(android.Content.Intent.ActionDial, uri);
+            // NewTask lets the dialer start as its own task, separate from this app's back stack.
+            Intent.SetFlags(android.Content.ActivityFlags.NewTask);
+            Activity.StartActivity(Intent);
+        }
+
+        public static void NavigateURL(string UriString)
+        {
+            var uri = android.Net.Uri.Parse(UriString);
+            var Intent = new android.Content.Intent(android.Content.Intent.ActionView, uri);
+            Intent.SetFlags(android.Content.ActivityFlags.NewTask);
+            Activity.StartActivity(Intent);
+        }
+
+        public static void ClearCache()
+        {
+            // Only the app's own cache directory is removed; the other app storage stays.
+            Helper.DeleteDirectory(Context.CacheDir.AbsolutePath);
+        }
+
+        public static void KillApp()
+        {
+            android.OS.Process.KillProcess(android.OS.Process.MyPid());
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System.IO;
+using System.Net.Http;
+using Xamarin.Essentials;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using static FennoVan.App;
+using File = System.IO.File;
+
+
+namespace FennoVan {
+[XamlCompilation(XamlCompilationOptions.Compile)]
+
+	public partial class TripLog : BasePage {
+
+		/// <summary>
+		/// Code-behind only builds the page; all trip behaviour lives outside this constructor.
+		/// </summary>
+		public TripLog() {
+			// Must run first so the compiled XAML's named elements exist before use.
+			InitializeComponent();
+		}
+
+	}
+
+}
