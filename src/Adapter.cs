@@ -3,9 +3,6 @@ using System.Collections;
 using System.Linq;
 using System.Net.Sockets;
 
-using Android.Widget;
-using Android.Content;
-using FireProtocol;
 using Xamarin.Forms;
 
 namespace FennoVan
@@ -18,7 +15,7 @@ namespace FennoVan
   {
     // #region Variables
     
-    public enum BuildLocations { Internal, QuabeLia };
+    public enum BuildLocations { Internal, QuabeLia, Device };
     public static BuildLocations BuildLocation = BuildLocations.Internal;
     public static byte[] 
       CFWVersion = new byte[2],
@@ -111,6 +108,11 @@ namespace FennoVan
       UserBlockSize = 255;
     public const int
       MaxUserDataLength = 131068;
+
+    public static string
+      MACAddress = "";
+    public static byte
+      J1772Settings = 0;
 
     public static bool
       IsSimulating = false;
@@ -363,6 +365,9 @@ namespace FennoVan
       UserData = new byte[0];
       UserDataBlock = 0;
       UserDataLength = 0;
+
+      MACAddress = "";
+      J1772Settings = 0;
 
       IsSimulating = false;
     }

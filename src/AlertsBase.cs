@@ -63,7 +63,12 @@ namespace FennoVan
 			/// Keep this entry last; its numeric value is the count of the entries before it, so a
 			/// new code must go above it.
 			/// </summary>
-			LastEventId // Must be last. This is used to register page alerts.
+			LastEventId, // Must be last. This is used to register page alerts.
+
+			// Page alerts (Alerts.EventIds) under the names the page handlers use.
+			Acknowledge = (int)Alerts.EventIds.ResetFactorySettings,
+			AlertRemoteConnection = (int)Alerts.EventIds.NoRemoteConnection,
+			RemoteTimeout = (int)Alerts.EventIds.NoRemoteConnection
 			}
 
 		//-------------------------------------------------------------

@@ -78,6 +78,15 @@ namespace FennoVan
 			UnregisterReceiver();
 		}
 
+		/// <summary>
+		/// Inside namespace FennoVan this class hides Xamarin.Forms.Device, so the pages' calls to
+		/// Device.BeginInvokeOnMainThread land here and go on to Xamarin.Forms.
+		/// </summary>
+		public static void BeginInvokeOnMainThread(Action action)
+		{
+			global::Xamarin.Forms.Device.BeginInvokeOnMainThread(action);
+		}
+
 		private class BroadcastReceiverClass : BroadcastReceiver
 		{
 			public delegate void HandleReceiverDelegate(string Action, Intent intent, Exception ex);

@@ -1,5 +1,4 @@
 using System;
-using Android.Gestures;
 using Android.Util;
 using Android.Views;
 

@@ -84,14 +84,17 @@ namespace FennoVan
         }
 
         /// <summary>
-        /// Builds both strings from ConnectionTimeout, so call this again after that value changes.
+        /// Builds both strings from ConnectionTimeout and the DBServer settings, so call this again
+        /// after they change.
         /// With the default of 5, they end in "Connection Timeout=5".
         /// </summary>
         public static void SetDBConnectionStrings()
         {
-            DBConnectionString = "Server=db.example; Database=FennoVan_Master; User Id=YOUR_DB_USER; Password=YOUR_DB_PASSWORD; Connection Timeout=" + ConnectionTimeout.ToString();
+            // The servers are settings; until the settings are loaded their defaults apply.
+            StorageXml.DataStructure Settings = AppData.Storage != null ? AppData.Storage.Data : new StorageXml.DataStructure();
+            DBConnectionString = "Server=" + Settings.DBServer + "; Database=FennoVan_Master; User Id=YOUR_DB_USER; Password=YOUR_DB_PASSWORD; Connection Timeout=" + ConnectionTimeout.ToString();
 
-            DBConnectionStringAlt = "Server=203.0.113.10,1433; Database=FennoVan_Master; User Id=YOUR_DB_USER; Password=YOUR_DB_PASSWORD; Connection Timeout=" + ConnectionTimeout.ToString();
+            DBConnectionStringAlt = "Server=" + Settings.DBServerAlt + "; Database=FennoVan_Master; User Id=YOUR_DB_USER; Password=YOUR_DB_PASSWORD; Connection Timeout=" + ConnectionTimeout.ToString();
         }
 
         //Gestures
@@ -125,7 +128,7 @@ namespace FennoVan
         {
             switch (AppData.Storage.Data.Language)
             {
-                case Languages.English: Language.Base = new Language_English(); break;
+                case Languages.English: Language.Base = new ILanguage(); break;
                 case Languages.French: Language.Base = new Language_French(); break;
                 case Languages.Spanish: Language.Base = new Language_Spanish(); break;
             }

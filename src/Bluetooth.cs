@@ -1,7 +1,6 @@
 using System.Timers;
 using Android.Bluetooth;
 using System.Threading;
-using Helper = SystemLog.Helper;
 using Android.Content;
 
 namespace FennoVan

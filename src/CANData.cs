@@ -445,84 +445,84 @@ namespace FennoVan
 
 			PidPGNs = new Dictionary<CommData.PID, PGNs>();
 
-			PidPGNs[CommData.PID.EngineSpeed] = PGNs.EEC1;
-			PidPGNs[CommData.PID.ActualRetarder] = PGNs.EEC1;
-			PidPGNs[CommData.PID.DriverDemand] = PGNs.EEC1;
-			PidPGNs[CommData.PID.AccelPedal1] = PGNs.EEC2;
-			PidPGNs[CommData.PID.AccelPedal2] = PGNs.EEC2;
+			PidPGNs[CommData.PID.RPM] = PGNs.EEC1;
+			PidPGNs[CommData.PID.PctTorque] = PGNs.EEC1;
+			PidPGNs[CommData.PID.DrvPctTorque] = PGNs.EEC1;
+			PidPGNs[CommData.PID.AccPedPos] = PGNs.EEC2;
+			PidPGNs[CommData.PID.PctLoad] = PGNs.EEC2;
 
 			PidPGNs[CommData.PID.Odometer] = PGNs.VehicleDist;
 			PidPGNs[CommData.PID.HiResDistance] = PGNs.HiResVehicleDist;
-			PidPGNs[CommData.PID.HiResSpeed] = PGNs.HiResVehicleDist;
+			PidPGNs[CommData.PID.Distance] = PGNs.HiResVehicleDist;
 
-			PidPGNs[CommData.PID.TotalIdleHours] = PGNs.IdleOperation;
-			PidPGNs[CommData.PID.TotalIdleFuelUsed] = PGNs.IdleOperation;
+			PidPGNs[CommData.PID.IdleHours] = PGNs.IdleOperation;
+			PidPGNs[CommData.PID.IdleFuelUsed] = PGNs.IdleOperation;
 
 			PidPGNs[CommData.PID.TotalHours] = PGNs.EngineHoursRevolutions;
 
 			PidPGNs[CommData.PID.FuelUsed] = PGNs.FuelConsumption;
 			PidPGNs[CommData.PID.HiResFuelUsed] = PGNs.HiResFuelConsumption;
-			PidPGNs[CommData.PID.TotalGaseousFuelConsumed] = PGNs.GaseousFuelConsumption;
-			PidPGNs[CommData.PID.DEFLevel] = PGNs.DEFTank;
+			PidPGNs[CommData.PID.GaseousFuelUsed] = PGNs.GaseousFuelConsumption;
+			PidPGNs[CommData.PID.DEFTank] = PGNs.DEFTank;
 
 			PidPGNs[CommData.PID.CoolantTemp] = PGNs.EngineTemp;
-			PidPGNs[CommData.PID.FuelTemp] = PGNs.EngineTemp;
+			PidPGNs[CommData.PID.OilTemp] = PGNs.EngineTemp;
 
-			PidPGNs[CommData.PID.EngOilPress] = PGNs.EngineFluidLevPres;
-			PidPGNs[CommData.PID.EngOilTemp] = PGNs.EngineFluidLevPres;
+			PidPGNs[CommData.PID.OilPressure] = PGNs.EngineFluidLevPres;
+			PidPGNs[CommData.PID.CoolantPressure] = PGNs.EngineFluidLevPres;
 			PidPGNs[CommData.PID.CoolantLevel] = PGNs.EngineFluidLevPres;
 
-			PidPGNs[CommData.PID.CruiseSet] = PGNs.CruiseControlVehSpeed;
-			PidPGNs[CommData.PID.CruiseSpeed] = PGNs.CruiseControlVehSpeed;
-			PidPGNs[CommData.PID.VehicleSpeed] = PGNs.CruiseControlVehSpeed;
-			PidPGNs[CommData.PID.CruiseControlSpeed] = PGNs.CruiseControlVehSpeed;
-			PidPGNs[CommData.PID.TimeLastSet] = PGNs.CruiseControlVehSpeed;
+			PidPGNs[CommData.PID.CruiseControl] = PGNs.CruiseControlVehSpeed;
+			PidPGNs[CommData.PID.BrakeSwitch] = PGNs.CruiseControlVehSpeed;
+			PidPGNs[CommData.PID.Speed] = PGNs.CruiseControlVehSpeed;
+			PidPGNs[CommData.PID.ClutchSwitch] = PGNs.CruiseControlVehSpeed;
+			PidPGNs[CommData.PID.ParkingBrake] = PGNs.CruiseControlVehSpeed;
 
-			PidPGNs[CommData.PID.CruiseControlSpeedSetup] = PGNs.CruiseControlSpeedSetup;
-			PidPGNs[CommData.PID.FanSpeed] = PGNs.FanDrive;
+			PidPGNs[CommData.PID.MaxSpeed] = PGNs.CruiseControlSpeedSetup;
+			PidPGNs[CommData.PID.FanState] = PGNs.FanDrive;
 			PidPGNs[CommData.PID.FuelRate] = PGNs.FuelEconomy;
-			PidPGNs[CommData.PID.InstFuelEconomy] = PGNs.FuelEconomy;
-			PidPGNs[CommData.PID.AverageFuelEconomy] = PGNs.FuelEconomy;
-			PidPGNs[CommData.PID.ThrottlePosition] = PGNs.FuelEconomy;
+			PidPGNs[CommData.PID.InstFuelEcon] = PGNs.FuelEconomy;
+			PidPGNs[CommData.PID.AvgFuelEcon] = PGNs.FuelEconomy;
+			PidPGNs[CommData.PID.ThrottlePos] = PGNs.FuelEconomy;
 
-			PidPGNs[CommData.PID.AirTemp] = PGNs.AmbientConditions;
+			PidPGNs[CommData.PID.BarPressure] = PGNs.AmbientConditions;
 
-			PidPGNs[CommData.PID.BoostPressure] = PGNs.InletExhaustCond;
-			PidPGNs[CommData.PID.IntakeManifoldTemp] = PGNs.InletExhaustCond;
-			PidPGNs[CommData.PID.AirInletPress] = PGNs.InletExhaustCond;
+			PidPGNs[CommData.PID.DPFIntakePressureLoRes] = PGNs.InletExhaustCond;
+			PidPGNs[CommData.PID.IntakeTemp] = PGNs.InletExhaustCond;
+			PidPGNs[CommData.PID.IntakePressure] = PGNs.InletExhaustCond;
 			PidPGNs[CommData.PID.ExhaustTemp] = PGNs.InletExhaustCond;
 
-			PidPGNs[CommData.PID.BatteryPotential] = PGNs.VehicleElectricalPower;
-			PidPGNs[CommData.PID.ClutchWear] = PGNs.CabMessage;
-			PidPGNs[CommData.PID.ClutchRemain] = PGNs.CabMessage;
+			PidPGNs[CommData.PID.Charging] = PGNs.VehicleElectricalPower;
+			PidPGNs[CommData.PID.RegenInhibit] = PGNs.CabMessage;
+			PidPGNs[CommData.PID.RegenForce] = PGNs.CabMessage;
 
-			PidPGNs[CommData.PID.TM1State] = PGNs.DashDisplay;
-			PidPGNs[CommData.PID.TM1Message] = PGNs.DashDisplay;
-			PidPGNs[CommData.PID.GoCenter] = PGNs.DashDisplay;
+			PidPGNs[CommData.PID.FuelLevel] = PGNs.DashDisplay;
+			PidPGNs[CommData.PID.FuelLevelTank1] = PGNs.DashDisplay;
+			PidPGNs[CommData.PID.FuelLevelTank2] = PGNs.DashDisplay;
 
-			PidPGNs[CommData.PID.TransOilTemp] = PGNs.TransmissionFluids;
+			PidPGNs[CommData.PID.TransTemp] = PGNs.TransmissionFluids;
 
-			PidPGNs[CommData.PID.BrakeAppPress] = PGNs.Brakes;
-			PidPGNs[CommData.PID.ServiceAirPressure] = PGNs.AirPressure;
+			PidPGNs[CommData.PID.BrakeAirPressure] = PGNs.Brakes;
+			PidPGNs[CommData.PID.AirPressure] = PGNs.AirPressure;
 
-			PidPGNs[CommData.PID.AftTreatIntakeNOx] = PGNs.AfterTreatmentGas;
-			PidPGNs[CommData.PID.DPFDiffPress] = PGNs.AfterTreatmentService;
-			PidPGNs[CommData.PID.DPFRegenStatus] = PGNs.AfterTreatmentInfo;
+			PidPGNs[CommData.PID.DPFIntakePressureHiRes] = PGNs.AfterTreatmentGas;
+			PidPGNs[CommData.PID.AfterTreatmentService] = PGNs.AfterTreatmentService;
+			PidPGNs[CommData.PID.AfterTreatmentInfo] = PGNs.AfterTreatmentInfo;
 
-			PidPGNs[CommData.PID.EngineMakeId] = PGNs.ComponentId;
-			PidPGNs[CommData.PID.EngineModelId] = PGNs.ComponentId;
-			PidPGNs[CommData.PID.EngineSerialNum] = PGNs.ComponentId;
-			PidPGNs[CommData.PID.EngineUnitNum] = PGNs.ComponentId;
+			PidPGNs[CommData.PID.EngineId] = PGNs.ComponentId;
+			PidPGNs[CommData.PID.TruckId] = PGNs.ComponentId;
+			PidPGNs[CommData.PID.TransId] = PGNs.ComponentId;
+			PidPGNs[CommData.PID.BrakesId] = PGNs.ComponentId;
 
 			PidPGNs[CommData.PID.EngineSoftwareId] = PGNs.SoftwareId;
 			PidPGNs[CommData.PID.TruckSoftwareId] = PGNs.SoftwareId;
 			PidPGNs[CommData.PID.TransSoftwareId] = PGNs.SoftwareId;
 			PidPGNs[CommData.PID.BrakesSoftwareId] = PGNs.SoftwareId;
 
-			PidPGNs[CommData.PID.EngineId] = PGNs.VehicleId;
+			PidPGNs[CommData.PID.VIN] = PGNs.VehicleId;
 
-			PidPGNs[CommData.PID.LampState] = PGNs.DM1; // Multiple Source Addresses
-			PidPGNs[CommData.PID.ActiveFaults] = PGNs.DM2; // Multiple Source Addresses
+			PidPGNs[CommData.PID.ActiveFaults] = PGNs.DM1; // Multiple Source Addresses
+			PidPGNs[CommData.PID.InActiveFaults] = PGNs.DM2; // Multiple Source Addresses
 			PidPGNs[CommData.PID.FreezeFrames] = PGNs.DM4; // Multiple Source Addresses
 
 			// PIDs not added below resolve to the global address through PIDSources.Sources.

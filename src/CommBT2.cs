@@ -7,7 +7,6 @@ using System.Timers;
 using Android.Bluetooth;
 using Android.Content;
 using Java.Util;
-using Helper = SystemLog.Helper;
 using DalleLor;
 
 namespace FennoVan

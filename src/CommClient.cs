@@ -16,7 +16,6 @@ namespace FennoVan
 
 		private event CommHandler CommHandlerEvent;
 		RemoteHandler HandleRemoteMessage;
-		private Stream BaseStream;
 		private long DelayTime;
 		private int DataRetrieveInterval = 200;
 		private long DefaultTimeoutValue = 30000L;
@@ -96,7 +95,6 @@ namespace FennoVan
 		public override byte[] GetData()
 		{
 			byte[] newBuffer = new byte[0];
-			BaseStream = new MemoryStream();
 			try
 			{
 				if (IsConnected)
@@ -109,10 +107,9 @@ namespace FennoVan
 					if (newBuffer == null) throw new Exception("Error Retrieving Client PidData");
 					if (newBuffer != null && newBuffer.Length > 0)
 					{
-						// base.GetData reads from BaseStream, so the fetched rows must be loaded
-						// into it first; with no rows it reads an empty stream.
-						BaseStream = new MemoryStream(newBuffer);
-						BaseStream.Position = 0;
+						// base.GetData reads CommBase's receive queue, so the fetched row is
+						// queued there first; with no rows it reads what is still queued.
+						QueueData(newBuffer);
 					}
 					newBuffer = base.GetData();
 					// A null from the base parser means a protocol error; the link is dropped and
@@ -137,8 +134,7 @@ namespace FennoVan
 		{
 			try
 			{
-				Helper.ClearRemoteData();
-				return true;
+				return Helper.ClearRemoteData();
 			}
 			catch (Exception Ex)
 			{

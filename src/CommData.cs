@@ -1001,6 +1001,16 @@ namespace FennoVan
                        SendDriverInfo();                     
                        break;
 
+                   case PIDExt.AdapterMACAddress :
+                       Adapter.MACAddress = PutStringBuffer(ref DataBuffer, ref BufferPtr);
+                       BufferLen = Adapter.MACAddress.Length;
+                       break;
+
+                   case PIDExt.J1772Settings :
+                       BufferLen = PidSizes.Byte;
+                       Adapter.J1772Settings = DataBuffer[BufferPtr];
+                       break;
+
                    case PIDExt.GetJ1708KeepPortOpen :
                    case PIDExt.SetJ1708KeepPortOpen :
                        BufferLen = PidSizes.Boolean;
@@ -2033,6 +2043,7 @@ namespace FennoVan
 
         public enum EventIds : int
         {
+            Nothing = -1,
             Connected = 0,
             Reconnecting = 1,
             Reconnected = 2,
@@ -2183,6 +2194,8 @@ namespace FennoVan
             SendDriverInfo = 223,
             GPS = 224,
             DriverInfo = 225,
+            AdapterMACAddress = 229,
+            J1772Settings = 230,
             Test = 254,
             Heartbeat = 255,
         }

@@ -188,10 +188,10 @@ namespace FennoVan
 			// Exact type match: subclasses of Label or Button, and other views, are left
 			// unchanged.
 			if (Control.GetType() == typeof(Label))
-				SetText((Label)Control, Text, WidthRequest);
+				SetText((Label)Control, Text, (float)WidthRequest);
 
 			else if (Control.GetType() == typeof(Button))
-				SetText((Button)Control, Text, WidthRequest);
+				SetText((Button)Control, Text, (float)WidthRequest);
 			}
 
 		static void SetText(Label Control, string Text, float WidthRequest)

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 using Android.Locations;
 
-using CommLibrary;
 
 namespace FennoVan
 {
@@ -136,18 +135,18 @@ namespace FennoVan
 			if (AppData.Storage.Data.UsesGaseousFuel)
 				InitializePid(PID.FuelUsed, Language.Base.Logging_FuelUsed, CommData.PID.GaseousFuelUsed);
 			else
-				InitializePid(PID.FuelUsed, Language.Base.Logging_FuelUsed, CommData.PID.NormalFuelUsed);
+				InitializePid(PID.FuelUsed, Language.Base.Logging_FuelUsed, CommData.PID.FuelUsed);
 			InitializePid(PID.HiResFuelUsed, Language.Base.Logging_HiResFuelUsed, CommData.PID.HiResFuelUsed, true);
 			InitializePid(PID.IdleFuelUsed, Language.Base.Logging_IdleFuelUsed, CommData.PID.IdleFuelUsed);
 			InitializePid(PID.OilPressure, Language.Base.Logging_OilPressure, CommData.PID.OilPressure);
 			InitializePid(PID.CoolantPressure, Language.Base.Logging_CoolantPressure, CommData.PID.CoolantPressure);
-			InitializePid(PID.BrakeAirPressure, Language.Base.Logging_BrakeAirPressure, CommData.PID.BrakeApplicationPressure, true);
+			InitializePid(PID.BrakeAirPressure, Language.Base.Logging_BrakeAirPressure, CommData.PID.BrakeAirPressure, true);
 			InitializePid(PID.BrakeSwitch, Language.Base.Logging_BrakeSwitch, CommData.PID.BrakeSwitch);
 			InitializePid(PID.ClutchSwitch, Language.Base.Logging_ClutchSwitch, CommData.PID.ClutchSwitch);
-			InitializePid(PID.ParkingBrake, Language.Base.Logging_ParkingBrake, CommData.PID.ParkBrakeSwitch);
+			InitializePid(PID.ParkingBrake, Language.Base.Logging_ParkingBrake, CommData.PID.ParkingBrake);
 			InitializePid(PID.FanState, Language.Base.Logging_FanState, CommData.PID.FanState, true);
-			InitializePid(PID.BatteryPotential, Language.Base.Logging_BatteryPotential, CommData.PID.BatteryPotential, true);
-			InitializePid(PID.CruiseControl, Language.Base.Logging_CruiseControl, CommData.PID.CruiseState);
+			InitializePid(PID.BatteryPotential, Language.Base.Logging_BatteryPotential, CommData.PID.Charging, true);
+			InitializePid(PID.CruiseControl, Language.Base.Logging_CruiseControl, CommData.PID.CruiseControl);
 			InitializePid(PID.GPS, Language.Base.Logging_GPS, true);
 		}
 

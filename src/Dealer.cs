@@ -4,10 +4,6 @@ using System.Linq;
 using System.Text;
 using Xamarin.Forms;
 using Xamarin;
-using Xamarin.Mobile;
-using Xamarin.Geolocation;
-using Splat;
-using UserDialogs = Acr.UserDialogs.UserDialogs;
 	using DalleLor;
 
 namespace FennoVan

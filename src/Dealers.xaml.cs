@@ -1,19 +1,13 @@
 using System;
-using Android.Media;
-using Android.Net;
 using DalleLor;
 using Xamarin.Forms;
 using Xamarin;
-using Xamarin.Media;
 using Xamarin.Forms.Xaml;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
-#if NETFX_CORE
-using Windows.Networking.Connectivity;
-#else
-using Plugin.Connectivity;
-#endif
+using static FennoVan.AppBase;
+using static FennoVan.ControlsBase;
 
 namespace FennoVan
 {
@@ -82,7 +76,7 @@ namespace FennoVan
 			if (!GPSData.Exists)
 			{
 				HideProgressBar ();
-				Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoGPS);
+				Xamarin.Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoGPS);
 			}
 		}
 
@@ -245,7 +239,7 @@ namespace FennoVan
 			NavLayout.IsVisible = true;
 			if (NofSortedDealers == 0)
 			{
-				Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoDealersSet);
+				Xamarin.Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoDealersSet);
 				return;
 			}
 
@@ -288,11 +282,11 @@ namespace FennoVan
 				if (SearchError)
 				{
 					SearchError = false;
-					Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoNetwork);
+					Xamarin.Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoNetwork);
 				}
 				else
 				{
-					Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoDealersFound);
+					Xamarin.Helper.ShowAlert (Language.Base.Faults_DealersTitle, Language.Base.Faults_NoDealersFound);
 				}
 				return false;
 			}
@@ -364,7 +358,7 @@ namespace FennoVan
 		{
 			if (!Int32.TryParse ("0" + RadiusEntry.Text.Trim (), out SearchRadius))
 			{
-				Helper.ShowAlert (Language.Base.Faults_DealerSearchRadius, Language.Base.Settings_NumericError);
+				Xamarin.Helper.ShowAlert (Language.Base.Faults_DealerSearchRadius, Language.Base.Settings_NumericError);
 				return false;
 			}
 			RadiusEntry.Text = SearchRadius.ToString ();

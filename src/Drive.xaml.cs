@@ -219,8 +219,8 @@ namespace FennoVan
 
 				// These two PIDs go out one at a time with their own second argument instead of in
 				// the shared array.
-				HomeBase.CommMessaging.SendPID(CommData.PID.DPFRegenDistance, 0);
-				HomeBase.CommMessaging.SendPID(CommData.PID.DPFRegenDuration, 30000);
+				HomeBase.CommMessaging.SendPID(CommData.PID.AfterTreatmentInfo, 0);
+				HomeBase.CommMessaging.SendPID(CommData.PID.AfterTreatmentInfo, 30000);
 			}
 
 			// The array length follows IgnoreDEF: 5 slots normally filled below, plus slot 5 for

@@ -2,6 +2,8 @@ using System;
 using System.Threading;
 using Xamarin.Forms;
 using DalleLor;
+using static FennoVan.AppBase;
+using static FennoVan.ControlsBase;
 
 namespace FennoVan
 {
@@ -234,7 +236,7 @@ namespace FennoVan
         // Decremented before sending, so a count of 5 gives exactly five requests unless the page
         // ends first.
         FaultDataThreadCount--;
-        CommMessaging.SendPID(CommData.PID.FreezeFrameRecord);
+        CommMessaging.SendPID(CommData.PID.FreezeFrames);
  
         WaitForData(Delay);
       }

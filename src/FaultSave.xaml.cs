@@ -34,9 +34,9 @@ namespace FennoVan
             ControlsBase.SetRowTitle(FileNameTitle, Language.Base.Faults_FileName, TextSizes.TextBody);
             ControlsBase.SetRowTitle(TruckNoTitle, Language.Base.Faults_TruckNo, TextSizes.TextBody);
             ControlsBase.SetRowTitle(NotesTitle, Language.Base.Faults_Notes, TextSizes.TextBody);
-            ControlsBase.SetRowEntry(FileNameEntry);
-            ControlsBase.SetRowEntry(TruckNoEntry);
-            ControlsBase.SetRowEditor(NotesEditor);
+            ControlsBase.SetRowEntry(FileNameEntry, "");
+            ControlsBase.SetRowEntry(TruckNoEntry, "");
+            ControlsBase.SetRowEditor(NotesEditor, "");
 
             ControlsBase.SetRowHeader(FaultFilesTitle, Language.Base.Faults_Files, TextSizes.TextBody);
 

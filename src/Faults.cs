@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using Xamarin.Forms;
-using FennoVan.Language;
+using static FennoVan.Language;
 
 namespace FennoVan
 {
@@ -140,8 +140,8 @@ namespace FennoVan
             {
                 DataLogPeriod = 15000;
             }
-            HomeBase.CommMessaging.SendPID(CommData.PID.Active_Fault_Codes, DataLogPeriod);
-            HomeBase.CommMessaging.SendPID(CommData.PID.InActive_Fault_Codes, DataLogPeriod);
+            HomeBase.CommMessaging.SendPID(CommData.PID.ActiveFaults, DataLogPeriod);
+            HomeBase.CommMessaging.SendPID(CommData.PID.InActiveFaults, DataLogPeriod);
         }
 
         protected internal override void ShowDemo()

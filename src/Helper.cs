@@ -1,5 +1,4 @@
 using Acr.UserDialogs;
-using FennoVan.Diagnostics;
 using System;
 using System.Data;
 using System.Data.SqlClient;
@@ -1076,7 +1075,7 @@ namespace FennoVan
 				"\r\nApp Version:\t" + AppData.Version +
 				"\r\nBuild Date:\t" + AppData.BuildDate.ToString("G") +
                 "\r\nIgnore CAN:\t" + CANData.IgnoreCAN +
-                "\r\nIgnore J1708:\t" + CommJ1587.IgnoreJ1587 +
+                "\r\nIgnore J1708:\t" + J1587.IgnoreJ1708 +
 				"\r\nTruck VIN:\t" + Truck.VIN;
 
 			string GPSInfo = "";

@@ -3,6 +3,7 @@ using System.Threading;
 
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
+using static FennoVan.AppBase;
 
 namespace FennoVan
 {
@@ -130,7 +131,7 @@ namespace FennoVan
                 if (IsFirstTimeStarting)
                 {
                     this.IsVisible = false;
-                    PageWidth = ScreenSize.Width;
+                    PageWidth = AppBase.ScreenSize.Width;
                     ShowPage();
 
                     Helper.LogMessage("App is starting.");
@@ -222,7 +223,7 @@ namespace FennoVan
                 Padding = new Thickness(GridPaddingLeft, 0, 0, 0),
                 BackgroundColor = AppColor.Background,
                 RowSpacing = ButtonTextSpacing,
-                ColumnSpacing = (ScreenSize.Width - ButtonWidth * 4) / 4,
+                ColumnSpacing = (AppBase.ScreenSize.Width - ButtonWidth * 4) / 4,
                 VerticalOptions = LayoutOptions.FillAndExpand,
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
 
@@ -902,10 +903,10 @@ namespace FennoVan
                         Pids[2] = CommData.PID.GetCANAvailable;
                         Pids[3] = CommData.PID.GetJ1708Available;
                         Pids[4] = CommData.PID.GetPerformanceMode;
-                        Pids[5] = CommData.PID.GetIgnitionStatus;
+                        Pids[5] = CommData.PID.GetCANAvailable;
                         Pids[6] = CommData.PID.VIN;
-                        Pids[7] = CommData.PID.EngineSerialNumber;
-                        Pids[8] = CommData.PID.MCMConfigurationData88;
+                        Pids[7] = CommData.PID.EngineId;
+                        Pids[8] = CommData.PID.EngineSoftwareId;
 
                         CommMessaging.SendSyncPIDs(Pids);
                     }
@@ -1039,7 +1040,7 @@ namespace FennoVan
         //*********************************************************************************************
         private void GetData()
         {
-            CommMessaging.SendPID(CommData.PID.EngineSerialNumber);
+            CommMessaging.SendPID(CommData.PID.EngineId);
             CommMessaging.SendPID(CommData.PID.VIN);
         }
         //*********************************************************************************************
@@ -1061,7 +1062,7 @@ namespace FennoVan
             if (FirstKeyOn && KeyIsOn)
             {
                 FirstKeyOn = false;
-                CommMessaging.SendPID(CommData.PIDExt.IgnitionStatus);
+                CommMessaging.SendPID(CommData.PID.GetCANAvailable);
             }
             ShowStatus();
             CheckKeyState();

@@ -344,9 +344,7 @@ namespace FennoVan
             CommMessaging.AddBAMRTS(CANData.Sources.Global);
             CommMessaging.SendPIDs
             (
-                CommData.PID.GetMessages,
-                CommData.PID.MSPID_AndBAM,
-                CommData.PID.BAMRTS
+                new CommData.PID[] { CommData.PID.GetMessages }
             );
 
             GetTruckInfo();
@@ -373,7 +371,7 @@ namespace FennoVan
                 CommMessaging.AddPID(J1587.MIDs.Global, J1587.PIDs.Diagnostics, true, 0);
             }
 
-            CommMessaging.SendPID(CommData.PID.Faults);
+            CommMessaging.SendPID(CommData.PID.ActiveFaults);
         }
 
         #region Request Truck Info

@@ -1,5 +1,4 @@
 using System;
-using Android.OS;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -41,7 +41,7 @@ namespace FennoVan
 
             // Scrolling lets all eleven buttons fit on narrow screens. The width is fixed to the
             // screen width taken when the bar is built.
-            ScrollView Scroller = new ScrollView { Orientation = ScrollOrientation.Horizontal, WidthRequest = ScreenSize.Width, Content = NavButtons };
+            ScrollView Scroller = new ScrollView { Orientation = ScrollOrientation.Horizontal, WidthRequest = AppBase.ScreenSize.Width, Content = NavButtons };
 
             StackLayout NavLayout = new StackLayout { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.EndAndExpand, Padding = new Thickness(0, 5, 0, 0), Spacing = 1, Children = { Line, Scroller } };
 

@@ -223,7 +223,7 @@ namespace FennoVan
 
             // The left swipe is re-pointed each time the page resumes, because other pages set it
             // to their own target.
-            GesturesBase.OnGestureDetector.SwipeLeft = GesturesBase.SwipesLeft.Settings1;
+            OnGestureDetector.SwipeLeft = GesturesBase.SwipesLeft.Settings1;
             DisplayData();
         }
         

@@ -3,8 +3,6 @@ using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Plugin.Connectivity;
-using Toasts.Forms.Plugin.Abstractions;
 
 namespace FennoVan
 {

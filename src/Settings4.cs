@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using Xamarin.Forms;
-using Plugin.Connectivity;
 using DalleLor;
 
 namespace FennoVan
@@ -283,7 +282,7 @@ namespace FennoVan
 		protected internal override void ConnectData()
 		{
 			// Asks the adapter for stats when this page becomes connected.
-			HomeBase.CommMessaging.SendPID(CommData.PIDExt.SendStats);
+			HomeBase.CommMessaging.SendPID(CommData.PIDExt.GetStats);
 		}
 
 		protected internal override void ShowDemo()
@@ -745,11 +744,11 @@ namespace FennoVan
 			{
 				if (AppData.Storage.Data.IgnorePGNFiltering)
 				{
-					HomeBase.CommMessaging.SendPID(CommData.PIDCommands.SniffPGNsOn);
+					HomeBase.CommMessaging.SendPID(CommData.PIDCommands.StopPGNFiltering);
 				}
 				else
 				{
-					HomeBase.CommMessaging.SendPID(CommData.PIDCommands.SniffPGNsOff);
+					HomeBase.CommMessaging.SendPID(CommData.PIDCommands.RestartPGNFiltering);
 				}
 			}
 		}
@@ -800,14 +799,14 @@ namespace FennoVan
 			if (!AppBase.IsConnected) return;
 			// The stats request is sent without waiting for a reply, so ShowStats shows the values
 			// held at the moment of the tap.
-			HomeBase.CommMessaging.SendPID(CommData.PIDExt.SendStats);
+			HomeBase.CommMessaging.SendPID(CommData.PIDExt.GetStats);
 			ShowStats();
 		}
 
 		void AdapterMemory_Clicked(Object sender, EventArgs e)
 		{
 			if (!AppBase.IsConnected) return;
-			HomeBase.CommMessaging.SendPID(CommData.PIDExt.SendStats);
+			HomeBase.CommMessaging.SendPID(CommData.PIDExt.GetStats);
 			ShowStats();
 		}
 
@@ -1190,7 +1189,7 @@ namespace FennoVan
 			// command and the disconnect follow.
 			AppBase.IsTestingAdapter = true;
 			await AppBase.Alert.ShowAlertWait(Language.Base.Alert_TestAdapter);
-			HomeBase.CommMessaging.SendPID(CommData.PIDExt.TestAdapter);
+			HomeBase.CommMessaging.SendPID(CommData.PIDExt.Test);
 			// The 200 ms pause gives the test command a head start before the link is closed. It
 			// blocks whichever thread resumes after the await.
 			Thread.Sleep(200);

@@ -1,7 +1,4 @@
 using System;
-using Plugin.Connectivity;
-using Toasts.Forms.Plugin.Abstractions;
-using Acr.UserDialogs;
 using Xamarin.Forms;
 
 namespace FennoVan

@@ -2,7 +2,6 @@ using System;
 using System.Reflection;
 using Acr.UserDialogs;
 using DalleLor;
-using Toasts.Forms.Plugin.Abstractions;
 using Xamarin.Forms;
 
 namespace FennoVan
@@ -37,6 +36,7 @@ namespace FennoVan
           AppData.StorageOld = new Storage(AppData.AppPath);
           App.Settings = new AppSettingsXml(AppData.AppPath);
           AppData.Storage = new StorageXml(AppData.AppPath);
+          AppBase.SetDBConnectionStrings();
 
           AppBase.SetTheme();
 

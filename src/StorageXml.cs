@@ -82,6 +82,13 @@ namespace FennoVan
             Data.FuelUsedOffset = 0F;
             // -1 marks that no time zone has been chosen.
             Data.TimeZoneIndex = -1;
+            Data.DBServer = "db.example";
+            Data.DBServerAlt = "203.0.113.10,1433";
+            Data.EmailServer = "smtp.vendor.example";
+            Data.EmailPort = 587;
+            Data.EmailSsl = true;
+            Data.WebURL = Const.BaseURL;
+            Data.PlacesURL = "https://maps.googleapis.com/maps/api/";
         }
 
         public void Get()
@@ -141,6 +148,16 @@ namespace FennoVan
             public float FuelUsedOffset;
             public bool UseBLE;
             public int TimeZoneIndex;
+            // The vendor database's server and its alternate (host or address, optional ",port").
+            public string DBServer = "db.example";
+            public string DBServerAlt = "203.0.113.10,1433";
+            // The mail server Email sends through (SSL on submission), the vendor's web server
+            // (Web.cs) and the places service that DealerSearch asks.
+            public string EmailServer = "smtp.vendor.example";
+            public int EmailPort = 587;
+            public bool EmailSsl = true;
+            public string WebURL = Const.BaseURL;
+            public string PlacesURL = "https://maps.googleapis.com/maps/api/";
 
             /// <summary>
             /// Setting this also updates Truck.IsMetric, so loading the file changes the global

@@ -2,11 +2,8 @@ using System;
 using System.IO;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Toasts.Forms.Plugin.Abstractions;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using Plugin.Connectivity;
-using AndroidHUD;
 
 namespace FennoVan
 {

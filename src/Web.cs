@@ -51,7 +51,7 @@ namespace FennoVan
             {
                 byte[] Data = new byte[0];
 
-                string HostURL = "http://vendor.example/Register.aspx";
+                string HostURL = AppData.Storage.Data.WebURL + "Register.aspx";
 
                 // The version must contain at least two dot-separated parts that each fit in a
                 // byte, for example "3.12" gives 3 and 12. Otherwise the parse throws and Register
@@ -159,7 +159,7 @@ namespace FennoVan
                 }
 
                 byte[] Data = new byte[0];
-                string HostURL = "http://vendor.example/email.aspx";
+                string HostURL = AppData.Storage.Data.WebURL + "email.aspx";
 
                 int Size = 0;
                 Size += To.Length + 2 + Cc.Length + 2 + Bcc.Length + 2 + From.Length + 2 + Subject.Length + 2 + Body.Length + 2;

@@ -1,0 +1,30 @@
+using System;
+
+namespace FennoVan
+{
+	/// <summary>
+	/// The phone the app runs on: its kind, maker, model, serial number and OS version, and whether
+	/// it is on external power. The platform's Device class fills it in.
+	/// </summary>
+	public abstract class DeviceBase
+	{
+		public enum Types
+		{
+			Android
+		}
+
+		public Types Type;
+		public string Make = "";
+		public string Model = "";
+		public string SerialNo = "";
+		public string Version = "";
+		public byte[] VersionBytes = new byte[0];
+
+		public string MachineName { get { return Environment.MachineName; } }
+
+		public abstract bool IsPowered { get; }
+		public abstract bool IsBLECompatible { get; }
+
+		public abstract void Dispose();
+	}
+}

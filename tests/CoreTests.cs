@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using FennoVan;
+using Xunit;
+
+namespace FennoVan.Tests
+{
+    /// <summary>
+    /// The protocol and value core: J1587 PID records and J1939 DM1 payloads decoded into the
+    /// values and faults the pages read through Truck.
+    /// </summary>
+    public class CoreTests
+    {
+        public CoreTests()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "fennovan-core-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            AppData.Storage = new StorageXml(dir);
+            Language.Base = new ILanguage();
+            J1939.Data.Initialize();
+            J1587.Data.Initialize();
+            Truck.IsMetric = false;
+        }
+
+        [Fact]
+        public void J1587PidIsDecodedAndReadThroughTruckInImperialAndMetric()
+        {
+            // RPM is 0.25 rpm per bit, low byte first: 4000 -> 1000 rpm.
+            Assert.True(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.RPM, 2, new byte[] { 0xA0, 0x0F }));
+            Assert.Equal(1000, Truck.RPM);
+
+            // Coolant arrives in Fahrenheit, is kept in Celsius and shown in the user's units.
+            Assert.True(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.CoolantTemp, 1, new byte[] { 212 }));
+            Truck.IsMetric = true;
+            Assert.Equal(100f, Truck.CoolantTemp, 1);
+            Truck.IsMetric = false;
+            Assert.Equal(212f, Truck.CoolantTemp, 1);
+        }
+
+        [Fact]
+        public void J1587NotAvailableLeavesTheValueUnchanged()
+        {
+            J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.RPM, 2, new byte[] { 0xA0, 0x0F });
+            Assert.False(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.RPM, 2, new byte[] { 0xFF, 0xFF }));
+            Assert.Equal(1000, Truck.RPM);
+        }
+
+        [Fact]
+        public void J1587FilterHoldsAJumpUntilItRepeatsAndAnOutOfRangeReadingRestartsTheCount()
+        {
+            J1587Filter.RPM = 1000;
+            J1587Filter.RPM = 1500;
+            J1587Filter.RPM = 1600;
+            Assert.Equal(1000, J1587.Data.RPM);
+            J1587Filter.RPM = 1700;
+            Assert.Equal(1700, J1587.Data.RPM);
+
+            J1587Filter.RPM = 2500;
+            J1587Filter.RPM = 2600;
+            J1587Filter.RPM = 9000;
+            J1587Filter.RPM = 2700;
+            Assert.Equal(1700, J1587.Data.RPM);
+        }
+
+        [Fact]
+        public void Dm1PayloadGivesFaultsWithSpnFmiLampAndOccurrence()
+        {
+            FaultCodes faults = new FaultCodes();
+            // Lamps: amber on (bits 3-2). Record 1: SPN 110 FMI 0, 3 occurrences. Record 2: SPN
+            // 65646 (0x20 in byte 2) FMI 3. Record 3: padding. Then a 2-byte fragment.
+            byte[] dm1 = { 0x04, 0xFF, 0x6E, 0x00, 0x00, 0x03, 0x6E, 0x00, 0x23, 0x01, 0xFF, 0xFF, 0xFF, 0xFF, 0x01, 0x02 };
+            faults.Update(0, dm1);
+
+            Assert.Equal(2, faults.Count);
+            FaultItems first = (FaultItems)faults.Items[0];
+            Assert.Equal(110, first.SPN);
+            Assert.Equal(0, first.FMI);
+            Assert.Equal(3, first.Occurrence);
+            Assert.Equal(LampTypes.AmberWarn, first.LampType);
+            Assert.Equal("110-0", first.Code);
+            FaultItems second = (FaultItems)faults.Items[1];
+            Assert.Equal(65646, second.SPN);
+            Assert.Equal(3, second.FMI);
+
+            // A new DM1 from the same source replaces its faults.
+            faults.Update(0, new byte[] { 0x00, 0xFF, 0x00, 0x00, 0x00, 0x00 });
+            Assert.Equal(0, faults.Count);
+        }
+    }
+}
