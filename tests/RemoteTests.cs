@@ -29,7 +29,7 @@ namespace FennoVan.Tests
                 Sql = new Stubs.Servers.SqlServer(SqlPort, Db);
                 Sql.Start();
             }
-            if (Host == null)
+            if (Host == null || Host.Ended)
             {
                 string Dir = Path.Combine(Path.GetTempPath(), "fennovan-remote-" + Guid.NewGuid().ToString("N"));
                 Directory.CreateDirectory(Dir);
@@ -42,6 +42,11 @@ namespace FennoVan.Tests
                     Host.Command("tap " + English.EULA_Accept);
                 }
                 Assert.True(Poll(() => HomeBase.CommMessaging != null && HomeBase.CommMessaging.IsConnected && Adapter.iSerialNumber != 0, 30));
+            }
+            // Start-up notices (time zone, e-mail, versions) are answered first.
+            for (int i = 0; i < 5 && Host.Screen().Contains("! Alert:"); i++)
+            {
+                Host.Command("answer OK");
             }
             AppData.Storage.Data.DBServer = DBServer;
             AppData.Storage.Data.DBServerAlt = DBServer;

@@ -39,13 +39,20 @@ namespace FennoVan.Tests
                 string Vehicle = Path.Combine(Dir, "vehicle.txt");
                 File.WriteAllText(Vehicle, "serial 07 56 FA 9D A1\nfirmware 3.8\nhardware 3.1\ncan 1\nj1708 0\n" +
                     "pgn F004 0 FF 7D 8C 80 25 FF FF FF\npgn FEF1 0 F3 00 64 00 00 FF FF FF\n");
-                Host = Launcher.Host.Start("--storage", Dir, "--vehicle", Vehicle, "--gps", "46.8772,-96.7898");
+                // Home connects at first start only with a validated e-mail address.
+                Host = Launcher.Host.Start("--storage", Dir, "--vehicle", Vehicle, "--gps", "46.8772,-96.7898",
+                    "--set", "EmailAddress=driver@fleet.example", "--set", "EmailAddressValidated=true",
+                    "--set", "EmailServer=127.0.0.1", "--set", "EmailPort=2525", "--set", "EmailSsl=false");
                 ILanguage English = new ILanguage();
                 if (Host.WaitFor(English.EULA_Agree, 10))
                 {
                     Host.Command("tap " + English.EULA_Agree);
                     Host.Command("tap " + English.EULA_Accept);
                 }
+                // Home's first-start notices (time zone) are answered.
+                if (Host.WaitFor("! Alert", 10))
+                    for (int i = 0; i < 5 && Host.Screen().Contains("! Alert"); i++)
+                        Host.Command("answer OK");
                 Assert.True(Poll(() => AppBase.Alert != null && HomeBase.CommMessaging != null, 20));
                 Storage = AppData.Storage;
             }
@@ -250,20 +257,19 @@ namespace FennoVan.Tests
             App.Settings.Data.TruckInfoLogging = false;
             App.Settings.Data.AutoEmailLogging = false;
             App.Settings.Data.EmailStopLoggingFile = false;
-            Assert.True(Poll(() => AppBase.IsConnected && Truck.RPM == 1200, 30), "adapter not connected");
+            Assert.True(Poll(() => AppBase.IsConnected, 30), "adapter not connected");
 
             Assert.True(DataLogging.StartAutoLogging());
             string FilePath = DataLogging.LogFilePath;
-            Func<string[]> Rows = () =>
-            {
-                using (var Reader = new StreamReader(new FileStream(FilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
-                    return Reader.ReadToEnd().Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
-            };
-            Assert.True(Poll(() => Rows().Length >= 4, 20));
+            // Rows start at once; the values come when the adapter sends what logging asked for.
+            // The file is buffered until logging stops, so it is read after a few intervals more.
+            Assert.True(Poll(() => Truck.RPM == 1200 && Truck.Speed > 0, 20));
+            Thread.Sleep(2000);
             DataLogging.StopLogging();
             Assert.False(DataLogging.IsLogging);
 
-            string[] Lines = Rows();
+            string[] Lines = File.ReadAllText(FilePath).Split("\r\n", StringSplitOptions.RemoveEmptyEntries);
+            Assert.Contains(Lines, r => r.Contains(",1200,"));
             Assert.Equal(Language.Base.Logging_DateTimeUtc + "," + Language.Base.Logging_RPM + "," + Language.Base.Logging_Speed, Lines[0]);
             DateTime Last = DateTime.MinValue;
             foreach (string Row in Lines.Skip(1))
@@ -274,8 +280,11 @@ namespace FennoVan.Tests
                 DateTime Time = DateTime.ParseExact(Cells[0], "M/d/yyyy H:mm:ss.fff", System.Globalization.CultureInfo.InvariantCulture);
                 Assert.True(Time > Last);
                 Last = Time;
-                Assert.Equal("1200", Cells[1]);
-                Assert.Equal(62.14, double.Parse(Cells[2]), 1);
+                if (Cells[1] != "-1")
+                {
+                    Assert.Equal("1200", Cells[1]);
+                    Assert.Equal("62", Cells[2]);  // 100 km/h in whole mph
+                }
             }
         }
 

@@ -12,32 +12,59 @@ public class StartTests
 	// in the process fixes the folder, as it does in a phone's process.
 	private static readonly string Storage = Path.Combine(Path.GetTempPath(), "fennovan-start-" + Environment.ProcessId);
 
-	private static string PageTitle(string page)
+	// A validated e-mail address lets Home try the adapter; the vendor database points at a closed
+	// port on this machine; the adapter search gives up after 5 s.
+	private static readonly string[] Options =
 	{
-		return AppData.Title + " - " + page;
+		"--storage", Storage, "--set", "EmailAddress=driver@example.com", "--set", "EmailAddressValidated=true",
+		"--set", "DBServer=127.0.0.1,14339", "--set", "DBServerAlt=127.0.0.1,14339", "--set", "DiscoveryTimeout=5"
+	};
+
+	private static string Title(string page)
+	{
+		return "== " + AppData.Title + " - " + page + " ==";
 	}
 
-	// Agrees to the EULA and accepts it; Splash then leads to Home.
-	private static Host StartToHome(params string[] options)
+	private static void AcceptEula(Host host)
 	{
-		string[] args = new string[options.Length + 2];
-		args[0] = "--storage";
-		args[1] = Storage;
-		options.CopyTo(args, 2);
-		Host host = Host.Start(args);
 		Assert.True(host.WaitFor(Language.Base.EULA_Title, 10), host.Screen());
 		host.Command("tap " + Language.Base.EULA_Agree);
 		host.Command("tap " + Language.Base.EULA_Accept);
-		Assert.True(host.WaitFor("== " + PageTitle(Language.Base.Home_Home) + " ==", 20), host.Screen());
+		Assert.True(host.WaitFor(Title(Language.Base.Home_Home), 30), host.Screen());
+	}
+
+	// With no vehicle file no adapter answers: Home shows its alerts (first start: the time zone)
+	// until the search gives up, and closing the no-adapter alert puts it in demo mode.
+	private static Host StartInDemoMode()
+	{
+		// A fresh start has no adapter link: one left by an earlier start in this process is
+		// closed as the app's exit closes it.
+		if (HomeBase.CommMessaging != null)
+		{
+			HomeBase.CommMessaging.Dispose();
+			HomeBase.CommMessaging = null;
+		}
+		Host host = Host.Start(Options);
+		AcceptEula(host);
+		DateTime end = DateTime.UtcNow.AddSeconds(40);
+		bool noAdapter = false;
+		while (!noAdapter && DateTime.UtcNow < end)
+		{
+			string screen = host.Screen();
+			noAdapter = screen.Contains(Language.Base.Alert_NoAdapterConnection) || screen.Contains(Language.Base.Alert_NoAdapter);
+			if (screen.Contains("! Alert: ")) host.Command("answer " + Language.Base.Alert_OK);
+			else host.Command("wait 0.2");
+		}
+		Assert.True(noAdapter && App.IsDemoMode, host.Screen());
 		return host;
 	}
 
 	[Fact]
 	public void EulaAcceptedLeadsThroughSplashToHome()
 	{
-		using (Host host = Host.Start("--storage", Storage))
+		using (Host host = Host.Start(Options))
 		{
-			Assert.True(host.WaitFor(Language.Base.EULA_Title, 10), host.Screen());
+			Assert.True(host.WaitFor(Title(Language.Base.Home_EULA), 10), host.Screen());
 			string screen = host.Screen();
 			Assert.Contains("WebView: FennoVan End User License Agreement", screen);
 			Assert.Contains("CheckBox: [ ] " + Language.Base.EULA_Agree, screen);
@@ -45,26 +72,30 @@ public class StartTests
 
 			screen = host.Command("tap " + Language.Base.EULA_Agree);
 			Assert.Contains("CheckBox: [x] " + Language.Base.EULA_Agree, screen);
-			host.Command("tap " + Language.Base.EULA_Accept);
+			Assert.Contains("Button: " + Language.Base.EULA_Accept, screen);
+			screen = host.Command("tap " + Language.Base.EULA_Accept);
+			Assert.Contains("Button: [logo.png]", screen);
 
-			Assert.True(host.WaitFor("== " + PageTitle(Language.Base.Home_Home) + " ==", 20), host.Screen());
+			Assert.True(host.WaitFor(Title(Language.Base.Home_Home), 30), host.Screen());
 			screen = host.Screen();
-			foreach (string tile in new[] { Language.Base.Home_Trip, Language.Base.Home_Drive, Language.Base.Home_Repair, Language.Base.Home_Faults, Language.Base.Home_Info,
-				Language.Base.Home_Logging, Language.Base.Home_IFTA, Language.Base.Home_Remoting, Language.Base.Home_Settings, Language.Base.Home_About })
+			foreach (string tile in new[] { "trip48", "drive48", "repair48", "faults48", "info48", "logging48", "ifta48", "remote48", "settings48", "about48", "connect48" })
 			{
-				Assert.Contains("Label: " + tile, screen);
+				Assert.Contains("Button: [" + tile + ".png]", screen);
 			}
 			Assert.Empty(host.Crashes);
 		}
 	}
 
 	[Fact]
-	public void EulaDeclinedEndsTheApp()
+	public void EulaUnagreedDeclinesAndEndsTheApp()
 	{
-		using (Host host = Host.Start("--storage", Storage))
+		using (Host host = Host.Start(Options))
 		{
 			Assert.True(host.WaitFor(Language.Base.EULA_Title, 10), host.Screen());
-			// Untouched, the button declines; the app closes itself.
+			// Agreeing and taking it back turns the button back to Decline.
+			host.Command("tap " + Language.Base.EULA_Agree);
+			string screen = host.Command("tap " + Language.Base.EULA_Agree);
+			Assert.Contains("Button: " + Language.Base.EULA_Decline, screen);
 			host.Command("tap " + Language.Base.EULA_Decline);
 			Assert.True(host.Ended);
 		}
@@ -73,44 +104,35 @@ public class StartTests
 	[Fact]
 	public void NoAdapterGoesToDemoMode()
 	{
-		using (Host host = StartToHome("--set", "EmailAddress=driver@example.com", "--set", "EmailAddressValidated=true"))
+		using (Host host = StartInDemoMode())
 		{
-			// No vehicle file: no adapter is found; closing the alert puts Home in demo mode.
-			Assert.True(host.WaitFor("! Alert: ", 30), host.Screen());
-			host.Command("answer " + Language.Base.Alert_OK);
-			Assert.True(App.IsDemoMode);
-
-			string screen = host.Command("tap drive48.png");
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Drive) + " ==", screen);
+			string screen = host.Screen();
+			Assert.DoesNotContain("(disabled)", screen);
+			screen = host.Command("tap drive48.png");
+			Assert.Contains(Title(Language.Base.Home_Drive), screen);
 		}
 	}
 
 	[Fact]
 	public void NavBarSwipesAndBackMoveBetweenPages()
 	{
-		using (Host host = StartToHome())
+		using (Host host = StartInDemoMode())
 		{
-			host.Command("answer " + Language.Base.Alert_OK);
 			string screen = host.Command("tap trip48.png");
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Trip) + " ==", screen);
+			Assert.Contains(Title(Language.Base.Home_Trip), screen);
+			// Trip's left swipe names Trip itself: App.Navigate never stacks a second copy.
+			Assert.Contains(Title(Language.Base.Home_Trip), host.Command("swipe left"));
 
-			// The nav bar jumps to a page; Back returns to the page before it.
-			screen = host.Command("tap " + App.AboutIcon);
-			Assert.Contains("== " + PageTitle(Language.Base.Home_About) + " ==", screen);
-			screen = host.Command("back");
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Trip) + " ==", screen);
+			// The nav bar jumps to a page; Back returns to the page before it, a right swipe too.
+			Assert.Contains(Title(Language.Base.Home_About), host.Command("tap " + App.AboutIcon));
+			Assert.Contains(Title(Language.Base.Home_Trip), host.Command("back"));
+			Assert.Contains(Title(Language.Base.Home_Home), host.Command("swipe right"));
 
-			// A left swipe opens the page the current one names; a right swipe goes back.
-			screen = host.Command("swipe left");
-			Assert.DoesNotContain("== " + PageTitle(Language.Base.Home_Trip) + " ==", screen);
-			screen = host.Command("swipe right");
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Trip) + " ==", screen);
-
-			// The nav bar's Home button strips the stack back to Home, where a right swipe does nothing.
-			screen = host.Command("tap " + App.HomeIcon);
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Home) + " ==", screen);
-			screen = host.Command("swipe right");
-			Assert.Contains("== " + PageTitle(Language.Base.Home_Home) + " ==", screen);
+			// The nav bar's Home button strips the stack down to Home, where a right swipe stays.
+			host.Command("tap drive48.png");
+			host.Command("tap " + App.RepairIcon);
+			Assert.Contains(Title(Language.Base.Home_Home), host.Command("tap " + App.HomeIcon));
+			Assert.Contains(Title(Language.Base.Home_Home), host.Command("swipe right"));
 			Assert.False(host.Ended);
 		}
 	}
@@ -118,13 +140,13 @@ public class StartTests
 	[Fact]
 	public void BackOnHomeEndsTheProgram()
 	{
-		Host host = StartToHome();
-		host.Command("answer " + Language.Base.Alert_OK);
+		Host host = StartInDemoMode();
 		host.Command("back");
 		Assert.True(host.Ended, host.Screen());
-		// The clean-up on the way out saves the storage and drops the adapter link.
+		// The way out saves the storage and lets go of the adapter link and demo mode.
 		Assert.True(AppBase.IsEnding);
 		Assert.Null(HomeBase.CommMessaging);
+		Assert.False(App.IsDemoMode);
 		Assert.True(File.Exists(Path.Combine(AppData.AppPath, "Storage.xml")));
 	}
 }

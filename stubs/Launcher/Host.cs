@@ -9,17 +9,21 @@
 //   string screen = host.Screen();                // the current page as text
 //   bool shown = host.WaitFor("Home", 10);        // polls the screen until it holds the text (bounded wait)
 //   host.Ended                                    // the app has finished (Back on Home, quit, or killed)
-//   host.Quit();                                  // ends the app as leaving it does (OnPause, OnStop, OnDestroy)
+//   host.Quit(); / host.Dispose();                // ends the app as leaving it does (OnPause, OnStop, OnDestroy)
+//   host.Crashes                                  // exceptions no app code caught on the main thread
 // Options: --storage DIR (the phone's external storage), --vehicle FILE (the adapter's vehicle file;
 // without it no adapter is found), --gps LAT,LON (the phone's position), --places FILE (the address
 // table for reverse geocoding), --set Field=Value (a StorageXml setting written to the storage before
 // the app starts; may repeat).
 // Commands: tap N|TEXT, type N TEXT, pick N INDEX, answer TEXT, back, swipe left|right, wait SECONDS,
-// screen, quit.
+// screen, quit. TEXT picks the first tappable line showing it (an image button shows its file name,
+// e.g. [trip48.png]). Touches go through the activity (the app may block them) and an open alert
+// takes them until it is answered; Back closes an open alert first.
 // Screen: the page title, one numbered line per visible control in tree order, then open alerts
 // ("! Alert: ...") and toasts shown since the last screen ("~ Toast: ...").
 // The app keeps its state in statics, as it does in its phone process: a second Start in the same
-// process is the app started again in the same process (the storage folder stays the first one).
+// process is the app started again in the same process (the storage folder stays the first one);
+// the activity of a start still running is finished first.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -53,9 +57,17 @@ namespace Launcher
 			public object Item;
 		}
 
+		private static Host Current;
+
+		/// <summary>
+		/// Starts the app. The activity of an earlier start still running is finished first (one
+		/// phone, one screen); the app's statics stay, as in its phone process.
+		/// </summary>
 		public static Host Start(params string[] args)
 		{
+			if (Current != null && !Current.Ended) Current.Quit();
 			Host host = new Host();
+			Current = host;
 			host.Launch(args);
 			return host;
 		}
@@ -125,9 +137,12 @@ namespace Launcher
 			foreach (var setting in settings)
 			{
 				FieldInfo field = typeof(FennoVan.StorageXml.DataStructure).GetField(setting.Key);
-				if (field == null) throw new ArgumentException("No such setting: " + setting.Key);
-				object value = field.FieldType.IsEnum ? Enum.Parse(field.FieldType, setting.Value, true) : Convert.ChangeType(setting.Value, field.FieldType, CultureInfo.InvariantCulture);
-				field.SetValue(storage.Data, value);
+				PropertyInfo property = typeof(FennoVan.StorageXml.DataStructure).GetProperty(setting.Key);
+				if (field == null && (property == null || !property.CanWrite)) throw new ArgumentException("No such setting: " + setting.Key);
+				Type type = field != null ? field.FieldType : property.PropertyType;
+				object value = type.IsEnum ? Enum.Parse(type, setting.Value, true) : Convert.ChangeType(setting.Value, type, CultureInfo.InvariantCulture);
+				if (field != null) field.SetValue(storage.Data, value);
+				else property.SetValue(storage.Data, value);
 			}
 			storage.Save();
 		}
@@ -207,6 +222,12 @@ namespace Launcher
 			if (_Ended && verb != "screen" && verb != "quit" && verb != "wait" && verb != "")
 			{
 				return "(the app has ended)\n";
+			}
+
+			// An open alert takes the touches until it is answered, as a dialog does on the phone.
+			if ((verb == "tap" || verb == "type" || verb == "pick" || verb == "swipe") && Platform != null && Platform.OpenDialogs.Count > 0)
+			{
+				return "? answer the alert first\n" + Screen();
 			}
 
 			switch (verb)

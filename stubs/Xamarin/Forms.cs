@@ -2,9 +2,10 @@
 // Xamarin.FormsMaps.Init: the Android platform assemblies are not available off the phone. Init
 // installs a headless platform: one main thread with its queue (BeginInvokeOnMainThread and the
 // await continuations of code started on it), working timers and the animation ticker, Android's
-// named font sizes, and the system resources Application asks for.
+// named font sizes, the system resources Application asks for and the store of Application.Properties.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -32,6 +33,7 @@ namespace Xamarin.Forms
 			Device.SetIdiom(TargetIdiom.Phone);
 			Device.Info = new HeadlessDeviceInfo();
 			DependencyService.Register<ISystemResourcesProvider, HeadlessSystemResourcesProvider>();
+			DependencyService.Register<IDeserializer, HeadlessDeserializer>();
 			IsInitialized = true;
 		}
 	}
@@ -352,6 +354,27 @@ namespace Xamarin.Forms
 		public override double ScalingFactor
 		{
 			get { return new global::Android.Util.DisplayMetrics().Density; }
+		}
+	}
+
+	/// <summary>Keeps Application.Properties between starts of the app in this process.</summary>
+	internal class HeadlessDeserializer : IDeserializer
+	{
+		private static readonly Dictionary<string, object> Saved = new Dictionary<string, object>();
+
+		public Task<IDictionary<string, object>> DeserializePropertiesAsync()
+		{
+			lock (Saved) return Task.FromResult<IDictionary<string, object>>(new Dictionary<string, object>(Saved));
+		}
+
+		public Task SerializePropertiesAsync(IDictionary<string, object> properties)
+		{
+			lock (Saved)
+			{
+				Saved.Clear();
+				foreach (var pair in properties) Saved[pair.Key] = pair.Value;
+			}
+			return Task.CompletedTask;
 		}
 	}
 
