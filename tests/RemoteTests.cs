@@ -35,7 +35,8 @@ namespace FennoVan.Tests
                 Directory.CreateDirectory(Dir);
                 string Vehicle = Path.Combine(Dir, "vehicle.txt");
                 File.WriteAllText(Vehicle, "serial 00 00 12 34 56\nfirmware 3.8\nhardware 3.1\n");
-                Host = Launcher.Host.Start("--storage", Dir, "--vehicle", Vehicle, "--set", "DBServer=" + DBServer, "--set", "DBServerAlt=" + DBServer);
+                Host = Launcher.Host.Start("--storage", Dir, "--vehicle", Vehicle, "--set", "DBServer=" + DBServer, "--set", "DBServerAlt=" + DBServer,
+                    "--set", "EmailAddress=driver@fleet.example", "--set", "EmailAddressValidated=true", "--set", "DiscoveryTimeout=2");
                 if (Host.WaitFor(English.EULA_Agree, 10))
                 {
                     Host.Command("tap " + English.EULA_Agree);

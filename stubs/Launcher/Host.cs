@@ -74,7 +74,18 @@ namespace Launcher
 
 		private void Launch(string[] args)
 		{
-			List<KeyValuePair<string, string>> settings = new List<KeyValuePair<string, string>>();
+			// The servers the app reaches are the stand-ins on this machine (stubs/Servers, the mail
+			// server), never the addresses the code names; --set may point them elsewhere.
+			List<KeyValuePair<string, string>> settings = new List<KeyValuePair<string, string>>
+			{
+				new KeyValuePair<string, string>("DBServer", "127.0.0.1,14330"),
+				new KeyValuePair<string, string>("DBServerAlt", "127.0.0.1,14330"),
+				new KeyValuePair<string, string>("WebURL", "http://127.0.0.1:18080/"),
+				new KeyValuePair<string, string>("PlacesURL", "http://127.0.0.1:18081/"),
+				new KeyValuePair<string, string>("EmailServer", "127.0.0.1"),
+				new KeyValuePair<string, string>("EmailPort", "2525"),
+				new KeyValuePair<string, string>("EmailSsl", "false"),
+			};
 			string vehicle = null;
 			for (int i = 0; i < args.Length; i++)
 			{
@@ -100,7 +111,7 @@ namespace Launcher
 			}
 			// Without a vehicle file no adapter is in range.
 			global::Stubs.Adapter.SimulatedAdapter.VehicleFile = vehicle;
-			if (settings.Count > 0) WriteSettings(settings);
+			WriteSettings(settings);
 
 			// Android: find the MainLauncher activity in the app, create it and bring it up.
 			Assembly app = Assembly.Load("FennoVan");
@@ -115,7 +126,7 @@ namespace Launcher
 			OnKilled = pid => End();
 			global::Android.OS.Process.Killed += OnKilled;
 
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				Activity = (global::Android.App.Activity)Activator.CreateInstance(launcher);
 				Activity.Finished += (sender, e) => MainThread.Post(Destroy);
@@ -179,7 +190,7 @@ namespace Launcher
 		public void Quit()
 		{
 			if (_Ended) return;
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				Activity.Finish();
 			});
@@ -230,6 +241,22 @@ namespace Launcher
 				return "? answer the alert first\n" + Screen();
 			}
 
+			try
+			{
+				error = Run(verb, rest);
+			}
+			catch (TimeoutException e)
+			{
+				error = e.Message;
+			}
+			Settle();
+			string screen = Screen();
+			return error == null ? screen : "? " + error + "\n" + screen;
+		}
+
+		private string Run(string verb, string rest)
+		{
+			string error = null;
 			switch (verb)
 			{
 				case "": case "screen": break;
@@ -249,11 +276,11 @@ namespace Launcher
 				case "answer":
 				{
 					bool answered = false;
-					MainThread.Invoke(() => answered = Platform != null && Platform.Answer(rest));
+					Run(() => answered = Platform != null && Platform.Answer(rest));
 					if (!answered) error = "no open alert has the button " + rest;
 					break;
 				}
-				case "back": MainThread.Invoke(() => Activity.OnBackPressed()); break;
+				case "back": Run(() => Activity.OnBackPressed()); break;
 				case "swipe": error = Swipe(rest.ToLowerInvariant()); break;
 				case "wait":
 				{
@@ -265,9 +292,13 @@ namespace Launcher
 				case "quit": Quit(); break;
 				default: error = "unknown command: " + verb; break;
 			}
-			Settle();
-			string screen = Screen();
-			return error == null ? screen : "? " + error + "\n" + screen;
+			return error;
+		}
+
+		// The host's calls on the main thread, given up (as Android's "not responding") after 30 s.
+		private static void Run(Action action)
+		{
+			if (!MainThread.Invoke(action, TimeSpan.FromSeconds(30))) throw new TimeoutException("the app is not responding");
 		}
 
 		// ----- Touch -----
@@ -354,7 +385,7 @@ namespace Launcher
 		private string Tap(string target)
 		{
 			string error = null;
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				Line line = Find(target);
 				if (line == null) { error = "nothing to tap: " + target; return; }
@@ -397,7 +428,7 @@ namespace Launcher
 		private string Type(string target, string text)
 		{
 			string error = null;
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				Line line = Find(target);
 				if (line == null || !(line.View is InputView)) { error = "no entry or editor: " + target; return; }
@@ -420,7 +451,7 @@ namespace Launcher
 		private string Pick(string target, string index)
 		{
 			string error = null;
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				Line line = Find(target);
 				if (line == null || !(line.View is Picker picker)) { error = "no picker: " + target; return; }
@@ -438,7 +469,7 @@ namespace Launcher
 		{
 			if (direction != "left" && direction != "right") return "swipe wants left or right";
 			string error = null;
-			MainThread.Invoke(() =>
+			Run(() =>
 			{
 				var metrics = new global::Android.Util.DisplayMetrics();
 				float from = metrics.WidthPixels * (direction == "left" ? 0.8f : 0.2f);

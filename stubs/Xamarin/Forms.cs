@@ -113,6 +113,26 @@ namespace Xamarin.Forms
 			if (error != null) throw new TargetInvocationException(error);
 		}
 
+		/// <summary>
+		/// Runs the action on the main thread and waits for it at most the timeout; false if it has
+		/// not run by then (the app is not responding). Its exception is rethrown.
+		/// </summary>
+		public static bool Invoke(Action action, TimeSpan timeout)
+		{
+			if (IsMainThread) { action(); return true; }
+			Exception error = null;
+			ManualResetEventSlim done = new ManualResetEventSlim();
+			Post(() =>
+			{
+				try { action(); }
+				catch (Exception e) { error = e; }
+				finally { done.Set(); }
+			});
+			if (!done.Wait(timeout)) return false;
+			if (error != null) throw new TargetInvocationException(error);
+			return true;
+		}
+
 		/// <summary>True while nothing is queued or running on the main thread.</summary>
 		public static bool IsIdle
 		{
