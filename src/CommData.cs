@@ -861,6 +861,7 @@ namespace FennoVan
                     Adapter.J1939Source = DataBuffer[BufferPtr];
                     BufferPtr += PidSizes.Byte;
                     Adapter.J1708MID = DataBuffer[BufferPtr];                      
+                    BufferPtr += PidSizes.J1587MID;
                     break;
 
                 case PIDCommands.PGNData :

@@ -38,7 +38,14 @@ public class PageTests
 			GoHome();
 			return Running;
 		}
-		if (Running != null && !Running.Ended) Running.Quit();
+		// The app is ended as a user ends it, by Back on Home, which shuts its (static) messaging down;
+		// finishing only the activity would leave it to the next start, still reconnecting.
+		if (Running != null && !Running.Ended)
+		{
+			GoHome();
+			Running.Command("back");
+			if (!SpinWait.SpinUntil(() => Running.Ended, 10000)) Running.Quit();
+		}
 
 		string[] options =
 		{
@@ -288,6 +295,8 @@ public class PageTests
 		Assert.True(host.WaitFor(Text.Trip_StartButton, 10), host.Screen());
 		host.Command("tap " + Text.Trip_StartButton);
 		Assert.True(host.WaitFor(Text.Trip_Info, 10), host.Screen());
+		// Trip Info shows its Start Trip once the truck's data has come in again.
+		Assert.True(host.WaitFor(Text.Trip_StartButton, 10), host.Screen());
 		string tapped = host.Command("tap " + Text.Trip_StartButton);
 		Assert.False(tapped.StartsWith("?"), tapped);
 		Assert.True(host.WaitFor(Text.Trip_EndButton, 10), host.Screen());

@@ -83,7 +83,6 @@ namespace Stubs.Adapter
 		{
 			byte pid = p[0];
 			byte getPid;
-			if (Environment.GetEnvironmentVariable("H7TRACE") != null) System.IO.File.AppendAllText("/tmp/h7trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " IN " + BitConverter.ToString(p) + "\n");
 
 			if (SetToGet.TryGetValue(pid, out getPid))
 			{
@@ -341,7 +340,6 @@ namespace Stubs.Adapter
 			foreach (Entry entry in entries)
 			{
 				if (entry.IsPid != isPid || entry.Code != code) continue;
-				if (Environment.GetEnvironmentVariable("H7TRACE") != null && (code == 0xFEE0 || code == 0xFECB || code == 0xFECA)) System.IO.File.AppendAllText("/tmp/h7trace.log", DateTime.Now.ToString("HH:mm:ss.fff") + " OUT " + code.ToString("X4") + " " + entry.Source + "\n");
 				if (isPid)
 				{
 					if (!J1708Available || (source != 0 && source != entry.Source)) continue;
