@@ -100,6 +100,8 @@ public class PageTests
 	{
 		host.Command("tap " + tile + "48.png");
 		Assert.True(host.WaitFor(expected, 30), host.Screen());
+		// A notice that comes in meanwhile (such as the demo mode's) is closed first.
+		for (int i = 0; i < 5 && host.Screen().Contains("! Alert: "); i++) host.Command("answer " + Text.Alert_OK);
 		return host.Screen();
 	}
 
