@@ -35,6 +35,7 @@ namespace Android.Bluetooth
 		private readonly BluetoothGattCallback Callback;
 		private readonly BlockingCollection<Action> Callbacks = new BlockingCollection<Action>();
 		private SimulatedAdapter.BleLink Link;
+		private bool IsDisconnected;
 
 		internal BluetoothGatt(BluetoothDevice device, BluetoothGattCallback callback)
 		{
@@ -50,8 +51,10 @@ namespace Android.Bluetooth
 			thread.Start();
 
 			// Auto-connect: the link opens once the adapter answers; until then nothing is reported.
+			// A Disconnect before that cancels the attempt, as on Android.
 			Post(() =>
 			{
+				if (IsDisconnected) return;
 				Link = Device.Peer.OpenBle(this);
 				if (Link != null) Callback.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Connected);
 			}, RadioDelay);
@@ -63,7 +66,7 @@ namespace Android.Bluetooth
 		{
 			Post(() =>
 			{
-				if (Link == null) return;
+				if (Link == null || Link.IsClosed) return;
 				Services = Link.Services;
 				Callback.OnServicesDiscovered(this, GattStatus.Success);
 			}, RadioDelay);
@@ -79,8 +82,9 @@ namespace Android.Bluetooth
 		{
 			Post(() =>
 			{
-				if (Link != null) Link.DescriptorWritten(descriptor);
-				Callback.OnDescriptorWrite(this, descriptor, Link != null ? GattStatus.Success : GattStatus.Failure);
+				bool open = Link != null && !Link.IsClosed;
+				if (open) Link.DescriptorWritten(descriptor);
+				Callback.OnDescriptorWrite(this, descriptor, open ? GattStatus.Success : GattStatus.Failure);
 			}, RadioDelay);
 			return true;
 		}
@@ -94,6 +98,7 @@ namespace Android.Bluetooth
 
 		public void Disconnect()
 		{
+			IsDisconnected = true;
 			SimulatedAdapter.BleLink link = Link;
 			if (link == null || link.IsClosed) return;
 			link.Close();

@@ -28,6 +28,9 @@ namespace Launcher
 				Console.Write(host.Command(line));
 			}
 			if (!host.Ended) host.Quit();
+			// As Android does once the app is gone, the process ends with whatever threads the app
+			// left running.
+			Environment.Exit(0);
 			return 0;
 		}
 	}
