@@ -42,7 +42,7 @@ namespace FennoVan.Tests
                     Host.Command("tap " + English.EULA_Agree);
                     Host.Command("tap " + English.EULA_Accept);
                 }
-                Assert.True(Poll(() => HomeBase.CommMessaging != null && HomeBase.CommMessaging.IsConnected && Adapter.iSerialNumber != 0, 30));
+                Assert.True(SpinWait.SpinUntil(() => HomeBase.CommMessaging != null && HomeBase.CommMessaging.IsConnected && Adapter.iSerialNumber != 0, 30000));
             }
             // Start-up notices (time zone, e-mail, versions) are answered first.
             for (int i = 0; i < 5 && Host.Screen().Contains("! Alert:"); i++)
@@ -54,17 +54,6 @@ namespace FennoVan.Tests
             AppData.Storage.Data.EmailAddress = "driver@fleet.example";
             AppBase.SetDBConnectionStrings();
             AppData.Network.IsDBAvailable = true;
-        }
-
-        static bool Poll(Func<bool> Done, double Seconds)
-        {
-            DateTime End = DateTime.UtcNow.AddSeconds(Seconds);
-            while (!Done())
-            {
-                if (DateTime.UtcNow > End) return false;
-                Thread.Sleep(50);
-            }
-            return true;
         }
 
         static string NewDir()
@@ -131,16 +120,16 @@ namespace FennoVan.Tests
                 Relayed.AddRange(Db.TakeServerPidData(Serial));
                 return Relayed.Any(f => f.Length > 4 && f[3] == Pid);
             };
-            Assert.True(Poll(() => HasRelayed((byte)CommData.PIDCommands.ClearData), 10));
+            Assert.True(SpinWait.SpinUntil(() => HasRelayed((byte)CommData.PIDCommands.ClearData), 10000));
             Assert.All(Relayed, f => Assert.Equal(f[0] ^ f[1], f[2]));
             Assert.All(Relayed, f => Assert.Equal((f[0] << 8) | f[1], f.Length - 4));
 
             // The technician sets the adapter's J1939 source and J1708 MID; the command reaches
             // CommData, goes on to the adapter, and the adapter's answer is relayed back.
             Db.AddClientCommand(Serial, new byte[] { (byte)CommData.PIDCommands.SetAdapterSource, 49, 128 });
-            Assert.True(Poll(() => Adapter.J1939Source == 49 && Adapter.J1708MID == 128, 10));
-            Assert.True(Poll(() => HasRelayed((byte)CommData.PIDCommands.SetAdapterSource), 10));
-            Assert.Equal(0, Db.ClientPidData.Count);
+            Assert.True(SpinWait.SpinUntil(() => Adapter.J1939Source == 49 && Adapter.J1708MID == 128, 10000));
+            Assert.True(SpinWait.SpinUntil(() => HasRelayed((byte)CommData.PIDCommands.SetAdapterSource), 10000));
+            Assert.Empty(Db.ClientPidData);
 
             Screen = Host.Command("tap Stop the Remote");
             Assert.False(Home.IsRemoting);

@@ -53,7 +53,7 @@ namespace FennoVan.Tests
                 if (Host.WaitFor("! Alert", 10))
                     for (int i = 0; i < 5 && Host.Screen().Contains("! Alert"); i++)
                         Host.Command("answer OK");
-                Assert.True(Poll(() => AppBase.Alert != null && HomeBase.CommMessaging != null, 20));
+                Assert.True(SpinWait.SpinUntil(() => AppBase.Alert != null && HomeBase.CommMessaging != null, 20000));
                 Storage = AppData.Storage;
             }
             AppData.Storage.Data.EmailServer = "127.0.0.1";
@@ -71,27 +71,16 @@ namespace FennoVan.Tests
             GPSData.Longitude = Fargo_Lng;
         }
 
-        static bool Poll(Func<bool> Done, double Seconds)
-        {
-            DateTime End = DateTime.UtcNow.AddSeconds(Seconds);
-            while (!Done())
-            {
-                if (DateTime.UtcNow > End) return false;
-                Thread.Sleep(50);
-            }
-            return true;
-        }
-
         // The message the mail server kept whose subject is Subject, or null.
         static string ReceivedMail(string Subject)
         {
             string Found = null;
-            Poll(() =>
+            SpinWait.SpinUntil(() =>
             {
                 string New = Path.Combine(MailDir, "new");
                 Found = Directory.Exists(New) ? Directory.GetFiles(New).Select(File.ReadAllText).FirstOrDefault(m => m.Split('\n').Any(l => l.TrimEnd('\r') == "Subject: " + Subject)) : null;
                 return Found != null;
-            }, 10);
+            }, 10000);
             return Found;
         }
 
@@ -257,13 +246,13 @@ namespace FennoVan.Tests
             App.Settings.Data.TruckInfoLogging = false;
             App.Settings.Data.AutoEmailLogging = false;
             App.Settings.Data.EmailStopLoggingFile = false;
-            Assert.True(Poll(() => AppBase.IsConnected, 30), "adapter not connected");
+            Assert.True(SpinWait.SpinUntil(() => AppBase.IsConnected, 30000), "adapter not connected");
 
             Assert.True(DataLogging.StartAutoLogging());
             string FilePath = DataLogging.LogFilePath;
             // Rows start at once; the values come when the adapter sends what logging asked for.
             // The file is buffered until logging stops, so it is read after a few intervals more.
-            Assert.True(Poll(() => Truck.RPM == 1200 && Truck.Speed > 0, 20));
+            Assert.True(SpinWait.SpinUntil(() => Truck.RPM == 1200 && Truck.Speed > 0, 20000));
             Thread.Sleep(2000);
             DataLogging.StopLogging();
             Assert.False(DataLogging.IsLogging);
@@ -299,7 +288,7 @@ namespace FennoVan.Tests
             AppData.Version = "2.1";
             try { Assert.True(new Web(Web.Applications.Trucks).Register(true)); }
             finally { AppData.Version = Version; }
-            Assert.True(Poll(() => WebServer.Registrations.Count > Before, 10));
+            Assert.True(SpinWait.SpinUntil(() => WebServer.Registrations.Count > Before, 10000));
             Assert.Equal(Before + 1, WebServer.Registrations.Count);
             var Registration = WebServer.Registrations.Last();
             Assert.Equal(((int)Web.Applications.Trucks).ToString(), Registration["Application"]);

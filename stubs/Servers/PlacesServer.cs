@@ -10,13 +10,11 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Net;
-using System.Text;
-using System.Threading;
 using System.Xml.Linq;
 
 namespace Stubs.Servers
 {
-	public partial class PlacesServer
+	public partial class PlacesServer : HttpStandIn
 	{
 		public class Place
 		{
@@ -40,13 +38,10 @@ namespace Stubs.Servers
 			"Freightliner of Chicago|2100 S Western Ave, Chicago, IL 60608|(312) 555-0111|http://freightliner-chicago.example|41.8500|-87.6500",
 		};
 
-		public int Port;
 		public readonly List<Place> Places = new List<Place>();
-		private HttpListener Listener;
 
-		public PlacesServer(int Port)
+		public PlacesServer(int Port) : base(Port)
 		{
-			this.Port = Port;
 			for (int i = 0; i < DealerList.Length; i++)
 			{
 				string[] F = DealerList[i].Split('|');
@@ -54,45 +49,18 @@ namespace Stubs.Servers
 			}
 		}
 
-		public void Start()
+		protected override void Serve(HttpListenerContext Context)
 		{
-			Listener = new HttpListener();
-			Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-			Listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-		}
-
-		public void Stop()
-		{
-			Listener.Close();
-		}
-
-		private void Serve()
-		{
-			while (Listener.IsListening)
+			XElement Result;
+			try
 			{
-				HttpListenerContext Context;
-				try { Context = Listener.GetContext(); }
-				catch { return; }
-				XElement Answer;
-				try
-				{
-					Answer = Handle(Context.Request.Url.AbsolutePath, Context.Request.QueryString);
-				}
-				catch (Exception Ex)
-				{
-					Answer = new XElement("Error", new XElement("status", "INVALID_REQUEST"), new XElement("error_message", Ex.Message));
-				}
-				try
-				{
-					byte[] Body = Encoding.UTF8.GetBytes(new XDocument(Answer).ToString());
-					Context.Response.ContentType = "application/xml; charset=utf-8";
-					Context.Response.ContentLength64 = Body.Length;
-					Context.Response.OutputStream.Write(Body, 0, Body.Length);
-					Context.Response.Close();
-				}
-				catch { }
+				Result = Handle(Context.Request.Url.AbsolutePath, Context.Request.QueryString);
 			}
+			catch (Exception Ex)
+			{
+				Result = new XElement("Error", new XElement("status", "INVALID_REQUEST"), new XElement("error_message", Ex.Message));
+			}
+			Answer(Context, 200, "application/xml; charset=utf-8", new XDocument(Result).ToString());
 		}
 
 		private XElement Handle(string Path, System.Collections.Specialized.NameValueCollection Query)

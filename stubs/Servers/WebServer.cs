@@ -7,75 +7,52 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading;
 
 namespace Stubs.Servers
 {
-	public partial class WebServer
+	public partial class WebServer : HttpStandIn
 	{
-		public int Port;
 		public readonly List<Dictionary<string, string>> Registrations = new List<Dictionary<string, string>>();
 		public readonly List<Dictionary<string, string>> Emails = new List<Dictionary<string, string>>();
-		private HttpListener Listener;
 
 		private static readonly string[] RegisterFields = { "DeviceMake", "DeviceModel", "DeviceVersion", "OwnerName", "OwnerPhoneNo", "EmailAddress", "VIN", "CabMake", "CabModel", "CabSerialNo", "EngineMake", "EngineModel", "TransmissionMake", "TransmissionModel" };
 		private static readonly string[] EmailFields = { "To", "Cc", "Bcc", "From", "Subject", "Body" };
 
-		public WebServer(int Port)
+		public WebServer(int Port) : base(Port)
 		{
-			this.Port = Port;
 		}
 
-		public void Start()
+		protected override void Serve(HttpListenerContext Context)
 		{
-			Listener = new HttpListener();
-			Listener.Prefixes.Add("http://127.0.0.1:" + Port + "/");
-			Listener.Start();
-			new Thread(Serve) { IsBackground = true }.Start();
-		}
-
-		public void Stop()
-		{
-			Listener.Close();
-		}
-
-		private void Serve()
-		{
-			while (Listener.IsListening)
+			try
 			{
-				HttpListenerContext Context;
-				try { Context = Listener.GetContext(); }
-				catch { return; }
-				try
+				byte[] Posted;
+				using (MemoryStream Buffer = new MemoryStream())
 				{
-					byte[] Posted;
-					using (MemoryStream Buffer = new MemoryStream())
-					{
-						Context.Request.InputStream.CopyTo(Buffer);
-						Posted = Buffer.ToArray();
-					}
-					// Web sends each byte as the char of the same code, UTF-8 encoded.
-					string Chars = Encoding.UTF8.GetString(Posted);
-					byte[] Data = new byte[Chars.Length];
-					for (int i = 0; i < Chars.Length; i++)
-						Data[i] = (byte)Chars[i];
+					Context.Request.InputStream.CopyTo(Buffer);
+					Posted = Buffer.ToArray();
+				}
+				// Web sends each byte as the char of the same code, UTF-8 encoded.
+				string Chars = Encoding.UTF8.GetString(Posted);
+				byte[] Data = new byte[Chars.Length];
+				for (int i = 0; i < Chars.Length; i++)
+					Data[i] = (byte)Chars[i];
 
-					string Page = Context.Request.Url.AbsolutePath.ToLowerInvariant();
-					if (Page.EndsWith("/register.aspx"))
-						Store(Registrations, Register(Data));
-					else if (Page.EndsWith("/email.aspx"))
-						Store(Emails, Fields(Data, 0, EmailFields, new Dictionary<string, string>()));
-					else
-					{
-						Answer(Context, 404, "Not Found");
-						continue;
-					}
-					Answer(Context, 200, "OK");
-				}
-				catch (Exception Ex)
+				string Page = Context.Request.Url.AbsolutePath.ToLowerInvariant();
+				if (Page.EndsWith("/register.aspx"))
+					Store(Registrations, Register(Data));
+				else if (Page.EndsWith("/email.aspx"))
+					Store(Emails, Fields(Data, 0, EmailFields, new Dictionary<string, string>()));
+				else
 				{
-					Answer(Context, 500, Ex.Message);
+					Answer(Context, 404, "text/plain", "Not Found");
+					return;
 				}
+				Answer(Context, 200, "text/plain", "OK");
+			}
+			catch (Exception Ex)
+			{
+				Answer(Context, 500, "text/plain", Ex.Message);
 			}
 		}
 
@@ -106,19 +83,6 @@ namespace Stubs.Servers
 				Position += Length + 2;
 			}
 			return Record;
-		}
-
-		private static void Answer(HttpListenerContext Context, int Status, string Text)
-		{
-			try
-			{
-				byte[] Body = Encoding.UTF8.GetBytes(Text);
-				Context.Response.StatusCode = Status;
-				Context.Response.ContentLength64 = Body.Length;
-				Context.Response.OutputStream.Write(Body, 0, Body.Length);
-				Context.Response.Close();
-			}
-			catch { }
 		}
 	}
 }
