@@ -98,19 +98,7 @@ namespace Xamarin.Forms
 		/// <summary>Runs the action on the main thread and waits for it; its exception is rethrown.</summary>
 		public static void Invoke(Action action)
 		{
-			if (IsMainThread) { action(); return; }
-			Exception error = null;
-			using (ManualResetEventSlim done = new ManualResetEventSlim())
-			{
-				Post(() =>
-				{
-					try { action(); }
-					catch (Exception e) { error = e; }
-					finally { done.Set(); }
-				});
-				done.Wait();
-			}
-			if (error != null) throw new TargetInvocationException(error);
+			Invoke(action, Timeout.InfiniteTimeSpan);
 		}
 
 		/// <summary>
