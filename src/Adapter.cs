@@ -15,7 +15,7 @@ namespace FennoVan
   {
     // #region Variables
     
-    public enum BuildLocations { Internal, QuabeLia, Device };
+    public enum BuildLocations { Internal, QuabeLia, Device, NA };
     public static BuildLocations BuildLocation = BuildLocations.Internal;
     public static byte[] 
       CFWVersion = new byte[2],

@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace FennoVan
@@ -32,7 +33,7 @@ namespace FennoVan
         /// Fault, FaultSave, Dealers and Dealer have their own entries but share the Faults title
         /// and icon in Controls.GetTitleName.
         /// </summary>
-        public enum Pages { Splash, EULA, Home, Trip, Drive, Repair, Faults, Fault, FaultSave, Dealers, Dealer, Info, Logging, LogFiles, IFTA, Remoting, Settings, About };
+        public enum Pages { Splash, EULA, Home, Trip, Drive, Repair, Faults, Fault, FaultSave, Dealers, Dealer, Info, Logging, LogFiles, IFTA, Remoting, Settings, About, None };
 
         /// <summary>
         /// The demo is shown only when demo mode is on and the user has not opted out. Settings
@@ -41,6 +42,43 @@ namespace FennoVan
         public static bool ShowDemo { get { return (IsDemoMode && !Settings.Data.DoNotShowDemo); } }
 
         public enum FuelTankTypes { Single, Dual, Different };
+
+        // The other version's app state. Where main holds the same value under another owner
+        // (AppData, AppBase, Adapter, HomeBase, the storage settings), the member forwards to it.
+        public static Vehicle Vehicle;
+        public static ColorsXml Colors;
+        public static Apps FennoVanApp;
+        public static int TPMSAxles, TPMSTires;
+        public static bool WasAuthenticated, IsUserDisconnecting;
+        public static CommData CommData { get { return HomeBase.CommMessaging; } set { HomeBase.CommMessaging = value; } }
+        public static GPS GPS { get { return AppData.GPS; } set { AppData.GPS = value; } }
+        public static Network Network { get { return AppData.Network; } set { AppData.Network = value; } }
+        public static string Title { get { return AppData.Title; } }
+        public static string Version { get { return AppData.Version; } }
+        public static int[] SWVersion { get { return Array.ConvertAll(AppData.SWVersion, v => (int)v); } }
+        public static string AppPath { get { return AppData.AppPath; } }
+        public static bool HasBeenConnected { get { return WasConnected; } set { WasConnected = value; } }
+        public static bool IsAuthenticated { get { return Adapter.IsAuthenticated; } }
+        public static bool IsConnectionTimedOut { get { return CommData?.Comm != null && CommData.Comm.IsTimedOut; } }
+        public static bool IgnoreDEF { get { return AppData.Storage.Data.IgnoreDEF; } }
+        public static byte HeartbeatTimeout { get { return AppData.Storage.Data.HeartbeatTimeout; } set { AppData.Storage.Data.HeartbeatTimeout = value; } }
+
+        /// <summary>
+        /// One axle of the tire pressure monitor's layout.
+        /// </summary>
+        public class TPMSAxleClass
+        {
+            public int Tires;
+            public bool IsTrailer;
+        }
+
+        /// <summary>
+        /// Reconnects the adapter as main's data page does after a lost link.
+        /// </summary>
+        public static Task ReconnectData()
+        {
+            return Task.Run(() => CommData?.Reconnect());
+        }
 
         public static bool VinExists, EngineIdExists, TruckIdExists, TransIdExists, BrakesIdExists;
         public static bool EngineSoftwareIdExists, TruckSoftwareIdExists, TransSoftwareIdExists, BrakesSoftwareIdExists;

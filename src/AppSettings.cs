@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Xml.Serialization;
 using App = FennoVan.App;
 
@@ -354,6 +355,7 @@ namespace FennoVan
 		public const int DealerSearchRadiusDefault = 100;
 
 		public DataStructure Data = new DataStructure();
+		string SettingsPath;
 
 		public override void InitializeSettings (object SettingsData)
 		{
@@ -433,7 +435,29 @@ namespace FennoVan
 		public AppSettingsXml (string FilePath)
 		{
 			FilePath = Path.Combine(FilePath, "AppSettings.xml");
-			DataSerializer = new XmlSerializer(typeof(DataStructure));
+			SettingsPath = FilePath;
+			// The other version's fields that main holds under the same name with another type
+			// (SettingsXml.mx) are left out, so main's fields keep their names and types in the file.
+			var Overrides = new XmlAttributeOverrides();
+			foreach (string Field in new[] { "PrimaryFuelCapacity", "SecondaryFuelCapacity", "CurrentFWVersion", "CurrentSWVersion" })
+				Overrides.Add(typeof(SettingsXml.mx), Field, new XmlAttributes { XmlIgnore = true });
+			DataSerializer = new XmlSerializer(typeof(DataStructure), Overrides);
+			Load();
+		}
+
+		/// <summary>
+		/// Reads the file again, as the constructor does. DoNotSave is not used: a load that
+		/// repairs values saves them, as main's load does.
+		/// </summary>
+		public Task Initialize (bool DoNotSave = false)
+		{
+			Load();
+			return Task.CompletedTask;
+		}
+
+		void Load ()
+		{
+			string FilePath = SettingsPath;
 			try
 			{
 				// Any load failure, including an exception from InitializeData, ends in Save
@@ -538,10 +562,42 @@ namespace FennoVan
 		}
 
 		/// <summary>
+		/// Saves like Save(), and reports whether the file was written; a successful save clears
+		/// IsUpdated. WriteBackup also copies the file to AppSettings.xml.bak.
+		/// </summary>
+		public async Task<bool> Save (bool WriteBackup)
+		{
+			while (BusyGet)
+				await Task.Delay(10);
+
+			BusySave = true;
+			bool Saved = SaveSettings(Data);
+			BusySave = false;
+			if (Saved)
+				IsUpdated = false;
+			if (WriteBackup && File.Exists(SettingsPath))
+				File.Copy(SettingsPath, SettingsPath + ".bak", true);
+			return Saved;
+		}
+
+		/// <summary>
+		/// Set by the other version's code when it changes a value that still has to be saved.
+		/// </summary>
+		public bool IsUpdated;
+
+		/// <summary>
+		/// Five miles, or its 8 km when the settings are metric.
+		/// </summary>
+		public int FuelEconDistanceDefault
+		{
+			get { return Data.Metric ? (int)Math.Round(SettingsXml.FuelEconDistanceDefaultMiles * 1.609344f) : SettingsXml.FuelEconDistanceDefaultMiles; }
+		}
+
+		/// <summary>
 		/// Saved with XmlSerializer, so public fields map by name: renaming one loses its stored
 		/// value, and new fields take their initializer value when reading older files.
 		/// </summary>
-		public class DataStructure
+		public class DataStructure : SettingsXml.mx
 		{
 			public bool AppBrightness;
 			public bool DoNotShowEULA;

@@ -59,8 +59,9 @@ public class Audio
 
 		public Alert()
 			{
-			// If no global alert settings exist yet, the field defaults stay in place.
-			if (App.Settings.Data.AudioAlert == null)
+			// If no global alert settings exist yet, or the settings file is still loading (its
+			// <AudioAlert> element is read through this constructor), the field defaults stay.
+			if (App.Settings?.Data?.AudioAlert == null)
 				return;
 
 			Copy(App.Settings.Data.AudioAlert);

@@ -7,7 +7,7 @@ using Xamarin.Forms;
 /// Saved colour settings under the name "Colors". Each field holds a colour name as a string, and
 /// "" means the colour is unset.
 /// </summary>
-public class ColorsXml : SettingsBase
+public class ColorsXml : SettingsBaseAsync
 	{
 	private const string SettingsName = "Colors";
 

@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 /// <summary>
 /// Saved dashboard settings. Initialize can load a file other than the default "Dash".
 /// </summary>
-public class DashXml : SettingsBase
+public class DashXml : SettingsBaseAsync
 	{
 	public const string SettingsName = "Dash";
 

@@ -10,7 +10,7 @@ namespace FennoVan
     /// Settings stored as XML: it fills in factory defaults for new installs, upgrades older files
     /// one version step at a time, and repairs zero values on load.
     /// </summary>
-    public class SettingsXml : SettingsBase
+    public class SettingsXml : SettingsBaseAsync
     {
         /// <summary>
         /// Every public field is saved; a field left out of a file keeps the initializer value

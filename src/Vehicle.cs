@@ -842,7 +842,7 @@ namespace FennoVan
             J1939.Data.CruiseCoast = Demo_CruiseCoast;
             J1939.Data.CruiseResume = Demo_CruiseResume;
             J1939.Data.CruiseAccel = Demo_CruiseAccel;
-            J1939.Data.CruiseState = Demo_CruiseState;
+            J1939.Data.CruiseState = (CruiseControlState)Demo_CruiseState;
             J1939.Data.IdleFuelUsed = Demo_IdleFuelUsed;
             J1939.Data.LoResFuelUsed = Demo_NormalFuelUsed;
             J1939.Data.GaseousFuelUsed = Demo_GaseousFuelUsed;
@@ -1358,11 +1358,11 @@ namespace FennoVan
 
             if (!App.IsDemoMode)
             {
-                if (App.Logging != null)
-                    await App.Logging.StartLogging();
+                if (App.Settings.Data.AutoStartLogging && !DataLogging.IsLogging)
+                    DataLogging.StartLogging();
 
-                if (App.IFTA != null)
-                    await App.IFTA.StartLogging();
+                if (App.Settings.Data.IFTAStartLogging && !IFTALogging.IsLogging)
+                    IFTALogging.StartLogging();
             }
 
             // Set last, so the next check compares against on and reports no change while the key
@@ -2219,8 +2219,8 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.CruiseState != CruiseStates.NA)
-                    return J1939.Data.CruiseState;
+                if (J1939.Data.CruiseState != CruiseControlState.NA)
+                    return (CruiseStates)J1939.Data.CruiseState;
 
                 return J1708.Data.CruiseState;
             }
