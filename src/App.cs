@@ -8,7 +8,7 @@ namespace FennoVan
     /// App-wide state for the truck data app: static settings, demo and factory-reset flags, icon
     /// file names, the page list and swipe navigation.
     /// </summary>
-    public class App : AppBase
+    public partial class App : AppBase
     {
         public static AppSettings SettingsOld;
         public static AppSettingsXml Settings;
@@ -45,8 +45,6 @@ namespace FennoVan
 
         // The other version's app state. Where main holds the same value under another owner
         // (AppData, AppBase, Adapter, HomeBase, the storage settings), the member forwards to it.
-        public static Vehicle Vehicle;
-        public static ColorsXml Colors;
         public static Apps FennoVanApp;
         public static int TPMSAxles, TPMSTires;
         public static bool WasAuthenticated, IsUserDisconnecting;

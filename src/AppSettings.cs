@@ -339,7 +339,7 @@ namespace FennoVan
 	/// <summary>
 	/// Current XML settings store; Get and Save take turns through two static busy flags.
 	/// </summary>
-	public class AppSettingsXml : SettingsBase
+	public partial class AppSettingsXml : SettingsBase
 	{
 		/// <summary>
 		/// These are plain static bools, not locks: they only make Get and Save wait on each other
@@ -436,12 +436,7 @@ namespace FennoVan
 		{
 			FilePath = Path.Combine(FilePath, "AppSettings.xml");
 			SettingsPath = FilePath;
-			// The other version's fields that main holds under the same name with another type
-			// (SettingsXml.mx) are left out, so main's fields keep their names and types in the file.
-			var Overrides = new XmlAttributeOverrides();
-			foreach (string Field in new[] { "PrimaryFuelCapacity", "SecondaryFuelCapacity", "CurrentFWVersion", "CurrentSWVersion" })
-				Overrides.Add(typeof(SettingsXml.mx), Field, new XmlAttributes { XmlIgnore = true });
-			DataSerializer = new XmlSerializer(typeof(DataStructure), Overrides);
+			DataSerializer = new XmlSerializer(typeof(DataStructure));
 			Load();
 		}
 
@@ -586,18 +581,10 @@ namespace FennoVan
 		public bool IsUpdated;
 
 		/// <summary>
-		/// Five miles, or its 8 km when the settings are metric.
-		/// </summary>
-		public int FuelEconDistanceDefault
-		{
-			get { return Data.Metric ? (int)Math.Round(SettingsXml.FuelEconDistanceDefaultMiles * 1.609344f) : SettingsXml.FuelEconDistanceDefaultMiles; }
-		}
-
-		/// <summary>
 		/// Saved with XmlSerializer, so public fields map by name: renaming one loses its stored
 		/// value, and new fields take their initializer value when reading older files.
 		/// </summary>
-		public class DataStructure : SettingsXml.mx
+		public partial class DataStructure
 		{
 			public bool AppBrightness;
 			public bool DoNotShowEULA;

@@ -136,9 +136,9 @@ namespace FennoVan
             /// The length follows App.SWVersion, and the 9.0.0 step writes three entries, so that
             /// array needs at least three.
             /// </summary>
-            public int[] CurrentSWVersion = new int[App.SWVersion.Length];
+            [XmlIgnore] public int[] CurrentSWVersion = new int[App.SWVersion.Length];
             public int[] CurrentHWVersion = new int[4] { 0, 0, 0, 0 };
-            public int[] CurrentFWVersion = new int[4] { 0, 0, 0, 0 };
+            [XmlIgnore] public int[] CurrentFWVersion = new int[4] { 0, 0, 0, 0 };
             public int[] ShowFWVersion = new int[4] { 0, 0, 0, 0 };
             public int[] CurrentFWDate = new int[3] { 0, 0, 0 };
             public int[] CurrentBuildDate = new int[6] { 0, 0, 0, 0, 0, 0 };
@@ -358,8 +358,8 @@ namespace FennoVan
 
             public FuelTankTypes FuelTankType;
             public float DefCapacity = 0; // 8/5/19
-            public float PrimaryFuelCapacity = 0;
-            public float SecondaryFuelCapacity = 0;
+            [XmlIgnore] public float PrimaryFuelCapacity = 0;
+            [XmlIgnore] public float SecondaryFuelCapacity = 0;
             public bool ShowFuelLevelVolume = false;
 
             public long BatteryWarningDate = 0; // 8-8-17
