@@ -289,6 +289,35 @@ namespace FennoVan
       }
     }
     
+    // The other version's adapter state. The link kind forwards to AppBase's flags.
+    public static string DeviceAddress = "";
+    public static bool IsMissingFirmware, IsBluetoothEZBLE, IsBluetoothEZBLEC;
+    public static bool IsBluetoothBLE { get { return AppBase.IsUsingBLE; } set { AppBase.IsUsingBLE = value; } }
+    public static bool IsBluetoothBT21 { get { return AppBase.IsUsingBT21; } set { AppBase.IsUsingBT21 = value; } }
+    public static bool IsCANAvailable { get { return CANData.IsAvailable; } }
+    public static bool IsJ1708Available { get { return J1587.IsAvailable; } }
+    public static bool IsHWVersion41 { get { return HWVersion[0] == 4 && HWVersion[1] == 1; } }
+    public static bool IsFWVersion_3_22_Plus { get { return FWVersion[0] > 3 || (FWVersion[0] == 3 && FWVersion[1] >= 22); } }
+
+    public static DateTime GetBuildDate()
+    {
+      return BuildDate;
+    }
+
+    public static string CanBusToString()
+    {
+      return (AppData.Storage.Data.Force500kBus ? "500K" : "250K") + " CAN Data Bus";
+    }
+
+    /// <summary>
+    /// The phone's id as the adapter sees it: maker, model and serial number.
+    /// </summary>
+    public static string CreateDeviceId()
+    {
+      if (AppData.Device == null) return "";
+      return AppData.Device.Make + "-" + AppData.Device.Model + "-" + AppData.Device.SerialNo;
+    }
+
     public static bool IsBusy
     {
       get { return BusyWaitTime > 0; }

@@ -107,6 +107,17 @@ namespace FennoVan
 			ShowQuickMessage(Plugin.Toasts.ToastNotificationType.Info, Message);
 			}
 
+		/// <summary>
+		/// IsLongDelay, or a message that is not quick, shows it for the long duration.
+		/// </summary>
+		public void ShowQuickInfoMessage(string Message, bool IsQuick, bool IsLongDelay = false)
+			{
+			if (IsQuick && !IsLongDelay)
+				ShowQuickInfoMessage(Message);
+			else
+				ShowInfoMessage(Message);
+			}
+
 		public void ShowQuickErrorMessage(string Message)
 			{
 			ShowQuickMessage(Plugin.Toasts.ToastNotificationType.Error, Message);

@@ -66,6 +66,7 @@ namespace FennoVan
 		public string Code;
 		public string SourceDescription;
 		public LampTypes LampType;
+		public bool IsDemoData;
 	}
 	public class FaultCodes
 	{
@@ -175,6 +176,48 @@ namespace FennoVan
 					fi.SourceDescription = GetSourceDescription(Source);
 					Items.Add(fi);
 				}
+			}
+			NotAvailable = false;
+			GetCounts();
+		}
+		/// <summary>
+		/// One OBD2 trouble code (mode 03), two bytes: the top two bits give the system letter
+		/// (P, C, B, U), then a digit, and three hex digits, e.g. 0x03 0x01 is P0301. Zero pads the
+		/// reply and is skipped. Every stored OBD2 code lights the malfunction lamp.
+		/// </summary>
+		public void Update(byte DTC1, byte DTC2)
+		{
+			if (DTC1 != 0 || DTC2 != 0)
+			{
+				FaultItems fi = new FaultItems();
+				fi.SPN = DTC1 << 8 | DTC2;
+				fi.Code = "PCBU"[DTC1 >> 6] + ((DTC1 >> 4) & 3).ToString() + (DTC1 & 0xf).ToString("X") + DTC2.ToString("X2");
+				fi.LampType = LampTypes.Malfunction;
+				fi.SourceDescription = "OBD2";
+				Items.Add(fi);
+			}
+			NotAvailable = false;
+			GetCounts();
+		}
+		/// <summary>
+		/// True until a fault message has come in for this list.
+		/// </summary>
+		public bool NotAvailable = true;
+		public int StopCount;
+		public int WarningCount;
+		/// <summary>
+		/// Counts the faults that light the red stop lamp and the amber warning lamp.
+		/// </summary>
+		public void GetCounts()
+		{
+			StopCount = 0;
+			WarningCount = 0;
+			foreach (FaultItems f in Items)
+			{
+				if (f.LampType == LampTypes.RedStop)
+					StopCount++;
+				else if (f.LampType == LampTypes.AmberWarn)
+					WarningCount++;
 			}
 		}
 		/// <summary>

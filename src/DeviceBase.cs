@@ -22,6 +22,22 @@ namespace FennoVan
 
 		public string MachineName { get { return Environment.MachineName; } }
 
+		/// <summary>
+		/// The phone's language when the app has it, English otherwise.
+		/// </summary>
+		public static Languages UserLanguage
+		{
+			get
+			{
+				switch (System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName)
+				{
+					case "fr": return Languages.French;
+					case "es": return Languages.Spanish;
+					default: return Languages.English;
+				}
+			}
+		}
+
 		public abstract bool IsPowered { get; }
 		public abstract bool IsBLECompatible { get; }
 

@@ -62,6 +62,24 @@ namespace FennoVan
 			return "";
 		}
 
+		/// <summary>
+		/// The other version's notice: its send options (flags, attachment) have no counterpart
+		/// here, so it is logged and mailed to the owner as Helper.SendNotification does.
+		/// </summary>
+		public static void SendNotification(String Message, Exception ex, params object[] Options)
+		{
+			Helper.SendNotification(Message, ex);
+		}
+
+		/// <summary>
+		/// Logs the exception to the exception file and mails it (Helper.SendException).
+		/// </summary>
+		public static void SendException(String Message, Exception ex, params object[] Options)
+		{
+			Helper.LogException(Message, ex);
+			Helper.SendException();
+		}
+
 		public static void SendMail(String To, String From, String Subject, String Body)
 		{
 			SendMail(To, "", "", From, Subject, Body, "");

@@ -122,6 +122,21 @@ namespace FennoVan
       }
     }
     
+    /// <summary>
+    /// The other version's log call: writes the message and, with showPopup, shows it briefly.
+    /// </summary>
+    public static void LogMessage(string Message, bool showPopup = true)
+    {
+      Helper.LogMessage(Message);
+      if (showPopup)
+        AppBase.Alert?.ShowQuickInfoMessage(Message);
+    }
+
+    public static void LogMessage(string Message, Exception ex)
+    {
+      Helper.LogMessage(Message, ex);
+    }
+
     public static void Write(string Message, EntryTypes EntryType)
     {
       Write(Message);

@@ -381,6 +381,45 @@ namespace FennoVan
 			return S;
 		}
 
+		// The other version's names for the CAN conversions above: J1587/J1939 fields are
+		// little-endian, and the Int16/Int32 forms are signed.
+		public static Int16 CANToInt16(byte[] Bytes)
+		{
+			return (Int16)CAN2Int16(Bytes);
+		}
+
+		public static Int32 CANToInt32(byte[] Bytes)
+		{
+			return (Int32)CAN2Int32(Bytes);
+		}
+
+		public static string CANToString(byte[] DataBytes)
+		{
+			return CAN2String(DataBytes);
+		}
+
+		public static string CANToString(byte[] DataBytes, int Offset, int DataLength)
+		{
+			return CAN2String(DataBytes.Skip(Offset).Take(DataLength).ToArray());
+		}
+
+		/// <summary>
+		/// OBD2 mode 1 values are big-endian: A * 256 + B.
+		/// </summary>
+		public static UInt16 OBDToInt16(byte[] Bytes, int Offset)
+		{
+			return (UInt16)(Bytes[Offset] << 8 | Bytes[Offset + 1]);
+		}
+
+		/// <summary>
+		/// Hex digits from Offset on, each byte followed by a space when Spaced.
+		/// </summary>
+		public static string BytesToHexString(byte[] HexBytes, bool Spaced, int Offset = 0)
+		{
+			string HexString = Bytes2HexString(HexBytes.Skip(Offset).ToArray());
+			return Spaced ? HexString : HexString.Replace(" ", "");
+		}
+
 		public static byte[] BytesToUTF8(byte[] ByteContent)
 		{
 			return BytesToUTF8(ByteContent, ByteContent.Length);
@@ -902,6 +941,58 @@ namespace FennoVan
 			if (System.IO.File.Exists(FilePath))
 			{
 				System.IO.File.Delete(FilePath);
+			}
+		}
+
+		/// <summary>
+		/// False when the file is there but cannot be deleted; LogError writes why to the event log.
+		/// </summary>
+		public static bool DeleteFile(string DirectoryPath, string FileName, bool LogError)
+		{
+			try
+			{
+				DeleteFile(DirectoryPath, FileName);
+				return true;
+			}
+			catch (Exception ex)
+			{
+				if (LogError)
+					LogMessage("DeleteFile " + FileName, ex);
+				return false;
+			}
+		}
+
+		public static System.Threading.Tasks.Task SleepAsync(int Milliseconds)
+		{
+			return System.Threading.Tasks.Task.Delay(Milliseconds);
+		}
+
+		/// <summary>
+		/// Starts a timer made with its callback: after Interval ms, then every Interval ms unless
+		/// IsOneShot.
+		/// </summary>
+		public static void StartTimer(ref System.Threading.Timer Timer, int Interval, bool IsOneShot = false)
+		{
+			StartTimer(ref Timer, Interval, Interval, IsOneShot);
+		}
+
+		public static void StartTimer(ref System.Threading.Timer Timer, int DueTime, int Period, bool IsOneShot = false)
+		{
+			Timer?.Change(DueTime, IsOneShot ? System.Threading.Timeout.Infinite : Period);
+		}
+
+		/// <summary>
+		/// Stops the timer; Dispose also releases it and clears the reference.
+		/// </summary>
+		public static void StopTimer(ref System.Threading.Timer Timer, bool Dispose = false)
+		{
+			if (Timer == null)
+				return;
+			Timer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
+			if (Dispose)
+			{
+				Timer.Dispose();
+				Timer = null;
 			}
 		}
 

@@ -1106,9 +1106,9 @@ namespace FennoVan
 						if( J1708Filter.ValidFaultCode( (int) MID, Fmi, Count, SID, CodeSet, Active))
 						{
 							if( MIL )
-								Data.ActiveFaults.Update( (int) MID, Fmi, Count, SID, CodeSet, Active);
+								Data.ActiveFaults.Update( (byte) MID, Fmi, Count, SID, CodeSet, Active);
 							else
-								Data.InActiveFaults.Update( (int) MID, Fmi, Count, SID, CodeSet, Active);
+								Data.InActiveFaults.Update( (byte) MID, Fmi, Count, SID, CodeSet, Active);
 						}
 					}
 				}

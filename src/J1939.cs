@@ -36,5 +36,15 @@ namespace FennoVan
         }
         private static byte[] _PGNData = new byte[0];
         public static TruckData Data = new TruckData();
+
+        /// <summary>
+        /// Main's "ignore the CAN bus" setting.
+        /// </summary>
+        public static bool IgnoreBus { get { return CANData.IgnoreCAN; } }
+
+        public static void Initialize()
+        {
+            Data.Initialize();
+        }
     }
 }

@@ -927,7 +927,7 @@ namespace FennoVan
             // A first build-date entry of 0 means no build date has been recorded yet.
             if (s.CurrentBuildDate[0] == 0)
             {
-                Adapter.BuildDate = Adapter.GetBuildDate();
+                Adapter.GetBuildDate(); // main works BuildDate out from the serial number on each read
             }
 
             // The device id is made again on every load, so whatever id the file held is replaced.

@@ -4,7 +4,7 @@ namespace FennoVan
     /// Holds the latest decoded readings for one truck. Numeric readings use -1 and switch or mode
     /// readings use NA to mean no value has been received yet.
     /// </summary>
-    public class TruckData
+    public partial class TruckData
     {
         public Truck.Identification Engine = new Truck.Identification();
         public Truck.Identification CabBody = new Truck.Identification();
@@ -210,6 +210,68 @@ namespace FennoVan
                     return DPFIntakePressureLoRes;
                 }
             }
+        }
+
+        // The other version's readings. Those main already decodes forward to main's fields; the
+        // others start not received (-1, NA) and are filled by the decoders and the demo.
+        public short EngineLoad { get { return PctLoad; } set { PctLoad = value; } }
+        public short EngineTorque { get { return PctTorque; } set { PctTorque = value; } }
+        public short DriverTorque { get { return DrvPctTorque; } set { DrvPctTorque = value; } }
+        public short AccPedalPos { get { return AccPedPos; } set { AccPedPos = value; } }
+        public float LoResFuelUsed { get { return NormalFuelUsed; } set { NormalFuelUsed = value; } }
+        public float AvgFuelEcon { get { return InternalAvgFuelEcon; } set { InternalAvgFuelEcon = value; } }
+        public float BrakeAppPressure { get { return BrakeApplicationPressure; } set { BrakeApplicationPressure = value; } }
+        public float BrakePrimaryPressure { get { return Brake1AirPressure; } set { Brake1AirPressure = value; } }
+        public float BrakeSecondaryPressure { get { return Brake2AirPressure; } set { Brake2AirPressure = value; } }
+        public float DefUsed { get { return DefTotalUsed; } set { DefTotalUsed = value; } }
+        public float DefFluidTemp { get { return DefTemp; } set { DefTemp = value; } }
+        public int RegenTime { get { return DPFRegenDuration; } set { DPFRegenDuration = value; } }
+        public float RegenDistance { get { return DPFRegenDistance; } set { DPFRegenDistance = value; } }
+        public short FanSpeed = -1;
+        public short ExhaustBrake = -1;
+        public short RetarderPercent = -1;
+        public float RetarderTemp = -1;
+        public float AmbientTemp = -1;
+        public float FuelPressure = -1;
+        public float CrankcasePressure = -1;
+        public float DefConcentration = -1;
+        public float DPFIntakeTemp = -1;
+        public float DPFExhaustTemp = -1;
+        public RegenStates RegenState = RegenStates.NA;
+        public short TransCurrentGear = -1;
+        public short TransSelectedGear = -1;
+        public string TransCurrentGearText = "NA";
+        public string TransSelectedGearText = "NA";
+        public short TransInShaftSpeed = -1;
+        public short TransOutShaftSpeed = -1;
+        public short TransControllingSource = -1;
+        public SwitchState TransTorqueLockup = SwitchState.NA;
+        public SwitchState TransShiftInProcess = SwitchState.NA;
+
+        /// <summary>
+        /// At key off the engine's moving readings that have been received drop to 0; readings
+        /// never received stay -1, and levels, temperatures and totals keep their last value.
+        /// </summary>
+        public void InitializeKeyOff()
+        {
+            if (RPM != -1) RPM = 0;
+            if (Speed != -1) Speed = 0;
+            if (PctLoad != -1) PctLoad = 0;
+            if (PctTorque != -1) PctTorque = 0;
+            if (DrvPctTorque != -1) DrvPctTorque = 0;
+            if (ExhaustBrake != -1) ExhaustBrake = 0;
+            if (RetarderPercent != -1) RetarderPercent = 0;
+            if (ThrottlePos != -1) ThrottlePos = 0;
+            if (AccPedPos != -1) AccPedPos = 0;
+            if (FanSpeed != -1) FanSpeed = 0;
+            if (FuelRate != -1) FuelRate = 0;
+            if (InstFuelEcon != -1) InstFuelEcon = 0;
+            if (TransInShaftSpeed != -1) TransInShaftSpeed = 0;
+            if (TransOutShaftSpeed != -1) TransOutShaftSpeed = 0;
+            if (OilPressure != -1) OilPressure = 0;
+            if (FuelPressure != -1) FuelPressure = 0;
+            if (CoolantPressure != -1) CoolantPressure = 0;
+            if (IntakePressure != -1) IntakePressure = 0;
         }
     }
 }

@@ -392,6 +392,11 @@ namespace FennoVan
         /// </summary>
         public void AddDemoFaults()
         {
+            AddDemoFaults(ActiveFaults, FreezeFrames);
+        }
+
+        public static void AddDemoFaults(FaultCodes ActiveFaults, FreezeFrames FreezeFrames)
+        {
             // Demo Fault 1
             int j = 0;
             FaultItems f;
@@ -404,7 +409,7 @@ namespace FennoVan
             f.LampType = LampTypes.RedStop;
             f.SourceIndex = (byte)f.Source * 100 + j;
             ActiveFaults.Items.Add(f);
-            AddDemoFreezeFrame(f.Source, f.SPN, f.FMI);
+            AddDemoFreezeFrame(FreezeFrames, f.Source, f.SPN, f.FMI);
 
             // Demo Fault 2
             j = j + 1; f = new FaultItems();
@@ -416,7 +421,7 @@ namespace FennoVan
             f.LampType = LampTypes.Info;
             f.SourceIndex = (byte)f.Source * 100 + j;
             ActiveFaults.Items.Add(f);
-            AddDemoFreezeFrame(f.Source, f.SPN, f.FMI);
+            AddDemoFreezeFrame(FreezeFrames, f.Source, f.SPN, f.FMI);
 
             // Demo Fault 3
             j = j + 1; f = new FaultItems();
@@ -428,14 +433,14 @@ namespace FennoVan
             f.LampType = LampTypes.AmberWarn;
             f.SourceIndex = (byte)f.Source * 100 + j;
             ActiveFaults.Items.Add(f);
-            AddDemoFreezeFrame(f.Source, f.SPN, f.FMI);
+            AddDemoFreezeFrame(FreezeFrames, f.Source, f.SPN, f.FMI);
 
             // Demo Fault 4
             j = j + 1;
             f.IsDemoData = true;
             f.SourceIndex = (byte)f.Source * 100 + j;
             ActiveFaults.Items.Add(f);
-            AddDemoFreezeFrame(f.Source, f.SPN, f.FMI);
+            AddDemoFreezeFrame(FreezeFrames, f.Source, f.SPN, f.FMI);
 
             ActiveFaults.GetCounts();
         }
@@ -443,11 +448,11 @@ namespace FennoVan
         /// Builds a freeze frame with fixed engine values. The demo speed is turned from mph to
         /// km/h and the demo boost from psi to kPa, and both are cut down to whole numbers.
         /// </summary>
-        private void AddDemoFreezeFrame(int Source, int SPN, int FMI)
+        private static void AddDemoFreezeFrame(FreezeFrames FreezeFrames, int Source, int SPN, int FMI)
         {
             FFItems j = new FFItems();
-            j.Source = Source;
-            j.SPN = SPN;
+            j.Source = (byte)Source;
+            j.SPN = (uint)SPN;
             j.FMI = FMI;
             j.RPM = 1730;
             j.PctLoad = 54;
