@@ -88,9 +88,22 @@ namespace FennoVan
     
     void OnPositionChanged(object sender, PositionEventArgs e)
     {
+      // The distance from the last fix over the time since it gives the speed (km/h).
+      DateTime Now = DateTime.UtcNow;
+      double Hours = (Now - LastFixTime).TotalHours;
+      if (GPSData.Exists && Hours > 0)
+        Speed = (float)(GPS.GetDistance(e.Position.Latitude, e.Position.Longitude) / 1000 / Hours);
+      LastFixTime = Now;
+
       GPSData.Latitude = e.Position.Latitude;
       GPSData.Longitude = e.Position.Longitude;
     }
+
+    /// <summary>
+    /// Ground speed in km/h between the last two fixes.
+    /// </summary>
+    public float Speed;
+    private DateTime LastFixTime;
     
     void OnPositionError(object sender, PositionErrorEventArgs e)
     {

@@ -920,9 +920,7 @@ namespace FennoVan
             }
 
             J1939.Data.CabBody.IdExists = true;
-            J1939.Data.CabBody.VINExists = true;
-            J1939.Data.CabBody.SoftwareIdExists = true;
-            J1939.Data.CabBody.VIN = Demo_CabBodyVIN;
+            J1939.Data.CabBodyVIN = Demo_CabBodyVIN;
             J1939.Data.CabBody.Make = Demo_CabBodyMake;
             J1939.Data.CabBody.Model = Demo_CabBodyModel;
             J1939.Data.CabBody.UnitNo = Demo_CabBodyUnitNo;
@@ -930,9 +928,7 @@ namespace FennoVan
             J1939.Data.CabBody.SoftwareId = Demo_CabBodySoftwareId;
 
             J1939.Data.Engine.IdExists = true;
-            J1939.Data.Engine.VINExists = true;
-            J1939.Data.Engine.SoftwareIdExists = true;
-            J1939.Data.Engine.VIN = Demo_EngineVIN;
+            J1939.Data.EngineVIN = Demo_EngineVIN;
             J1939.Data.Engine.Make = Demo_EngineMake;
             J1939.Data.Engine.Model = Demo_EngineModel;
             J1939.Data.Engine.UnitNo = Demo_EngineUnitNo;
@@ -940,7 +936,6 @@ namespace FennoVan
             J1939.Data.Engine.SoftwareId = Demo_EngineSoftwareId;
 
             J1939.Data.Brakes.IdExists = true;
-            J1939.Data.Brakes.SoftwareIdExists = true;
             J1939.Data.Brakes.Make = Demo_BrakesMake;
             J1939.Data.Brakes.Model = Demo_BrakesModel;
             J1939.Data.Brakes.UnitNo = InfoNA;
@@ -948,7 +943,6 @@ namespace FennoVan
             J1939.Data.Brakes.SoftwareId = InfoNA;
 
             J1939.Data.Transmission.IdExists = true;
-            J1939.Data.Transmission.SoftwareIdExists = true;
             J1939.Data.Transmission.Make = Demo_TransMake;
             J1939.Data.Transmission.Model = Demo_TransModel;
             J1939.Data.Transmission.UnitNo = InfoNA;
@@ -1447,6 +1441,12 @@ namespace FennoVan
 
         #region Vehicle Unit Info
 
+        // Main's J1939 ids (Truck.Identification) seen through this version's Identification.
+        private readonly Identification J1939Engine = new Identification(ComponentTypes.Engine);
+        private readonly Identification J1939CabBody = new Identification(ComponentTypes.CabBody);
+        private readonly Identification J1939Brakes = new Identification(ComponentTypes.Brakes);
+        private readonly Identification J1939Transmission = new Identification(ComponentTypes.Transmission);
+
         /// <summary>
         /// Vehicle Engine Unit info.
         /// </summary>
@@ -1455,7 +1455,7 @@ namespace FennoVan
             get
             {
                 if (J1939.Data.Engine.IdExists)
-                    return J1939.Data.Engine;
+                    return J1939Engine.From(J1939.Data.Engine, J1939.Data.EngineVIN);
                 return J1708.Data.Engine;
             }
         }
@@ -1468,7 +1468,7 @@ namespace FennoVan
             get
             {
                 if (J1939.Data.CabBody.IdExists)
-                    return J1939.Data.CabBody;
+                    return J1939CabBody.From(J1939.Data.CabBody, J1939.Data.CabBodyVIN);
                 return J1708.Data.CabBody;
             }
         }
@@ -1481,7 +1481,7 @@ namespace FennoVan
             get
             {
                 if (J1939.Data.Brakes.IdExists)
-                    return J1939.Data.Brakes;
+                    return J1939Brakes.From(J1939.Data.Brakes);
                 return J1708.Data.Brakes;
             }
         }
@@ -1494,7 +1494,7 @@ namespace FennoVan
             get
             {
                 if (J1939.Data.Transmission.IdExists)
-                    return J1939.Data.Transmission;
+                    return J1939Transmission.From(J1939.Data.Transmission);
                 return J1708.Data.Transmission;
             }
         }
@@ -1637,7 +1637,7 @@ namespace FennoVan
                 // -999, so a source holding another negative value is read but never written.
                 if (J1939.Data.Speed >= 0)
                 {
-                    J1939.Data.Speed = value;
+                    J1939.Data.Speed = (short)value;
                     return;
                 }
                 if (J1708.Data.Speed >= 0)
@@ -5252,6 +5252,22 @@ namespace FennoVan
                 ModelBytes = new byte[0];
                 UnitNoBytes = new byte[0];
                 SerialNoBytes = new byte[0];
+            }
+
+            /// <summary>
+            /// Takes the values main's J1939 decoder holds for this component (its VIN is kept
+            /// apart, in TruckData). Values still NA leave the saved ones in place.
+            /// </summary>
+            public Identification From(Truck.Identification Id, string VIN = InfoNA)
+            {
+                if (VIN != InfoNA) this.VIN = VIN;
+                if (Id.Make != InfoNA) Make = Id.Make;
+                if (Id.Model != InfoNA) Model = Id.Model;
+                if (Id.UnitNo != InfoNA) UnitNo = Id.UnitNo;
+                if (Id.SerialNo != InfoNA) SerialNo = Id.SerialNo;
+                if (Id.SoftwareId != InfoNA) SoftwareId = Id.SoftwareId;
+                IdExists = Id.IdExists;
+                return this;
             }
 
             /// <summary>

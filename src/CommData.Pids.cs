@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+
+namespace FennoVan
+{
+    /// <summary>
+    /// The other version asks for data by BFPIDs; main's PID list does the same work, so each
+    /// BFPID goes through the PID of the same value (by name, or through the table below for the
+    /// names that differ). A BFPID main cannot request sends nothing and returns false.
+    /// </summary>
+    public partial class CommData
+    {
+        /// <summary>
+        /// Set while recorded data is played back in place of a live adapter.
+        /// </summary>
+        public bool IsPlayingData;
+
+        private static readonly Dictionary<BFPIDs, PID> BFPIDsToPIDs = new Dictionary<BFPIDs, PID>
+        {
+            { BFPIDs.EngineRPM, PID.RPM }, { BFPIDs.VehicleSpeed, PID.Speed }, { BFPIDs.WheelBasedVehicleSpeed, PID.Speed },
+            { BFPIDs.CruiseSpeed, PID.CruiseControl }, { BFPIDs.OdometerKilometers, PID.Odometer }, { BFPIDs.EngineHours, PID.TotalHours },
+            { BFPIDs.EngineLoad, PID.PctLoad }, { BFPIDs.EngineTorque, PID.PctTorque }, { BFPIDs.DriverTorque, PID.DrvPctTorque },
+            { BFPIDs.AccPedal, PID.AccPedPos }, { BFPIDs.AccPedalPos, PID.AccPedPos }, { BFPIDs.ParkBrakeSwitch, PID.ParkingBrake },
+            { BFPIDs.BatteryPotential, PID.Charging }, { BFPIDs.BatteryVoltage, PID.Charging }, { BFPIDs.DefLevel, PID.DEFTank },
+            { BFPIDs.DefTemp, PID.DEFTank }, { BFPIDs.DefUsed, PID.AfterTreatmentInfo }, { BFPIDs.DPFPressureLoRes, PID.DPFIntakePressureLoRes },
+            { BFPIDs.Faults, PID.ActiveFaults }, { BFPIDs.EngineVIN, PID.VIN }, { BFPIDs.CabBodyVIN, PID.VIN },
+            { BFPIDs.VehicleId, PID.TruckId }, { BFPIDs.VehicleSoftwareId, PID.TruckSoftwareId },
+        };
+
+        public static bool GetPID(BFPIDs Pid, out PID MainPid)
+        {
+            return BFPIDsToPIDs.TryGetValue(Pid, out MainPid) || Enum.TryParse(Pid.ToString(), out MainPid);
+        }
+
+        public Task<bool> SendPid(BFPIDs Pid, int Interval = -1)
+        {
+            if (!GetPID(Pid, out PID MainPid))
+                return Task.FromResult(false);
+            SendPID(MainPid, Interval);
+            return Task.FromResult(true);
+        }
+
+        public Task<bool> RemovePid(BFPIDs Pid)
+        {
+            if (!GetPID(Pid, out PID MainPid))
+                return Task.FromResult(false);
+            RemovePID(MainPid);
+            return Task.FromResult(true);
+        }
+
+        /// <summary>
+        /// Subscribes to the J1939 transport messages from every source: broadcast (BAM) and
+        /// connection mode (RTS) ones, for multi-packet replies such as the VIN.
+        /// </summary>
+        public Task AddBAMRTS(bool AddBAM, bool AddRTS)
+        {
+            if (AddBAM)
+            {
+                AddPGN(CANData.Sources.Global, CANData.PGNs.TP_CM_BAM);
+                AddPGN(CANData.Sources.Global, CANData.PGNs.TP_DT_BAM);
+            }
+            if (AddRTS)
+            {
+                AddPGN(CANData.Sources.Global, CANData.PGNs.TP_CM_RTS);
+                AddPGN(CANData.Sources.Global, CANData.PGNs.TP_DT_RTS);
+            }
+            return Task.CompletedTask;
+        }
+
+        // The VIN request (J1939 vehicle id and the J1587 multi-section VIN) and its removal.
+        public void AddRequestedVINPID()
+        {
+            SendPID(PID.VIN);
+        }
+
+        public void RemoveRequestedMSPID()
+        {
+            RemovePID(PID.VIN);
+        }
+    }
+}
