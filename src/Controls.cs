@@ -33,5 +33,38 @@ namespace FennoVan
                 default: break;
             }
         }
+
+        // The other version's names for main's theme sizes. A row spans the screen width.
+        public static double RowWidth { get { return AppBase.ScreenSize.Width; } }
+
+        public static int GetButtonHeight()
+        {
+            return ButtonHeight;
+        }
+
+        public static float GetFontSizeFactor()
+        {
+            return GetTextSizeFactor();
+        }
+
+        public static float GetImageSizeFactor()
+        {
+            return GetTextSizeFactor();
+        }
+
+        public static void SetRowTextStyle(Label Control)
+        {
+            Control.Style = (Style)AppBase.Application.Resources[RowTextStyle];
+        }
+
+        /// <summary>
+        /// The page's icon file, as GetTitleName gives it.
+        /// </summary>
+        public static string GetImage(App.Pages AppPage)
+        {
+            string Title = "", IconFile = "";
+            GetTitleName(AppPage, ref Title, ref IconFile);
+            return IconFile;
+        }
     }
 }

@@ -36,4 +36,16 @@ namespace FennoVan
 			{
 			}
 		}
+
+	/// <summary>
+	/// The other version reads the sizes as methods: the page's width when it has one, the screen's
+	/// otherwise.
+	/// </summary>
+	public static class ScreenSizeExtensions
+		{
+		public static double Width(this ScreenSize Size, Xamarin.Forms.VisualElement Page = null)
+			{
+			return (Page != null && Page.Width > 0) ? Page.Width : Size.Width;
+			}
+		}
 	}
