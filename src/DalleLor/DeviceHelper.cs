@@ -13,7 +13,7 @@ namespace DalleLor
     /// Holds the current activity and application context, so every member here needs
     /// MainActivity.OnCreate to have set Activity and Context first.
     /// </summary>
-    public static class DeviceHelper
+    public static partial class DeviceHelper
     {
         public static DeviceBase.Types DeviceType;
         public static Activity Activity;

@@ -43,3 +43,55 @@ namespace Android.Media
 		}
 	}
 }
+
+namespace Android.Media
+{
+	/// <summary>
+	/// Stands in for Android's MediaPlayer: no sound device here, so playing a file raises Played
+	/// with its path and then Completion, as the end of the sound would.
+	/// </summary>
+	public partial class MediaPlayer : Java.Lang.Object
+	{
+		public static event Action<string> Played;
+		public event EventHandler Completion;
+
+		private string DataSource;
+		public float LeftVolume = 1, RightVolume = 1;
+		public int Duration { get; private set; }
+		public bool IsPlaying { get; private set; }
+
+		public void SetDataSource(string path)
+		{
+			DataSource = path;
+		}
+
+		public void Prepare()
+		{
+			if (!System.IO.File.Exists(DataSource)) throw new System.IO.FileNotFoundException(DataSource);
+		}
+
+		public void SetVolume(float leftVolume, float rightVolume)
+		{
+			LeftVolume = leftVolume;
+			RightVolume = rightVolume;
+		}
+
+		public void Start()
+		{
+			IsPlaying = true;
+			Played?.Invoke(DataSource);
+			IsPlaying = false;
+			Completion?.Invoke(this, EventArgs.Empty);
+		}
+
+		public void Stop()
+		{
+			IsPlaying = false;
+		}
+
+		public void Release()
+		{
+			DataSource = null;
+		}
+	}
+}
