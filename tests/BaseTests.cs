@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading;
 using FennoVan;
@@ -50,6 +52,40 @@ namespace FennoVan.Tests
             Assert.Equal("driver@example.com", Storage.Data.EmailAddress);
             Assert.Equal(Languages.Spanish, Storage.Data.Language);
             Assert.False(Settings.IsCorrupted || Storage.IsCorrupted);
+        }
+
+        [Fact]
+        public void TodaysAppSettingsFileLoadsUnchangedAfterTheJoinAndSavesBack()
+        {
+            // A file as today's AppSettingsXml writes it, one field of each kind.
+            string Order = string.Concat(Enumerable.Repeat("<int>2</int>", DealerSearch.DealerNames.Length - 1));
+            File.WriteAllText(Path.Combine(Dir, "AppSettings.xml"), "<?xml version=\"1.0\"?><DataStructure>" +
+                "<ShowInfoFaults>false</ShowInfoFaults><TripName>Fargo run</TripName><TripStartDate>638000000000</TripStartDate>" +
+                "<TripDistance>123.5</TripDistance><LoggingPIDs>9</LoggingPIDs><DealerOrder>" + Order + "</DealerOrder>" +
+                "<DealerSearchRadius>50</DealerSearchRadius><FuelTankType>Dual</FuelTankType><PrimaryFuelCapacity>150</PrimaryFuelCapacity>" +
+                "<SecondaryFuelCapacity>150</SecondaryFuelCapacity><CurrentFWVersion>AwU=</CurrentFWVersion><IFTALatitude>46.875</IFTALatitude>" +
+                "</DataStructure>");
+
+            var Settings = new AppSettingsXml(Dir);
+            var Data = Settings.Data;
+            Assert.False(Settings.IsCorrupted);
+            Assert.False(Data.ShowInfoFaults);
+            Assert.Equal("Fargo run", Data.TripName);
+            Assert.Equal(638000000000L, Data.TripStartDate);
+            Assert.Equal(123.5f, Data.TripDistance);
+            Assert.Equal(9UL, Data.LoggingPIDs);
+            Assert.All(Data.DealerOrder, d => Assert.Equal(2, d));
+            Assert.Equal(50, Data.DealerSearchRadius);
+            Assert.Equal(App.FuelTankTypes.Dual, Data.FuelTankType);
+            Assert.Equal((short)150, Data.SecondaryFuelCapacity);
+            Assert.Equal(new byte[] { 3, 5 }, Data.CurrentFWVersion);
+            Assert.Equal(46.875, Data.IFTALatitude);
+
+            // Every field of main's settings comes back as it was saved.
+            Settings.Save();
+            var Again = new AppSettingsXml(Dir).Data;
+            foreach (var Field in typeof(AppSettingsXml.DataStructure).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+                Assert.Equal(Field.GetValue(Data), Field.GetValue(Again));
         }
 
         [Fact]
