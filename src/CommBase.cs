@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Threading;
 
@@ -173,6 +174,128 @@ namespace FennoVan
 			CheckSendBuffer();
 			ClearSendBuffer();
 		}
+
+		#region The other version's link (CommBaseBLE, CommBaseBT2)
+
+		public const string BLEDeviceName = "FennoVan LE";
+		public const string BLEDeviceNameEZ = "FennoVan EZ";
+		public const string BLEDeviceNameEZC = "FennoVan EZC";
+
+		/// <summary>
+		/// Set for an adapter whose BLE module takes raw serial writes (EZ-Serial).
+		/// </summary>
+		public static bool IsEZSerial;
+
+		// The largest client packet the adapter takes (UDP packet with its headers).
+		public short MaxReceiveLength = 264;
+
+		// The device the last scan found.
+		public string BTDeviceName = "";
+		public string BTDeviceAddress = "";
+
+		// Seconds a scan waits for the adapter: the link's data time-out.
+		public virtual int PairingTimeout { get { return DataTimeoutInterval / 1000; } }
+
+		public bool IsAdapterConnected { get { return IsConnected; } }
+
+		/// <summary>
+		/// The platform's scan fills BTDeviceName and BTDeviceAddress when it finds a device.
+		/// </summary>
+		public virtual Task StartScanning(bool IsConnecting)
+		{
+			BTDeviceName = "";
+			BTDeviceAddress = "";
+			State = CommStates.Discovering;
+			return Task.CompletedTask;
+		}
+
+		public async Task WaitForAdapter()
+		{
+			DateTime End = DateTime.Now.AddSeconds(PairingTimeout);
+			while (BTDeviceName == "" && State == CommStates.Discovering && DateTime.Now < End)
+				await Task.Delay(100);
+		}
+
+		public virtual Task StopScanning()
+		{
+			if (State == CommStates.Discovering)
+				State = CommStates.Connecting;
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// One of the adapter's names: classic Bluetooth, BLE or EZ-Serial BLE.
+		/// </summary>
+		public virtual bool IsValidAdapter(string BTDeviceName, string BTDeviceAddress)
+		{
+			return BTDeviceAddress != "" && (BTDeviceName == BT2DeviceName || BTDeviceName == BLEDeviceName || BTDeviceName.StartsWith(BLEDeviceNameEZ));
+		}
+
+		public bool IsValidAdapter()
+		{
+			return IsValidAdapter(BTDeviceName, BTDeviceAddress);
+		}
+
+		/// <summary>
+		/// The link is up: as Connect does once StartConnection has connected.
+		/// </summary>
+		public virtual Task<bool> AdapterConnected()
+		{
+			IsConnecting = false;
+			State = CommStates.Connected;
+			ResetTimeOut();
+			RaiseEvent(EventIds.Connected);
+			return Task.FromResult(true);
+		}
+
+		/// <summary>
+		/// Checks that there is a connected link and a buffer holding DataLength bytes; the link
+		/// classes then frame and send it.
+		/// </summary>
+		public virtual Task<bool> SendData(byte[] DataBuffer, int DataLength)
+		{
+			return Task.FromResult(IsConnected && DataBuffer != null && DataLength <= DataBuffer.Length);
+		}
+
+		public Task<bool> TrySendData(byte[] DataBuffer)
+		{
+			try
+			{
+				return Task.FromResult(SendClientData(DataBuffer, DataBuffer.Length));
+			}
+			catch (Exception ex)
+			{
+				RaiseDataError("CommBase TrySendData", ex);
+				return Task.FromResult(false);
+			}
+		}
+
+		public Task QueuePacketData(byte[] DataBuffer)
+		{
+			QueueData(DataBuffer);
+			return Task.CompletedTask;
+		}
+
+		public Task EmptySendQueue()
+		{
+			ClearSendBuffer();
+			return Task.CompletedTask;
+		}
+
+		/// <summary>
+		/// Main's disconnect; unless the app is ending, the link reports Disconnected a second
+		/// later.
+		/// </summary>
+		public virtual Task<bool> Disconnect(bool WaitForDisconnect, bool AppIsEnding)
+		{
+			Disconnect(WaitForDisconnect);
+			State = CommStates.Disconnecting;
+			if (!AppIsEnding)
+				StartDisconnectedTimer();
+			return Task.FromResult(true);
+		}
+
+		#endregion
 
 		public void StartDisconnectedTimer()
 		{

@@ -6,8 +6,6 @@ using System.Linq;
 using Acr.UserDialogs;
 
 using Xamarin.Forms;
-using Plugin.Permissions;
-using PCLCrypto;
 
 namespace FennoVan
 {
@@ -236,7 +234,7 @@ namespace FennoVan
                 {
                     if (DataLength <= MaxReceiveLength)
                     {
-                        await RaiseSystemError("CommBaseBLE SendData", new Exception("Client Packet 3 is too large for BLE."));
+                        RaiseSystemError("CommBaseBLE SendData", new Exception("Client Packet 3 is too large for BLE."));
                         return false;
                     }
 
@@ -245,7 +243,7 @@ namespace FennoVan
                 }
                 else
                 {
-                    await RaiseSystemError("CommBaseBLE SendData", new Exception("Invalid Client Data Length"));
+                    RaiseSystemError("CommBaseBLE SendData", new Exception("Invalid Client Data Length"));
                     return false;
                 }
 
@@ -261,7 +259,7 @@ namespace FennoVan
             }
             catch (Exception ex)
             {
-                await RaiseSystemError("CommBaseBLE SendData", ex);
+                RaiseSystemError("CommBaseBLE SendData", ex);
                 return false;
             }
         }

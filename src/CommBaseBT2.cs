@@ -120,18 +120,18 @@ namespace FennoVan
             IsRetrievingPacketData = false;
         }
 
-        public override async Task StartReceivingData()
+        public override void StartReceivingData()
         {
-            await base.StartReceivingData();
+            base.StartReceivingData();
 
             // The flag is set only after the base completes. It is cleared after the base stop
             // below.
             IsReceivingData = true;
         }
 
-        public override async Task StopReceivingData()
+        public override void StopReceivingData()
         {
-            await base.StopReceivingData();
+            base.StopReceivingData();
             IsReceivingData = false;
         }
 
