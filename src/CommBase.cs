@@ -199,12 +199,16 @@ namespace FennoVan
 		public bool IsAdapterConnected { get { return IsConnected; } }
 
 		/// <summary>
-		/// The platform's scan fills BTDeviceName and BTDeviceAddress when it finds a device.
+		/// The platform's scan fills BTDeviceName and BTDeviceAddress when it finds a device;
+		/// ConnectLastAdapter keeps the device found last, so the wait ends on it at once.
 		/// </summary>
-		public virtual Task StartScanning(bool IsConnecting)
+		public virtual Task StartScanning(bool ConnectLastAdapter)
 		{
-			BTDeviceName = "";
-			BTDeviceAddress = "";
+			if (!ConnectLastAdapter)
+			{
+				BTDeviceName = "";
+				BTDeviceAddress = "";
+			}
 			State = CommStates.Discovering;
 			return Task.CompletedTask;
 		}
