@@ -1,4 +1,4 @@
-using DashXml;
+using static FennoVan.DashXml;
 using System;
 using System.Drawing;
 using System.Linq;

@@ -8,7 +8,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static FennoVan.DashHistoryPage;
-using DashXml;
+using static FennoVan.DashXml;
 using static FennoVan.App;
 using static FennoVan.ConversionFunctions;
 using static Fennovan.ShapeGauge;

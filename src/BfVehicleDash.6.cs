@@ -5,48 +5,6 @@ namespace FennoVan
 {
     public partial class BfVehicleDash
     {
-        public DashXml Dash;
-        public DashXml.DashData Data;
-
-        /// <summary>
-        /// GetBackgroundColor and the Set*Colors methods read these fields, not Data. ResetColors
-        /// and ResetGaugeColors write to Data and to the parameters instead.
-        /// </summary>
-        public string Day_RimColorName;
-        public string Day_NameColorName;
-        public string Day_ValueColorName;
-        public string Day_BordersColorName;
-        public string Day_ScaleColorName;
-        public string Day_LabelColorName;
-        public string Day_TickColorName;
-        public string Day_KnobColorName;
-        public string Day_NeedleColorName;
-        public string Day_GoodColorName;
-        public string Day_WarningColorName;
-        public string Day_ValueWarningColorName;
-        public string Day_DangerColorName;
-        public string Day_BackgroundColorName;
-
-        public string Night_RimColorName;
-        public string Night_NameColorName;
-        public string Night_ValueColorName;
-        public string Night_BordersColorName;
-        public string Night_ScaleColorName;
-        public string Night_LabelColorName;
-        public string Night_TickColorName;
-        public string Night_KnobColorName;
-        public string Night_NeedleColorName;
-        public string Night_GoodColorName;
-        public string Night_WarningColorName;
-        public string Night_ValueWarningColorName;
-        public string Night_DangerColorName;
-        public string Night_BackgroundColorName;
-
-        /// <summary>
-        /// This is the file name used when no image is chosen.
-        /// </summary>
-        public const string NoImage = "NoImage.png";
-
         /// <summary>
         /// This resets only the chosen mode's names in Data; the other mode's names are left as
         /// they are. Every name except the background comes from the matching AppColor gauge

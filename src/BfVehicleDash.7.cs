@@ -66,6 +66,9 @@ namespace FennoVan
             /// Stays after every real kind so that its value is the number of gauge kinds.
             /// </summary>
             MaxGauges,
+            // Like TextTypes.RegenStatus, these sit after the count, so no gauge list offers them.
+            AvgFuelEcon,
+            InstFuelEcon,
             None = -1
         }
         /// <summary>
@@ -163,6 +166,8 @@ namespace FennoVan
             /// </summary>
             MaxTexts,
             RegenStatus,
+            FuelLast100,
+            FuelLast250,
             None = -1
         }
         /// <summary>

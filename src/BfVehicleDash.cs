@@ -9,7 +9,8 @@ namespace FennoVan
     public partial class BfVehicleDash
     {
         public DashXml Dash;
-        public DashXml.kq Data;
+        public DashXml.DashDataClass Data;
+        private string DashFilePathName = "Dash";
         public bool IsVersion5Updated;
         public bool IsVersion9Updated;
         public bool IsDataConverted;
@@ -77,6 +78,10 @@ namespace FennoVan
         public const float TripMeterSetDefault = -999;
 
         // Additional Dash Custom Color Requirements
+        /// <summary>
+        /// GetBackgroundColor and the Set*Colors methods read these fields, not Data. ResetColors
+        /// and ResetGaugeColors write to Data and to the parameters instead.
+        /// </summary>
         public string Day_RimColorName = "";
         public string Day_NameColorName = "";
         public string Day_ValueColorName = "";
@@ -109,6 +114,9 @@ namespace FennoVan
 
         // Additional Dash Image Requirements
         private const string Png = ".png";
+        /// <summary>
+        /// This is the file name used when no image is chosen.
+        /// </summary>
         public const string NoImage = "NoImage.png";
         /// <summary>
         /// The file types the dash treats as images: the screenshot type (.jpg) and .png.
@@ -715,6 +723,7 @@ namespace FennoVan
 
             if (FilePathName == "")
                 FilePathName = "Dash";
+            DashFilePathName = FilePathName;
             if (!(await Dash.Initialize(FilePathName)))
                 return false;
             Data = Dash.Data;
@@ -929,6 +938,286 @@ namespace FennoVan
             foreach (var p in Data.TextParametersArray)
                 if ((p.TextType == TextTypes.HomeTime) || (p.TextType == TextTypes.LocalTime) || (p.TextType == TextTypes.DualTime))
                     p.IsTimeGauge = true;
+        }
+
+        // Each step below brings the dash data from the previous file version to its own: items
+        // saved before a field existed get the value a new item of their type gets, and the step
+        // stamps its version as the minimum the file now needs.
+        private void ConvertDash_5_0_3()
+        {
+            // Items saved before ids existed get one. The counters first move past any id already
+            // in the file, so no id is handed out twice.
+            Data.TextParameterId = Math.Max(Data.TextParameterId, Data.TextParametersArray.Select(p => p.TextId).DefaultIfEmpty().Max());
+            Data.GaugeParameterId = Math.Max(Data.GaugeParameterId, Data.GaugeParametersArray.Select(p => p.GaugeId).DefaultIfEmpty().Max());
+            foreach (var p in Data.TextParametersArray)
+                if (p.TextId <= InitialParameterId)
+                    p.TextId = Data.NextTextParameterId;
+            foreach (var p in Data.GaugeParametersArray)
+                if (p.GaugeId <= InitialParameterId)
+                    p.GaugeId = Data.NextGaugeParameterId;
+            Data.MinimumVersion = new int[] { 5, 0, 3 };
+        }
+
+        private void ConvertDash_5_0_4()
+        {
+            // The old dial link moves to GraphicGaugeType/GraphicGaugeId. An old id that is not in
+            // the dash links the first gauge of that type, as a new item does.
+            foreach (var p in Data.TextParametersArray)
+                if (p.IsOldGraphicGauge)
+                {
+                    p.GraphicGaugeType = p.CircularGaugeType;
+                    p.GraphicGaugeId = IsGraphicGaugeInDash(p.CircularGaugeId) ? p.CircularGaugeId : (GetGaugeParameter(p.GraphicGaugeType)?.GaugeId ?? 0);
+                    p.CircularGaugeType = GaugeTypes.None;
+                    p.CircularGaugeId = 0;
+                }
+            Data.MinimumVersion = new int[] { 5, 0, 4 };
+        }
+
+        private void ConvertDash_5_1_0()
+        {
+            // Remaining and to-empty items become alert gauges with no upper range limit.
+            foreach (var p in Data.TextParametersArray)
+                switch (p.TextType)
+                {
+                    case TextTypes.FuelRemaining:
+                    case TextTypes.DistanceToEmpty:
+                    case TextTypes.HoursRemaining:
+                    case TextTypes.DefRemaining:
+                    case TextTypes.DefDistRemaining:
+                    case TextTypes.TripDistRemaining:
+                    case TextTypes.TripDefDistRemaining:
+                        p.IsAlertGauge = true;
+                        p.EndRange = ValueMax;
+                        break;
+                }
+            Data.MinimumVersion = new int[] { 5, 1, 0 };
+        }
+
+        private void ConvertDash_5_1_1()
+        {
+            foreach (var p in Data.TextParametersArray)
+            {
+                if (p.TextType == TextTypes.Map)
+                    p.IsMapGauge = true;
+                if (p.TextType == TextTypes.Direction)
+                    p.IsDirectionGauge = p.IsGPSRequired = true;
+                if (p.TextType == TextTypes.Elevation)
+                    p.IsElevationGauge = p.IsGPSRequired = true;
+            }
+            Data.MinimumVersion = new int[] { 5, 1, 1 };
+        }
+
+        private void ConvertDash_5_1_2()
+        {
+            foreach (var p in Data.TextParametersArray)
+            {
+                if (p.TextType == TextTypes.Compass)
+                    p.IsCompass = true;
+                if (p.TextType == TextTypes.Speedometer)
+                    p.IsSpeedometerGauge = true;
+            }
+            foreach (var p in Data.GaugeParametersArray)
+            {
+                if (p.GaugeType == GaugeTypes.Compass)
+                    p.IsCompass = true;
+                if (p.GaugeType == GaugeTypes.Speedometer)
+                    p.IsSpeedometerGauge = true;
+            }
+            Data.MinimumVersion = new int[] { 5, 1, 2 };
+        }
+
+        private void ConvertDash_5_1_3()
+        {
+            // Status items become alert icons with their default NA, good, warning and danger
+            // images.
+            foreach (var p in Data.TextParametersArray)
+                if (!p.IsAlertIcon && ((p.TextType == TextTypes.EngineStatus) || (p.TextType == TextTypes.TPMS) || (p.TextType == TextTypes.RegenState) || (p.TextType == TextTypes.RetarderState)))
+                {
+                    p.IsIconOnly = true;
+                    p.IsAlertIcon = true;
+                    ResetIconImages(p);
+                }
+            Data.MinimumVersion = new int[] { 5, 1, 3 };
+        }
+
+        private void ConvertDash_9_0_1()
+        {
+            // Colour names left empty take the default dash and gauge colours.
+            if (Data.Day_RimColorName == "")
+                ResetColors(true);
+            if (Data.Night_RimColorName == "")
+                ResetColors(false);
+            foreach (var p in Data.TextParametersArray)
+                if (p.Day_NameColorName == "")
+                    LoadDefaultTextColors(p);
+            foreach (var p in Data.GaugeParametersArray)
+                if (p.Day_RimColorName == "")
+                    LoadDefaultGaugeColors(p);
+            Data.MinimumVersion = new int[] { 9, 0, 1 };
+        }
+
+        private void ConvertDash_9_1_0()
+        {
+            // A legacy scale factor becomes GaugePercent, so a scale of 0.75 gives 75.
+            foreach (var p in Data.GaugeParametersArray)
+                if (p.GaugeScale != 1.0)
+                {
+                    p.GaugePercent = p.GaugeScale * DefaultPercent;
+                    p.GaugeScale = 1.0;
+                }
+            Data.MinimumVersion = new int[] { 9, 1, 0 };
+        }
+
+        private void ConvertDash_9_1_3()
+        {
+            foreach (var p in Data.TextParametersArray)
+                if (p.TextType == TextTypes.TripMeter)
+                    p.IsTripMeter = true;
+            Data.MinimumVersion = new int[] { 9, 1, 3 };
+        }
+
+        private void ConvertDash_9_2_0()
+        {
+            foreach (var p in Data.TextParametersArray)
+                if (p.TextType == TextTypes.InputBuffer)
+                    p.IsAdapterBuffer = true;
+            foreach (var p in Data.GaugeParametersArray)
+                if (p.GaugeType == GaugeTypes.InputBuffer)
+                    p.IsAdapterBuffer = true;
+            Data.MinimumVersion = new int[] { 9, 2, 0 };
+        }
+
+        private void ConvertDash_9_2_3()
+        {
+            foreach (var p in Data.TextParametersArray)
+            {
+                if ((p.TextType == TextTypes.TireTemp) || (p.TextType == TextTypes.TirePressure))
+                    p.IsTPMSGauge = p.IsAlertGauge = true;
+                if (p.TextType == TextTypes.TPMS)
+                    p.IsTPMSGauge = true;
+            }
+            Data.MinimumVersion = new int[] { 9, 2, 3 };
+        }
+
+        private void ConvertDash_9_3_0()
+        {
+            // A map saved before gauge sizes existed gets the size and borders of a new map.
+            foreach (var p in Data.TextParametersArray)
+                if (p.IsMapGauge && (p.GaugeWidth == 0) && (p.GaugeHeight == 0))
+                {
+                    p.GaugeWidth = 200;
+                    p.GaugeHeight = 300;
+                    p.ShowBorderTop = p.ShowBorderBottom = p.ShowBorderLeft = p.ShowBorderRight = true;
+                }
+            Data.MinimumVersion = new int[] { 9, 3, 0 };
+        }
+
+        private void ConvertDash_9_3_1()
+        {
+            // Grid options moved onto each item; they start as the dash's own.
+            foreach (var p in Data.TextParametersArray)
+            {
+                p.SnapToGrid = Data.SnapToGrid;
+                p.SizeToGrid = Data.SizeToGrid;
+            }
+            foreach (var p in Data.GaugeParametersArray)
+            {
+                p.SnapToGrid = Data.SnapToGrid;
+                p.SizeToGrid = Data.SizeToGrid;
+            }
+            Data.MinimumVersion = new int[] { 9, 3, 1 };
+        }
+
+        private void ConvertDash_9_4_2()
+        {
+            // IsNew defaults to true, but items read from a saved file are not new.
+            foreach (var p in Data.TextParametersArray)
+                p.IsNew = false;
+            foreach (var p in Data.GaugeParametersArray)
+                p.IsNew = false;
+            Data.MinimumVersion = new int[] { 9, 4, 2 };
+        }
+
+        private void ConvertDash_9_5_0()
+        {
+            UpdateMetric();
+            Data.MinimumVersion = new int[] { 9, 5, 0 };
+        }
+
+        private void ConvertDash_9_5_4()
+        {
+            // Buttons saved without an image get their icon.
+            foreach (var p in Data.TextParametersArray)
+                if (p.IsButton && (p.DayImage == ""))
+                {
+                    p.IsIconOnly = true;
+                    SetButtonImage(p);
+                }
+            Data.MinimumVersion = new int[] { 9, 5, 4 };
+        }
+
+        private bool ConvertDash_9_5_6()
+        {
+            // Fuel and DEF levels follow the volume setting.
+            if (!UpdateFuelVolumes())
+                return false;
+            Data.MinimumVersion = new int[] { 9, 5, 6 };
+            return true;
+        }
+
+        private bool ConvertDash_9_6_5()
+        {
+            // Round fuel level gauges still at the common label size take their larger default.
+            bool Converted = false;
+            foreach (var p in Data.GaugeParametersArray)
+                if (!p.IsLinearGauge && (p.GaugeType == GaugeTypes.FuelLevel) && (p.ScaleLabelFontSize == ScaleLabelFontSizeDefault()))
+                {
+                    p.ScaleLabelFontSize = ScaleLabelFontSizeDefault(true, GaugeTypes.FuelLevel);
+                    Converted = true;
+                }
+            if (Converted)
+                Data.MinimumVersion = new int[] { 9, 6, 5 };
+            return Converted;
+        }
+
+        private bool ConvertDash_9_7_0()
+        {
+            bool Converted = false;
+            foreach (var p in Data.TextParametersArray)
+                if (!p.IsCounterGauge && ((p.TextType == TextTypes.MilesCounter) || (p.TextType == TextTypes.HoursCounter)))
+                {
+                    p.IsCounterGauge = true;
+                    p.IsMilesCounter = p.TextType == TextTypes.MilesCounter;
+                    Converted = true;
+                }
+            foreach (var p in Data.GaugeParametersArray)
+                if (!p.IsCounterGauge && ((p.GaugeType == GaugeTypes.MilesCounter) || (p.GaugeType == GaugeTypes.HoursCounter)))
+                {
+                    p.IsCounterGauge = true;
+                    p.IsMilesCounter = p.GaugeType == GaugeTypes.MilesCounter;
+                    Converted = true;
+                }
+            if (Converted)
+                Data.MinimumVersion = new int[] { 9, 7, 0 };
+            return Converted;
+        }
+
+        /// <summary>
+        /// Writes the dash data through DashXml. A name other than the file loaded is opened (or
+        /// created) first and becomes the dash's file from then on, so a dash loaded from the
+        /// Dashes folder and saved as "Dash" is the working dash again.
+        /// </summary>
+        public async Task<bool> Save(string FilePathName)
+        {
+            if (FilePathName != DashFilePathName)
+            {
+                DashXml SaveDash = new DashXml();
+                await SaveDash.Initialize(FilePathName);
+                Dash = SaveDash;
+                DashFilePathName = FilePathName;
+            }
+            Dash.Data = Data;
+            return await Dash.Save();
         }
     }
 }

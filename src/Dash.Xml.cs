@@ -14,14 +14,14 @@ public class DashXml : SettingsBase
 	public bool IsSavingDash;
 
 //===================================================================================
-	public kq Data
+	public DashDataClass Data
 		{
-		get { return (kq)base.Data; }
+		get { return (DashDataClass)base.Data; }
 		set { base.Data = value; }
 		}
 
 //===================================================================================
-	public class kq
+	public class DashDataClass
 		{
 		public const string CompatibleData = "Convert_Version_5_0_0";
 
@@ -176,7 +176,7 @@ public class DashXml : SettingsBase
 		// CheckedCompatibility is reset so that compatibility is checked again for each file
 		// loaded.
 		CheckedCompatibility = false;
-		await Initialize(typeof(kq), FilePathName);
+		await Initialize(typeof(DashDataClass), FilePathName);
 		// Returns false when the loaded file is corrupted or not compatible.
 		return !IsCorrupted && !NotCompatible;
 		}
@@ -184,7 +184,7 @@ public class DashXml : SettingsBase
 //===================================================================================
 	public async override Task InitializeSettings(object SettingsData)
 		{
-		kq Data = (kq)SettingsData;
+		DashDataClass Data = (DashDataClass)SettingsData;
 
 		// A new dash gets the localised default name. Its dates stay blank until it is first saved
 		// with gauges in it.
