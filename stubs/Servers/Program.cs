@@ -8,6 +8,7 @@
 //   server SERIAL          print and take what the app of adapter SERIAL has relayed
 //   versions APP FW1 FW2 APP1 APP2   current adapter firmware and app versions for application APP
 //   registrations          print the stored registrations
+//   dashes                 print the dash library (uploaded dashes), newest first
 //   posts                  print what was posted to the web server (registrations, e-mails)
 //   quit
 using System;
@@ -74,6 +75,10 @@ namespace Stubs.Servers
 						case "registrations":
 							foreach (var Registration in Database.Registrations.ToArray())
 								Console.WriteLine(string.Join(", ", Registration.Select(p => p.Key + "=" + p.Value)));
+							break;
+						case "dashes":
+							foreach (string Dash in Database.ListDashes())
+								Console.WriteLine(Dash);
 							break;
 						case "posts":
 							foreach (var Post in Web.Registrations.Concat(Web.Emails).ToArray())

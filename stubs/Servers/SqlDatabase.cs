@@ -1,7 +1,8 @@
-// Stand-in for the vendor database behind its SQL Server: the seven stored procedures the app
-// calls, run on in-memory tables (registrations, current versions per application, and the
-// server and client PID data queues per adapter serial number). The technician's side (Program's
-// stdin commands, or tests) puts commands into the client queue and reads the server queue.
+// Stand-in for the vendor database behind its SQL Server: the stored procedures the app calls,
+// run on in-memory tables (registrations, current versions per application, the server and
+// client PID data queues per adapter serial number, and the dash library with its images, empty
+// at start). The technician's side (Program's stdin commands, or tests) puts commands into the
+// client queue and reads the server queue.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -26,10 +27,19 @@ namespace Stubs.Servers
 			public byte[] Data;
 		}
 
+		public class Dash
+		{
+			public Guid Id;
+			public string Name, Notes, EmailAddress, DeviceType, DeviceMake, DeviceModel, DashData, ScreenshotExt;
+			public byte[] Screenshot;
+			public List<KeyValuePair<string, byte[]>> Images = new List<KeyValuePair<string, byte[]>>();
+		}
+
 		public List<Dictionary<string, object>> Registrations = new List<Dictionary<string, object>>();
 		public Dictionary<byte, byte[]> CurrentVersions = new Dictionary<byte, byte[]>();
 		public List<PidData> ServerPidData = new List<PidData>();
 		public List<PidData> ClientPidData = new List<PidData>();
+		public List<Dash> Dashes = new List<Dash>();	// newest first
 		private int NextSeqNo = 1;
 		private readonly object Lock = new object();
 
@@ -77,6 +87,47 @@ namespace Stubs.Servers
 						break;
 					case "clearserverpiddata":
 						Result.RowsAffected = ServerPidData.RemoveAll(d => d.SerialNo == Convert.ToInt64(Parameters["SerialNo"]));
+						break;
+					case "getnofdashes":
+						SetColumns(Result, "NofDashes", typeof(int));
+						Result.Rows.Add(new object[] { Dashes.Count });
+						break;
+					case "getdashes":
+						// Rows StartRow to EndRow, counted from 1.
+						int StartRow = Convert.ToInt32(Parameters["StartRow"]);
+						SetColumns(Result, "Id", typeof(Guid), "Name", typeof(string), "EmailAddress", typeof(string), "DeviceType", typeof(string),
+							"DeviceMake", typeof(string), "DeviceModel", typeof(string), "Notes", typeof(string), "Screenshot", typeof(byte[]));
+						foreach (Dash d in Dashes.Skip(StartRow - 1).Take(Convert.ToInt32(Parameters["EndRow"]) - StartRow + 1))
+							Result.Rows.Add(new object[] { d.Id, d.Name, d.EmailAddress, d.DeviceType, d.DeviceMake, d.DeviceModel, d.Notes, d.Screenshot });
+						break;
+					case "getdash":
+						SetColumns(Result, "DashData", typeof(string));
+						foreach (Dash d in Dashes.Where(d => d.Id == (Guid)Parameters["DashId"]))
+							Result.Rows.Add(new object[] { d.DashData });
+						break;
+					case "getdashimages":
+						SetColumns(Result, "FileName", typeof(string), "Image", typeof(byte[]));
+						foreach (var Image in Dashes.Where(d => d.Id == (Guid)Parameters["DashId"]).SelectMany(d => d.Images))
+							Result.Rows.Add(new object[] { Image.Key, Image.Value });
+						break;
+					case "adddash":
+						Dashes.Insert(0, new Dash
+						{
+							Id = (Guid)Parameters["DashId"], Name = (string)Parameters["Name"], Notes = (string)Parameters["Notes"],
+							EmailAddress = (string)Parameters["EmailAddress"], DeviceType = (string)Parameters["DeviceType"],
+							DeviceMake = (string)Parameters["DeviceMake"], DeviceModel = (string)Parameters["DeviceModel"],
+							DashData = (string)Parameters["DashData"], Screenshot = (byte[])Parameters["Screenshot"], ScreenshotExt = (string)Parameters["ScreenshotExt"]
+						});
+						Result.RowsAffected = 1;
+						break;
+					case "adddashimage":
+						Dash Owner = Dashes.FirstOrDefault(d => d.Id == (Guid)Parameters["DashId"]) ?? throw new Exception("No dash " + Parameters["DashId"] + ".");
+						Owner.Images.Add(new KeyValuePair<string, byte[]>((string)Parameters["FileName"], (byte[])Parameters["Image"]));
+						Result.RowsAffected = 1;
+						break;
+					case "removedash":
+						SetColumns(Result, "Removed", typeof(int));
+						Result.Rows.Add(new object[] { Dashes.RemoveAll(d => d.Name == (string)Parameters["Name"] && string.Equals(d.EmailAddress, (string)Parameters["EmailAddress"], StringComparison.OrdinalIgnoreCase)) });
 						break;
 					default:
 						throw new Exception("Could not find stored procedure '" + Procedure + "'.");
@@ -134,6 +185,14 @@ namespace Stubs.Servers
 		public void SetCurrentVersions(byte Application, byte Firmware1, byte Firmware2, byte App1, byte App2)
 		{
 			lock (Lock) CurrentVersions[Application] = new byte[] { Firmware1, Firmware2, App1, App2 };
+		}
+
+		/// <summary>The library as the vendor sees it, newest first, one line per dash.</summary>
+		public List<string> ListDashes()
+		{
+			lock (Lock)
+				return Dashes.Select(d => d.Id + " " + d.Name + ", " + d.EmailAddress + ", " + d.DeviceType + " " + d.DeviceMake + " " + d.DeviceModel
+					+ ", " + (d.DashData ?? "").Length + " chars, screenshot " + (d.Screenshot ?? new byte[0]).Length + " bytes, images: " + string.Join(" ", d.Images.Select(i => i.Key))).ToList();
 		}
 
 		public int RegistrationCount

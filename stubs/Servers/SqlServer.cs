@@ -1,7 +1,8 @@
 // Stand-in for the vendor's SQL Server as System.Data.SqlClient reaches it: a small TDS server on
 // 127.0.0.1 that answers pre-login without encryption (ENCRYPT_NOT_SUP, no MARS), accepts any
-// login, and runs RPC calls of stored procedures on SqlDatabase, answering with result rows,
-// return status and DONE tokens. Other requests get an empty DONE.
+// login, and runs RPC calls of stored procedures on SqlDatabase, answering with result rows
+// (int, bigint, tinyint, uniqueidentifier, nvarchar(max), varbinary(max)), return status and
+// DONE tokens. Other requests get an empty DONE.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -190,8 +191,10 @@ namespace Stubs.Servers
 				{
 					W.Write(0); W.Write((ushort)1);
 					Type ColumnType = Result.Types[i];
-					if (ColumnType == typeof(byte[])) { W.Write((byte)0xA5); W.Write((ushort)8000); }
-					else { W.Write((byte)0x26); W.Write((byte)SizeOf(ColumnType)); }
+					// varbinary(max), nvarchar(max) with the login's collation, GUIDN or INTN.
+					if (ColumnType == typeof(byte[])) { W.Write((byte)0xA5); W.Write((ushort)0xFFFF); }
+					else if (ColumnType == typeof(string)) { W.Write((byte)0xE7); W.Write((ushort)0xFFFF); W.Write(new byte[] { 0x09, 0x04, 0xD0, 0x00, 0x34 }); }
+					else { W.Write((byte)(ColumnType == typeof(Guid) ? 0x24 : 0x26)); W.Write((byte)SizeOf(ColumnType)); }
 					W.Write(BVarChar(Result.Columns[i]));
 				}
 				foreach (object[] Row in Result.Rows)
@@ -199,7 +202,15 @@ namespace Stubs.Servers
 					W.Write((byte)0xD1);
 					foreach (object Value in Row)
 					{
-						if (Value is byte[] Bytes) { W.Write((ushort)Bytes.Length); W.Write(Bytes); }
+						if (Value is byte[] || Value is string)
+						{
+							// A (max) value goes as one chunk: total length, chunk length, data, 0.
+							byte[] Bytes = Value as byte[] ?? Encoding.Unicode.GetBytes((string)Value);
+							W.Write((long)Bytes.Length);
+							if (Bytes.Length > 0) { W.Write(Bytes.Length); W.Write(Bytes); }
+							W.Write(0);
+						}
+						else if (Value is Guid G) { W.Write((byte)16); W.Write(G.ToByteArray()); }
 						else if (Value is byte B) { W.Write((byte)1); W.Write(B); }
 						else if (Value is int I) { W.Write((byte)4); W.Write(I); }
 						else { W.Write((byte)8); W.Write(Convert.ToInt64(Value)); }
@@ -214,22 +225,23 @@ namespace Stubs.Servers
 
 		private static int SizeOf(Type ColumnType)
 		{
-			return ColumnType == typeof(byte) ? 1 : ColumnType == typeof(int) ? 4 : 8;
+			return ColumnType == typeof(byte) ? 1 : ColumnType == typeof(int) ? 4 : ColumnType == typeof(Guid) ? 16 : 8;
 		}
 
 		private static object ReadValue(byte[] Msg, ref int p)
 		{
 			byte Type = Msg[p++];
 			int Length;
-			if (Type == 0x26 || Type == 0x68 || Type == 0x6D)
+			if (Type == 0x26 || Type == 0x68 || Type == 0x6D || Type == 0x24)
 			{
-				// INTN, BITN, FLTN: max length, then value length and value.
+				// INTN, BITN, FLTN, GUIDN: max length, then value length and value.
 				p++;
 				Length = Msg[p++];
 				int Start = p;
 				p += Length;
 				if (Length == 0) return null;
 				if (Type == 0x68) return Msg[Start] != 0;
+				if (Type == 0x24) return new Guid(new ReadOnlySpan<byte>(Msg, Start, 16));
 				if (Type == 0x6D) return Length == 4 ? (object)BitConverter.ToSingle(Msg, Start) : BitConverter.ToDouble(Msg, Start);
 				switch (Length)
 				{
