@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using Acr.UserDialogs;
 using Xamarin.Forms;
 using DalleLor;
-using Language;
+using static FennoVan.Language;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfGauge.XForms;

@@ -639,7 +639,7 @@ namespace FennoVan
             SetImageButtons();
 
             //Set Button Status
-            SetButtons(ToggleApply: true);
+            SetButtons(IsEnabled: true);
         }
     }
 }

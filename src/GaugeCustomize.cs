@@ -8,6 +8,141 @@ namespace FennoVan
 {
 	public partial class GaugeCustomize : BasePage
 	{
+		// Rows built in code (Controls.Get...) into the layouts of GaugeCustomize.xaml
+		private PageLink BackupGaugeLink, RestoreGaugeLink, ColorsLink, GaugeNameLink, TireNoLink, GroupNoLink, DecimalsLink, TextImageLink;
+		private PageLink GaugePortraitFillerLink, GaugeLandscapeFillerLink, GaugeLocationLink, GaugeSizeLink, GaugeSpacingLink, GaugeAlignmentLink, GaugeBordersLink;
+		private PageLink FontSizeLink, FontAttributeLink, GaugeStartAngleLink, GaugeSweepAngleLink, GaugeRangeWidthLink, GaugeBarRimWidthLink, ScaleLabelFontSizeLink;
+		private PageLink GaugeStartLink, GaugeEndLink, GaugeIntervalLink, GaugeSubIntervalLink, GaugeGoodLink, KnobRadiusLink, NeedleLengthLink, NeedleThicknessLink;
+		private PageLink WarningLowLink, WarningLowValueLink, WarningLowAudioAlertLink, WarningHighLink, WarningHighValueLink, WarningHighAudioAlertLink;
+		private PageLink DangerLowLink, DangerLowValueLink, DangerLowAudioAlertLink, DangerHighLink, DangerHighValueLink, DangerHighAudioAlertLink;
+		private CheckBox TopAlignmentCheckBox, MiddleAlignmentCheckBox, BottomAlignmentCheckBox, LeftAlignmentCheckBox, CenterAlignmentCheckBox, RightAlignmentCheckBox;
+		private CheckBox GaugeBorderTopCheckBox, GaugeBorderBottomCheckBox, GaugeBorderLeftCheckBox, GaugeBorderRightCheckBox, IsBehindCheckBox, IsResizeARCheckBox, IsBackDropCheckBox;
+		private CheckBox ShowRangesCheckBox, AlertBackgroundCheckBox, VisibleAlertCheckBox, DrivingAlertCheckBox, ScaleOnTopCheckBox, GradientBarCheckBox, VerticalOrientationCheckBox;
+		private CheckBox CounterClockwiseCheckBox, ShowGreenCheckBox, ShowLabelsCheckBox, ShowValueCheckBox, ShowUMCheckBox, ShowNameCheckBox, HideCruiseCheckBox, ShowFullTripMeterCheckBox;
+		private CheckBox ShowHeadingCheckBox, ShowDirectionCheckBox, RotateCompassCheckBox, ShowTailCheckBox, MatchNeedleColorCheckBox, MetricCheckBox, LinearGaugeCheckBox;
+		private CheckBox CircleGaugeCheckBox, TemplateCheckBox, LockGaugeCheckBox, SnapToGridCheckBox, SizeToGridCheckBox, CountDownCheckBox;
+
+		// Placeholders replaced in the Gauges_Customize texts
+		private const string DayNightToken = "#DayNight#";
+		private const string FaultTPMSToken = "#FaultTPMS#";
+		private const string FaultAlertToken = "#FaultAlert#";
+		private const string TPMSAlertToken = "#TPMSAlert#";
+		private const string RangeAlertsToken = "#RangeAlerts#";
+		private const string IconAlertFileNameToken = "#IconAlertFileName#";
+		private const string NameTextToken = "#NameText#";
+		private const string RangeWidthToken = "#RangeWidth#";
+		private const string RimWidthToken = "#RimWidth#";
+		private const string KnobRadiusToken = "#KnobRadius#";
+		private const string NeedleLengthToken = "#NeedleLength#";
+		private const string NeedleThicknessToken = "#NeedleThickness#";
+		private const string ScaleLabelFontSizeToken = "#ScaleLabelFontSize#";
+		private const string MinValueToken = "#MinValue#";
+		private const string MaxValueToken = "#MaxValue#";
+		private const string MinRimValueToken = "#MinRimValue#";
+		private const string MaxRimValueToken = "#MaxRimValue#";
+		private const string MaxWidthToken = "#MaxWidth#";
+		private const string MaxHeightToken = "#MaxHeight#";
+
+		// Texts built once per ShowPage, or per gauge kind
+		private string Gauges_Customize_TextImage = "";
+		private string Gauges_Customize_FixedSizeText = "";
+		private string Gauges_Customize_SizeWidthRange = "";
+		private string Gauges_Customize_SizeHeightRange = "";
+		private string RangeWarningLowAlertText = "", RangeWarningHighAlertText = "", RangeDangerLowAlertText = "", RangeDangerHighAlertText = "";
+		private string FaultWarningAlertText = "", FaultDangerAlertText = "", RegenWarningAlertText = "", RetarderWarningAlertText = "";
+		private string TPMSWarningAlertText = "", TPMSDangerAlertText = "";
+
+		// Button widths in percent of the row; three buttons share a row
+		private const double ButtonWidthPortrait = 31;
+		private const double ButtonWidthLandscape = 20;
+		private double ButtonWidthPercent = ButtonWidthPortrait;
+		// Percent size of a graphic gauge drawn beside its text gauge
+		private const double ShowBothGaugesPercent = 50;
+
+		// The gauge being edited
+		private BfVehicleDash.TextParameter TextParameter = new BfVehicleDash.TextParameter();
+		private BfVehicleDash.GaugeParameter GaugeParameter = new BfVehicleDash.GaugeParameter();
+		private BfTextGauge TextGauge;
+		private BfLinearGauge LinearGauge;
+		private BfCircularGauge CircularGauge;
+		public int GaugeIndex = -1;
+		private int TextGaugeIndex = 0;
+		private int GraphicGaugeIndex = -1;
+		private int SelectionPickerSelectedIndex = -1;
+		private long TextId = 0;
+		private long GaugeId = 0;
+		private long GraphicGaugeId = 0;
+		private long GaugeRestoreId = 0;
+		private BfVehicleDash.TextTypes TextType = BfVehicleDash.TextTypes.None;
+		private BfVehicleDash.ButtonTypes TextButtonType = BfVehicleDash.ButtonTypes.NA;
+		private BfVehicleDash.GaugeTypes GaugeType = BfVehicleDash.GaugeTypes.None;
+		private BfVehicleDash.GaugeTypes GraphicGaugeType = BfVehicleDash.GaugeTypes.None;
+		private App.FileDataContents FileData;
+		private System.Threading.Timer ResizeImageTimer;
+
+		// Kind of gauge
+		private bool _IsTextGauge, _IsGraphicGauge;
+		private bool IsLinearGauge, IsCircleGauge, IsCompass, IsGraphicTextGauge, IsImageGauge, IsMapOnlyGauge, IsTextOnlyGauge, IsIconOnlyGauge, IsBorderOnlyGauge;
+		private bool IsAlertGauge, IsAlertIconGauge, IsAlertIconTPMSGauge, IsTPMSGauge, IsButtonGauge, IsTimeGauge, IsTripMeter, IsFullTripMeter;
+		private bool IsCounterGauge, IsCountDown, IsAdapterBuffer;
+
+		// Gauge settings
+		private bool IsMetric, IsTemplate, IsLocked, IsBehind, IsResizeAR, IsBackDrop, SnapToGrid, SizeToGrid;
+		private bool AlertBackground, ShowVisibleAlert, ShowDrivingAlert, ShowHeading, ShowDirection;
+		private bool ShowTopBorder, ShowBottomBorder, ShowLeftBorder, ShowRightBorder;
+		private bool ScaleOnTop, GradientBar, CounterClockwise, VerticalOrientation, RotateCompass, MatchNeedleColor;
+		private int Decimals = -999;
+		private int GroupNo = 0;
+		private int TireNo = 0;
+		private int PortraitFiller = 0;
+		private int LandscapeFiller = 0;
+		private float TripMeterSetDistance = -999;
+		private float TripMeterSetFuelUsed = -999;
+		private FontAttributes NameFontAttribute = FontAttributes.None;
+		private FontAttributes ValueFontAttribute = FontAttributes.None;
+		private TextAlignment HorizontalAlignment = TextAlignment.Center;
+		private TextAlignment VerticalAlignment = TextAlignment.Center;
+		private double MarginLeft, MarginRight, MarginTop, MarginMiddle, MarginBottom;
+		private double GaugeWidth = 0;
+		private double GaugeHeight = 0;
+		private double GaugePercent = 100;
+		private double AbsoluteX, AbsoluteY;
+		// the previous X or Y while a group is moved
+		private double AbsoluteXY;
+		private double StartRange = 0;
+		private double EndRange = 1000;
+		private double GoodRange = 0;
+		private double Interval = 100;
+		private double SubInterval = 25;
+		private double StartAngle = 140;
+		private double SweepAngle = 260;
+		private double BarWidth = 20;
+		private double RimWidth = 5;
+		private double RangeWidth = 20;
+		private double KnobRadius = 20;
+		private double NeedleLength = 8;
+		private double NeedleThickness = 14;
+		private double KnobRadiusDefault = 20;
+		private double NeedleLengthDefault = 8;
+		private double NeedleThicknessDefault = 14;
+		private double ScaleLabelFontSize = BfVehicleDash.ScaleLabelFontSizeDefault();
+		// the value of the range entry last edited
+		private double RangeValue = -999;
+
+		// Size and location limits of the gauge on this device
+		private double MinGaugeWidth, MaxGaugeWidth, MinGaugeHeight, MaxGaugeHeight;
+		private double MaxLocationX, MaxLocationY;
+		private int GridSizeHorizontal = 10;
+		private int GridSizeVertical = 10;
+
+		// Page state
+		private bool IsGaugeChanged, IsGaugePercent, IsEditError, IsEditing, IsForceEdit, IgnoreEdits, IsSaveCancelled, IsClearingPage;
+		private bool IsPageResuming, IsPickerInitializing, RefreshPickersNames, IsDemoMode, TextGaugesExists, GraphicGaugesExists;
+		private bool IsBackingUpGauge, IsRestoringGauge, IsChangingGaugeColors, IsChangingRangeAlerts;
+		private bool IsWarningLowAudioAlert, IsWarningHighAudioAlert, IsDangerLowAudioAlert, IsDangerHighAudioAlert;
+		// size warnings already shown on this page
+		private bool GaugePercentSizeWarning, GaugeWidthSizeWarning;
+
 		private async Task<bool> BorderWidth_Edit()
 		{
 			// While the page is being cleared, the entry is accepted as is, so a reset never stops
