@@ -4,9 +4,26 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-  [XamlCompilation(XamlCompilationOptions.Compile)]
   public partial class DashCustomize : BasePage
   {
+    private Label PageTitle, GroupNoText, ResizeGroupNoText, ResizeFactorText, GridSizeHorizontalText, GridSizeVerticalText;
+    private Label ResizeAppDevicesTitle, ResizeAppWidthText, ResizeAppHeightText;
+    private DataEntry GroupNoEntry, ResizeGroupNoEntry, ResizeFactorEntry, GridSizeHorizontalEntry, GridSizeVerticalEntry;
+    private DataEntry GaugesPerRowPortraitEntry, GaugesPerRowLandscapeEntry, ResizeAppWidthEntry, ResizeAppHeightEntry;
+    private AppButton GroupButton, ResizeButton, ResizeAppButton, ShowButton, CustomizeButton, ClearButton;
+    private Picker ResizeAppPicker;
+    private ScrollView PageScrollView;
+    private NavigationBar NavLayout;
+    private StackLayout AddGaugesLayout, UseTemplateLayout, ShowSimpleDashLayout, ColorsLayout, ColorsLayouts, AudioAlertLayout;
+    private StackLayout GroupNoLayout, GroupNoView, ResizeDashLayout, ResizeGroupNoLayout, ResizeFactorLayout, ResizeDashView;
+    private StackLayout SnapToGridLayout, SizeToGridLayout, GridSizeLayout, GridSizeHorizontalLayout, GridSizeVerticalLayout, GridSizeView;
+    private StackLayout LockGaugesLayout, LockOrientationLayout, IgnoreSingleTapLayout, FullScreenLayout, ScrollVerticalLayout, ScrollHorizontalLayout;
+    private StackLayout GaugesPerRowPortraitLayout, GaugesPerRowPortraitView, GaugesPerRowLandscapeLayout, GaugesPerRowLandscapeView;
+    private StackLayout GaugesAreCenteredLayout, AutoResizeLayout, AutoSaveLayout;
+    private StackLayout ResizeAppLayout, ResizeAppLandscapeLayout, ResizeAppWidthLayout, ResizeAppHeightLayout, ResizeAppView, ResizeAppLayouts;
+    private StackLayout LoadDashLayout, SaveDashLayout, ShareDashLayout, ImportDashLayout, UploadDashLayout, RemoveDashLayout, DownloadLayout;
+    private StackLayout ControlsLayout, PageButtonsLayout;
+
     public DashCustomize()
     {
       InitializeComponent();

@@ -12,6 +12,72 @@ namespace FennoVan
 	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class DashCustomize : BasePage
 	{
+        #region Classes
+
+        /// <summary>
+        /// One text or button gauge in the order DashGauges hands back; ButtonType stays NA for a
+        /// text gauge.
+        /// </summary>
+        public class TextGaugeList
+        {
+            public long TextId { get; set; }
+            public BfVehicleDash.TextTypes TextType { get; set; }
+            public BfVehicleDash.ButtonTypes ButtonType { get; set; } = BfVehicleDash.ButtonTypes.NA;
+            public string TextName { get; set; }
+            public bool IsSelected;
+        }
+
+        public class GraphicGaugeList
+        {
+            public long GaugeId { get; set; }
+            public BfVehicleDash.GaugeTypes GaugeType { get; set; }
+            public string GaugeName { get; set; }
+            public bool IsSelected;
+        }
+        #endregion
+
+        #region Variables
+
+        // Filled by DashGauges on leaving it, and applied by LoadDashGauges on return.
+        public static List<TextGaugeList> TextGaugeLists = new List<TextGaugeList>();
+        public static List<GraphicGaugeList> GraphicGaugeLists = new List<GraphicGaugeList>();
+        public static bool TextGaugesChanged, AddedTextGauges, RemovedTextGauges, ReorderedTextGauges;
+        public static bool GraphicGaugesChanged, AddedGraphicGauges, RemovedGraphicGauges, ReorderedGraphicGauges;
+        // Set by DashDownload while a dash is being downloaded.
+        public static bool IsDownloadingDash;
+
+        private const string AutoSaveToken = "#AutoSave#";
+        private const string AutoResizeToken = "#AutoResize#";
+
+        private PageLink AddGaugesLink, ColorsLink, AudioAlertLink, GroupNoLink, ResizeDashLink, GridSizeLink;
+        private PageLink GaugesPerRowPortraitLink, GaugesPerRowLandscapeLink, ResizeAppLink;
+        private PageLink LoadDashLink, SaveDashLink, ShareDashLink, ImportDashLink, UploadDashLink, RemoveDashLink, DownloadLink;
+        private CheckBox ShowSimpleDashCheckBox, UseTemplateCheckBox, AutoSaveCheckBox, AutoResizeCheckBox, LockGaugesCheckBox, LockOrientationCheckBox;
+        private CheckBox IgnoreSingleTapCheckBox, FullScreenCheckBox, ScrollVerticalCheckBox, ScrollHorizontalCheckBox, GaugesAreCenteredCheckBox;
+        private CheckBox SnapToGridCheckBox, SizeToGridCheckBox, ResizeAppLandscapeCheckBox;
+
+        private BfVehicleDash.TextParameter TextParameter, TextTemplate;
+        private BfVehicleDash.GaugeParameter GaugeParameter, GaugeTemplate;
+        private List<BfVehicleDash.TextParameter> NewParameters;
+        private AudioAlert AudioAlert = new AudioAlert();
+        private bool IsTextGauge, IsGraphicGauge, IsEditError, IsEditing;
+        // Changes that SaveDash applies to every gauge
+        private bool UpdateDash, UpdateGroupNo, UpdateLockGauges, UpdateSnapToGrid, UpdateSizeToGrid;
+        private int GroupNo = 0;
+        private int ResizeGroupNo = 0;
+        private double ResizeFactor = 1;
+
+        private List<AppDevices> ResizeAppDevices = new List<AppDevices>();
+        private AppDevices AppDevice;
+        private bool IsResizeAppLandscape;
+        private double AppWidth, AppHeight, ResizeAppFactor;
+
+        private bool GaugesExists
+        {
+            get { return App.VehicleDash != null && App.VehicleDash.TextCount + App.VehicleDash.GaugeCount > 0; }
+        }
+        #endregion
+
         #region Page Methods
 
         public async override Task ShowPage(ContentPage ContentPage)
@@ -129,6 +195,20 @@ namespace FennoVan
             ShowButton.IsEnabled = Enable;
             CustomizeButton.IsEnabled = Enable;
             ClearButton.IsEnabled = Enable;
+        }
+
+        /// <summary>
+        /// Screen sizes offered for resizing the app, landscape first. The first entry has no size,
+        /// so its width and height are typed in.
+        /// </summary>
+        private void LoadAppDevices()
+        {
+            double[,] Sizes = { { 800, 480 }, { 854, 480 }, { 1024, 600 }, { 1280, 720 }, { 1280, 800 }, { 1920, 1080 }, { 1920, 1200 } };
+
+            ResizeAppDevices.Clear();
+            ResizeAppDevices.Add(new AppDevices { Name = Language.Base.Unknown, Width = 0, Height = 0 });
+            for (int i = 0; i < Sizes.GetLength(0); i++)
+                ResizeAppDevices.Add(new AppDevices { Name = Sizes[i, 0] + " x " + Sizes[i, 1], Width = Sizes[i, 0], Height = Sizes[i, 1] });
         }
 
         private void SetResizeButton()
