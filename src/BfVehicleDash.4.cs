@@ -669,19 +669,19 @@ namespace FennoVan
                         return App.Vehicle.DefRemaining;
 
                     case TextTypes.TripDistance:
-                        return Trip.Distance();
+                        return TripEngine.Distance();
                     case TextTypes.TripFuelUsed:
-                        return Trip.FuelUsed();
+                        return TripEngine.FuelUsed();
                     case TextTypes.TripDefUsed:
-                        return Trip.DefUsed();
+                        return TripEngine.DefUsed();
                     case TextTypes.TripFuelEcon:
-                        return Trip.FuelEconomy(true);
+                        return TripEngine.FuelEconomy(true);
                     case TextTypes.TripDefEcon:
-                        return Trip.DefEconomy();
+                        return TripEngine.DefEconomy();
                     case TextTypes.TripDistRemaining:
-                        return Trip.FuelDistRemaining();
+                        return TripEngine.FuelDistRemaining();
                     case TextTypes.TripDefDistRemaining:
-                        return Trip.DefDistRemaining();
+                        return TripEngine.DefDistRemaining();
                     case TextTypes.InputBuffer:
                         // A fixed value is returned for this type, whatever the vehicle state.
                         return (float)25;

@@ -274,13 +274,13 @@ namespace FennoVan
                             TripDistance = 0;
                             TripDistance_Reset = false;
                             }
-                        else if (!Trip.IsStarted)
+                        else if (!TripEngine.IsStarted)
                             {
                             // With no trip running, the gauge shows the configured "not available"
                             // text with a value of 0.
                             TextGauge.Update(App.Settings.Data.NotAvailable, 0, true);
                             }
-                        else if (!Trip.IsResettingTrip)
+                        else if (!TripEngine.IsResettingTrip)
                             {
                             // Compute the change flag before UpdateGauge replaces TripDistance, as
                             // with the odometer. While the trip is being reset, neither the flag
@@ -291,7 +291,7 @@ namespace FennoVan
                         break;
 
                     case BfVehicleDash.TextTypes.TripFuelUsed:
-                        if (Trip.IsStarted)
+                        if (TripEngine.IsStarted)
                             {
                             // Flag first, then update, so the comparison uses the value from the
                             // previous pass.
@@ -305,7 +305,7 @@ namespace FennoVan
                         break;
 
                     case BfVehicleDash.TextTypes.TripDefUsed:
-                        if (Trip.IsStarted)
+                        if (TripEngine.IsStarted)
                             {
                             TripDefUsed = UpdateGauge(TextGauge, TripDefUsed, Decimals, false, false);
                             }
@@ -318,7 +318,7 @@ namespace FennoVan
                     case BfVehicleDash.TextTypes.TripFuelEcon:
                         // Trip fuel economy has its own updater. The stopped-trip case still shows
                         // "not available" here.
-                        if (Trip.IsStarted)
+                        if (TripEngine.IsStarted)
                             UpdateTripFuelEconomy(TextGauge, Decimals);
                         else
                             TextGauge.Update(App.Settings.Data.NotAvailable, 0, true);
@@ -328,21 +328,21 @@ namespace FennoVan
                         // Three states: no trip shows "not available"; a started trip without
                         // enough distance shows the calculating text; otherwise the value is
                         // updated.
-                        if (!Trip.IsStarted)
+                        if (!TripEngine.IsStarted)
                             TextGauge.Update(App.Settings.Data.NotAvailable, 0, true);
                         else if (!IsTripCalculating(TextGauge))
                             TripDefEcon = UpdateGauge(TextGauge, TripDefEcon, Decimals, false, false);
                         break;
 
                     case BfVehicleDash.TextTypes.TripDistRemaining:
-                        if (!Trip.IsStarted)
+                        if (!TripEngine.IsStarted)
                             TextGauge.Update(App.Settings.Data.NotAvailable, 0, true);
                         else if (!IsTripCalculating(TextGauge))
                             TripDistRemaining = UpdateGauge(TextGauge, TripDistRemaining, Decimals);
                         break;
 
                     case BfVehicleDash.TextTypes.TripDefDistRemaining:
-                        if (!Trip.IsStarted)
+                        if (!TripEngine.IsStarted)
                             TextGauge.Update(App.Settings.Data.NotAvailable, 0, true);
                         else if (!IsTripCalculating(TextGauge))
                             TripDefDistRemaining = UpdateGauge(TextGauge, TripDefDistRemaining, Decimals);
@@ -494,7 +494,7 @@ namespace FennoVan
         /// </summary>
         private bool IsTripCalculating(BfTextGauge TextGauge)
             {
-            if (Trip.IsFuelEconomyReady(TripDistance))
+            if (TripEngine.IsFuelEconomyReady(TripDistance))
                 return false;
 
             // The unit label is hidden only while the calculating text is written, then restored.

@@ -433,10 +433,10 @@ namespace FennoVan
         {
             // The trip-start marker is added only once per page, and only when the trip's start
             // coordinates pass the GPS validity check.
-            if (Trip.IsStarted && !IsTripMarker && App.GPS.IsValidLocation(Trip.Data.StartLatitude, Trip.Data.StartLongitude))
+            if (TripEngine.IsStarted && !IsTripMarker && App.GPS.IsValidLocation(TripEngine.Data.StartLatitude, TripEngine.Data.StartLongitude))
             {
                 IsTripMarker = true;
-                MapGauge.DashMap.AddTripMarker(Language.Base.Dash_View_TripStart, Trip.Data.StartLatitude, Trip.Data.StartLongitude);
+                MapGauge.DashMap.AddTripMarker(Language.Base.Dash_View_TripStart, TripEngine.Data.StartLatitude, TripEngine.Data.StartLongitude);
             }
 
             MapLatitude = App.GPS.Latitude;

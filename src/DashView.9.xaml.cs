@@ -65,10 +65,10 @@ namespace FennoVan
                 case BfVehicleDash.ButtonTypes.FuelFillUp:
                     // The fill-up is recorded only after CheckFuelFillUp approves it, and the UI
                     // is refreshed afterwards so the new fuel values show.
-                    if (await CheckFuelFillUp(true)) { await Trip.FuelFillUp(); await UpdateUI(); }
+                    if (await CheckFuelFillUp(true)) { await TripEngine.FuelFillUp(); await UpdateUI(); }
                     break;
                 case BfVehicleDash.ButtonTypes.TripReset:
-                    bool DistanceReset = await Trip.ResetTrip(); TripDistance_Reset = DistanceReset; break;
+                    bool DistanceReset = await TripEngine.ResetTrip(); TripDistance_Reset = DistanceReset; break;
                 case BfVehicleDash.ButtonTypes.NextPage: await NextPage(); break;
                 case BfVehicleDash.ButtonTypes.PrevPage: await PrevPage(); break;
                 case BfVehicleDash.ButtonTypes.BackPage: await AppNavigate(App.Pages.Back); break;

@@ -153,7 +153,7 @@ namespace FennoVan
             for (int Index = 0; Index < App.VehicleDash.TextCount; Index++) { await GetTextGaugeData(Index); }
             for (int Index = 0; Index < App.VehicleDash.GaugeCount; Index++) { GetGraphicGaugeData(Index); }
             await SendPIDs();
-            if (GetTripData) { await Trip.GetData(); }
+            if (GetTripData) { await TripEngine.GetData(); }
             IsRetrievedData = true;
             await DataConnected();
             // Runs after IsRetrievedData is set. RefreshUI returns immediately while it is false.

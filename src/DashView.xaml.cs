@@ -179,9 +179,9 @@ namespace FennoVan
                 GaugesStackLayout.GestureRecognizers.Add(tagGestureRecognizer);
             }
 
-            if (HasTripGauges && !Trip.IsStarted)
+            if (HasTripGauges && !TripEngine.IsStarted)
             {
-                GetTripData = await Trip.GetCurrentTrip();
+                GetTripData = await TripEngine.GetCurrentTrip();
             }
 
             if (IsUsingCompass)

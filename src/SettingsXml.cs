@@ -1265,7 +1265,7 @@ namespace FennoVan
 
             // This throws if the trip folder does not exist, and that would stop the rest of the
             // upgrade chain.
-            string[] saFiles = System.IO.Directory.GetFiles(Trip.TripFolderPath);
+            string[] saFiles = System.IO.Directory.GetFiles(TripEngine.TripFolderPath);
             foreach (string sFile in saFiles)
             {
                 string sTemp = System.IO.File.ReadAllText(sFile);

@@ -222,7 +222,7 @@ namespace FennoVan
 
                 await App.VehicleDash.Initialize();
 
-                await Trip.Initialize();
+                await TripEngine.Initialize();
 
                 App.CommData = new CommData();
 

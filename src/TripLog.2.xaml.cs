@@ -22,7 +22,7 @@ namespace FennoVan
         /// </summary>
         private async void CurrentLocation_DoubleClicked(object sender, EventArgs e)
         {
-            if (Trip.Data.IsUserEndLocation)
+            if (TripEngine.Data.IsUserEndLocation)
                 return;
 
             await ShowTripLocation(false, Language.Base.Trip_CurrentLocation);
@@ -47,7 +47,7 @@ namespace FennoVan
         /// </summary>
         private async void TripFrom_DoubleClicked(object sender, EventArgs e)
         {
-            if (Trip.Data.IsUserStartLocation)
+            if (TripEngine.Data.IsUserStartLocation)
                 return;
 
             await ShowTripLocation(true, Language.Base.Trip_StartLocation);
@@ -66,7 +66,7 @@ namespace FennoVan
 
         private async void TripTo_DoubleClicked(object sender, EventArgs e)
         {
-            if (Trip.Data.IsUserEndLocation)
+            if (TripEngine.Data.IsUserEndLocation)
                 return;
 
             await ShowTripLocation(false, Language.Base.Trip_EndLocation);
@@ -87,9 +87,9 @@ namespace FennoVan
 
             // The trimmed text is written back to both editors so they always show the stored
             // notes.
-            Trip.Data.Notes = StartNotesEditor.Text.Trim();
-            StartNotesEditor.Text = Trip.Data.Notes;
-            TripNotesEditor.Text = Trip.Data.Notes;
+            TripEngine.Data.Notes = StartNotesEditor.Text.Trim();
+            StartNotesEditor.Text = TripEngine.Data.Notes;
+            TripNotesEditor.Text = TripEngine.Data.Notes;
         }
 
         private void TripNotesEditor_Completed(object sender, EventArgs e)
@@ -141,11 +141,11 @@ namespace FennoVan
             App.Settings.Data.TripIgnoreOdometer = IgnoreOdometerCheckBox.IsChecked;
             App.Settings.IsUpdated = true;
 
-            await Trip.CheckForSpeed();
+            await TripEngine.CheckForSpeed();
         }
 
         /// <summary>
-        /// The location timer follows Trip.IgnoreGPSLocation, which is read after the setting is
+        /// The location timer follows TripEngine.IgnoreGPSLocation, which is read after the setting is
         /// stored. The timer stops while GPS is ignored and restarts when it is not.
         /// </summary>
         private void IgnoreLocation_Checked(object sender, EventArgs e)
@@ -154,7 +154,7 @@ namespace FennoVan
             App.Settings.Data.TripIgnoreLocation = IgnoreLocationCheckBox.IsChecked;
             App.Settings.IsUpdated = true;
 
-            if (Trip.IgnoreGPSLocation)
+            if (TripEngine.IgnoreGPSLocation)
                 StopLocationTimer();
             else
                 StartLocationTimer();
@@ -165,7 +165,7 @@ namespace FennoVan
         #region Buttons (Trip)
 
         /// <summary>
-        /// One button both starts and ends a trip, chosen by Trip.IsStarted. Buttons stay disabled
+        /// One button both starts and ends a trip, chosen by TripEngine.IsStarted. Buttons stay disabled
         /// until the awaited step returns, so a second tap cannot run another trip action alongside
         /// it.
         /// </summary>
@@ -173,7 +173,7 @@ namespace FennoVan
         {
             EnableButtons(false);
 
-            if (Trip.IsStarted)
+            if (TripEngine.IsStarted)
                 await EndTrip();
             else
                 await StartTrip();

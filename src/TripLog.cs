@@ -135,7 +135,7 @@ namespace FennoVan
 			if (!await base.ConnectData(false, true, IsReconnectingData, IsMoreDataToConnect))
 				return false;
 
-			await Trip.GetData();
+			await TripEngine.GetData();
 			await DataConnected();
 			return true;
 		}
@@ -214,8 +214,8 @@ namespace FennoVan
 
 			// The ignition check runs only for a trip that is running, after the screen has been
 			// filled.
-			if (Trip.IsStarted)
-				await Trip.CheckNoIgnition();
+			if (TripEngine.IsStarted)
+				await TripEngine.CheckNoIgnition();
 		}
 
 		public override async Task ShowDemo()
@@ -223,7 +223,7 @@ namespace FennoVan
 			await base.ShowDemo();
 
 			// Demo data replaces trip data before the UI update, which reads from it.
-			Trip.InitializeDemoData();
+			TripEngine.InitializeDemoData();
 
 			await UpdateUI();
 		}
@@ -247,11 +247,11 @@ namespace FennoVan
 
 			// "NA" marks an unfilled VIN or truck number, which is filled from the connected
 			// vehicle. A truck number is only taken when the engine reports a real one.
-			if (Trip.Data.VIN == "NA")
-				Trip.Data.VIN = App.Vehicle.VIN;
+			if (TripEngine.Data.VIN == "NA")
+				TripEngine.Data.VIN = App.Vehicle.VIN;
 
-			if (Trip.Data.TruckNo == "NA" && App.Vehicle.Engine.UnitNo != "NA")
-				Trip.Data.TruckNo = App.Vehicle.Engine.UnitNo;
+			if (TripEngine.Data.TruckNo == "NA" && App.Vehicle.Engine.UnitNo != "NA")
+				TripEngine.Data.TruckNo = App.Vehicle.Engine.UnitNo;
 
 			await App.Vehicle.CheckKeyOnOff();
 
@@ -279,38 +279,38 @@ namespace FennoVan
 			if (App.Vehicle.DefUsed != -999)
 				DefUsed = App.Vehicle.DefUsed;
 
-			if (Trip.IsStarted)
+			if (TripEngine.IsStarted)
 			{
 				await SetStartData();
 
 				// Ticks are 100 ns units, so a trip started one hour ago gives 36,000,000,000
 				// here. For a running trip the end is the current home time, not a stored end
 				// date.
-				TripDuration = Helper.GetHomeTime().Ticks - Trip.Data.StartDate;
+				TripDuration = Helper.GetHomeTime().Ticks - TripEngine.Data.StartDate;
 
 				// With the odometer ignored, Odometer is -999 and the distance comes from
-				// Trip.CalcDistance instead of the odometer delta.
+				// TripEngine.CalcDistance instead of the odometer delta.
 				if (App.Settings.Data.TripIgnoreOdometer)
-					TripDistance = Trip.CalcDistance;
-				else if (Odometer != -999 && Trip.Data.StartOdometer != -999)
-					TripDistance = Odometer - Trip.Data.StartOdometer;
-				if (TotalFuelUsed != -999 && Trip.Data.StartFuelUsed != -999)
-					TripFuelUsed = TotalFuelUsed - Trip.Data.StartFuelUsed;
-				if (IdleFuelUsed != -999 && Trip.Data.StartIdleFuelUsed != -999)
-					TripIdleFuelUsed = IdleFuelUsed - Trip.Data.StartIdleFuelUsed;
-				if (TotalHours != -999 && Trip.Data.StartTotalHours != -999)
-					TripTotalHours = TotalHours - Trip.Data.StartTotalHours;
-				if (IdleHours != -999 && Trip.Data.StartIdleHours != -999)
-					TripIdleHours = IdleHours - Trip.Data.StartIdleHours;
-				if (!App.IgnoreDEF && DefUsed != -999 && Trip.Data.StartDefUsed != -999)
-					TripDefUsed = DefUsed - Trip.Data.StartDefUsed;
+					TripDistance = TripEngine.CalcDistance;
+				else if (Odometer != -999 && TripEngine.Data.StartOdometer != -999)
+					TripDistance = Odometer - TripEngine.Data.StartOdometer;
+				if (TotalFuelUsed != -999 && TripEngine.Data.StartFuelUsed != -999)
+					TripFuelUsed = TotalFuelUsed - TripEngine.Data.StartFuelUsed;
+				if (IdleFuelUsed != -999 && TripEngine.Data.StartIdleFuelUsed != -999)
+					TripIdleFuelUsed = IdleFuelUsed - TripEngine.Data.StartIdleFuelUsed;
+				if (TotalHours != -999 && TripEngine.Data.StartTotalHours != -999)
+					TripTotalHours = TotalHours - TripEngine.Data.StartTotalHours;
+				if (IdleHours != -999 && TripEngine.Data.StartIdleHours != -999)
+					TripIdleHours = IdleHours - TripEngine.Data.StartIdleHours;
+				if (!App.IgnoreDEF && DefUsed != -999 && TripEngine.Data.StartDefUsed != -999)
+					TripDefUsed = DefUsed - TripEngine.Data.StartDefUsed;
 
-				DistanceRemaining = Trip.FuelDistRemaining();
-				DefDistanceRemaining = Trip.DefDistRemaining();
+				DistanceRemaining = TripEngine.FuelDistRemaining();
+				DefDistanceRemaining = TripEngine.DefDistRemaining();
 
-				TripFuelEconomy = Trip.FuelEconomy(true);
-				TripDriveEconomy = Trip.DriveEconomy();
-				TripDefEconomy = Trip.DefEconomy();
+				TripFuelEconomy = TripEngine.FuelEconomy(true);
+				TripDriveEconomy = TripEngine.DriveEconomy();
+				TripDefEconomy = TripEngine.DefEconomy();
 
 				// Until the trip yields a positive economy, the vehicle average is shown in its
 				// place.
@@ -323,47 +323,47 @@ namespace FennoVan
 			{
 				await SetStartData();
 
-				TripDuration = Trip.Data.EndDate - Trip.Data.StartDate;
+				TripDuration = TripEngine.Data.EndDate - TripEngine.Data.StartDate;
 
 				if (App.Settings.Data.TripIgnoreOdometer)
-					TripDistance = Trip.CalcDistance;
-				else if (Trip.Data.EndOdometer != -999 && Trip.Data.StartOdometer != -999)
-					TripDistance = Trip.Data.EndOdometer - Trip.Data.StartOdometer;
-				if (Trip.Data.EndFuelUsed != -999 && Trip.Data.StartFuelUsed != -999)
-					TripFuelUsed = Trip.Data.EndFuelUsed - Trip.Data.StartFuelUsed;
-				if (Trip.Data.EndIdleFuelUsed != -999 && Trip.Data.StartIdleFuelUsed != -999)
-					TripIdleFuelUsed = Trip.Data.EndIdleFuelUsed - Trip.Data.StartIdleFuelUsed;
-				if (Trip.Data.EndTotalHours != -999 && Trip.Data.StartTotalHours != -999)
-					TripTotalHours = Trip.Data.EndTotalHours - Trip.Data.StartTotalHours;
-				if (Trip.Data.EndIdleHours != -999 && Trip.Data.StartIdleHours != -999)
-					TripIdleHours = Trip.Data.EndIdleHours - Trip.Data.StartIdleHours;
-				if (!App.IgnoreDEF && Trip.Data.EndDefUsed != -999 && Trip.Data.StartDefUsed != -999)
-					TripDefUsed = Trip.Data.EndDefUsed - Trip.Data.StartDefUsed;
+					TripDistance = TripEngine.CalcDistance;
+				else if (TripEngine.Data.EndOdometer != -999 && TripEngine.Data.StartOdometer != -999)
+					TripDistance = TripEngine.Data.EndOdometer - TripEngine.Data.StartOdometer;
+				if (TripEngine.Data.EndFuelUsed != -999 && TripEngine.Data.StartFuelUsed != -999)
+					TripFuelUsed = TripEngine.Data.EndFuelUsed - TripEngine.Data.StartFuelUsed;
+				if (TripEngine.Data.EndIdleFuelUsed != -999 && TripEngine.Data.StartIdleFuelUsed != -999)
+					TripIdleFuelUsed = TripEngine.Data.EndIdleFuelUsed - TripEngine.Data.StartIdleFuelUsed;
+				if (TripEngine.Data.EndTotalHours != -999 && TripEngine.Data.StartTotalHours != -999)
+					TripTotalHours = TripEngine.Data.EndTotalHours - TripEngine.Data.StartTotalHours;
+				if (TripEngine.Data.EndIdleHours != -999 && TripEngine.Data.StartIdleHours != -999)
+					TripIdleHours = TripEngine.Data.EndIdleHours - TripEngine.Data.StartIdleHours;
+				if (!App.IgnoreDEF && TripEngine.Data.EndDefUsed != -999 && TripEngine.Data.StartDefUsed != -999)
+					TripDefUsed = TripEngine.Data.EndDefUsed - TripEngine.Data.StartDefUsed;
 
 				// For a finished trip, range is worked out from live tank levels and averages
 				// rather than from that trip's data.
 				DistanceRemaining = App.Vehicle.GetDistDefRemaining(App.Vehicle.FuelCapacity, FuelRemaining, AvgFuelEcon);
 				DefDistanceRemaining = App.Vehicle.GetDistDefRemaining(App.Vehicle.DefCapacity, DefRemaining, DefEconomy);
 
-				TripFuelEconomy = Trip.FuelEconomy(false);
-				TripDriveEconomy = Trip.DriveEconomy();
-				TripDefEconomy = Trip.DefEconomy();
+				TripFuelEconomy = TripEngine.FuelEconomy(false);
+				TripDriveEconomy = TripEngine.DriveEconomy();
+				TripDefEconomy = TripEngine.DefEconomy();
 				// For a finished trip, the fallback is the economy stored when it ended, not the
 				// live average.
 				if (TripFuelEconomy <= 0)
-					TripFuelEconomy = Trip.Data.EndFuelEconomy;
+					TripFuelEconomy = TripEngine.Data.EndFuelEconomy;
 			}
 
 			// The latest readings are stored on the trip on every update, including -999 when a
 			// value is unavailable.
-			Trip.Data.LastOdometer = Odometer;
-			Trip.Data.LastTotalHours = TotalHours;
-			Trip.Data.LastIdleHours = IdleHours;
-			Trip.Data.LastFuelUsed = TotalFuelUsed;
-			Trip.Data.LastIdleFuelUsed = IdleFuelUsed;
-			Trip.Data.LastDefUsed = DefUsed;
-			Trip.Data.LastAvgFuelEcon = AvgFuelEcon;
-			Trip.Data.LastDefEconomy = DefEconomy;
+			TripEngine.Data.LastOdometer = Odometer;
+			TripEngine.Data.LastTotalHours = TotalHours;
+			TripEngine.Data.LastIdleHours = IdleHours;
+			TripEngine.Data.LastFuelUsed = TotalFuelUsed;
+			TripEngine.Data.LastIdleFuelUsed = IdleFuelUsed;
+			TripEngine.Data.LastDefUsed = DefUsed;
+			TripEngine.Data.LastAvgFuelEcon = AvgFuelEcon;
+			TripEngine.Data.LastDefEconomy = DefEconomy;
 
 			RefreshUI(true);
 		}
@@ -372,7 +372,7 @@ namespace FennoVan
 		{
 			bool SaveTrip = false;
 			// This runs before the comparisons below, so they check the start values it sets.
-			Trip.SetStartData();
+			TripEngine.SetStartData();
 
 			// In demo mode the start values are left untouched and nothing is saved.
 			if (App.IsDemoMode)
@@ -381,58 +381,58 @@ namespace FennoVan
 			// A reading below its start value would give a negative trip delta, for example after
 			// an engine counter reset. The start is lowered to the current reading so the trip
 			// total restarts from zero rather than going negative.
-			if (Odometer != -999 && Trip.Data.StartOdometer != -999 && Odometer < Trip.Data.StartOdometer)
+			if (Odometer != -999 && TripEngine.Data.StartOdometer != -999 && Odometer < TripEngine.Data.StartOdometer)
 			{
 				SaveTrip = true;
-				Trip.Data.StartOdometer = Odometer;
+				TripEngine.Data.StartOdometer = Odometer;
 			}
-			if (TotalFuelUsed != -999 && Trip.Data.StartFuelUsed != -999 && TotalFuelUsed < Trip.Data.StartFuelUsed)
+			if (TotalFuelUsed != -999 && TripEngine.Data.StartFuelUsed != -999 && TotalFuelUsed < TripEngine.Data.StartFuelUsed)
 			{
 				SaveTrip = true;
-				Trip.Data.StartFuelUsed = TotalFuelUsed;
+				TripEngine.Data.StartFuelUsed = TotalFuelUsed;
 			}
-			if (IdleFuelUsed != -999 && Trip.Data.StartIdleFuelUsed != -999 && IdleFuelUsed < Trip.Data.StartIdleFuelUsed)
+			if (IdleFuelUsed != -999 && TripEngine.Data.StartIdleFuelUsed != -999 && IdleFuelUsed < TripEngine.Data.StartIdleFuelUsed)
 			{
 				SaveTrip = true;
-				Trip.Data.StartIdleFuelUsed = IdleFuelUsed;
+				TripEngine.Data.StartIdleFuelUsed = IdleFuelUsed;
 			}
-			if (TotalHours != -999 && Trip.Data.StartTotalHours != -999 && TotalHours < Trip.Data.StartTotalHours)
+			if (TotalHours != -999 && TripEngine.Data.StartTotalHours != -999 && TotalHours < TripEngine.Data.StartTotalHours)
 			{
 				SaveTrip = true;
-				Trip.Data.StartTotalHours = TotalHours;
+				TripEngine.Data.StartTotalHours = TotalHours;
 			}
-			if (IdleHours != -999 && Trip.Data.StartIdleHours != -999 && IdleHours < Trip.Data.StartIdleHours)
+			if (IdleHours != -999 && TripEngine.Data.StartIdleHours != -999 && IdleHours < TripEngine.Data.StartIdleHours)
 			{
 				SaveTrip = true;
-				Trip.Data.StartIdleHours = IdleHours;
+				TripEngine.Data.StartIdleHours = IdleHours;
 			}
-			if (!App.IgnoreDEF && DefUsed != -999 && Trip.Data.StartDefUsed != -999 && DefUsed < Trip.Data.StartDefUsed)
+			if (!App.IgnoreDEF && DefUsed != -999 && TripEngine.Data.StartDefUsed != -999 && DefUsed < TripEngine.Data.StartDefUsed)
 			{
 				SaveTrip = true;
-				Trip.Data.StartDefUsed = DefUsed;
+				TripEngine.Data.StartDefUsed = DefUsed;
 			}
 
 			// The trip is saved only once here, however many start values were lowered, and only
 			// when at least one actually changed.
 			if (SaveTrip)
-				await Trip.SaveTrip();
+				await TripEngine.SaveTrip();
 		}
 
 		private void RefreshUI(bool IsUpdateButtons = false)
 		{
 			// The truck number is only copied into the entry while the entry is empty, so text the
 			// user is typing is not replaced on each refresh.
-			if (TruckNoEntry.Text == "" && Trip.Data.TruckNo != "")
-				TruckNoEntry.Text = Trip.Data.TruckNo;
-			VINText.Text = Helper.FormatStringNA(Trip.Data.VIN);
+			if (TruckNoEntry.Text == "" && TripEngine.Data.TruckNo != "")
+				TruckNoEntry.Text = TripEngine.Data.TruckNo;
+			VINText.Text = Helper.FormatStringNA(TripEngine.Data.VIN);
 
 			string Time = Helper.GetUM(UnitOfMeasures.Time, false);
 			// Durations of a day or more switch to the day-and-time unit label.
 			if (new TimeSpan(TripDuration).Days > 0)
 				Time = Helper.GetUM(UnitOfMeasures.DayTime, false);
 
-			TripStartDateText.Text = Helper.FormatDate(Trip.Data.StartDate);
-			TripEndDateText.Text = Helper.FormatDate(Trip.Data.EndDate);
+			TripStartDateText.Text = Helper.FormatDate(TripEngine.Data.StartDate);
+			TripEndDateText.Text = Helper.FormatDate(TripEngine.Data.EndDate);
 			TripDurationText.Text = Helper.FormatDuration(TripDuration, true) + Time;
 			TripDistanceText.Text = Helper.FormatNumber(TripDistance, 1, true) + Helper.GetUM(UnitOfMeasures.Distance, false);
 			// While a location entry is being edited, timer refreshes leave its text alone.
@@ -446,8 +446,8 @@ namespace FennoVan
 				TripToEntry.Text = TripEndLocation;
 				CurrentLocationEntry.Text = TripEndLocation;
 			}
-			TripStartOdometerText.Text = Helper.FormatNumber(Trip.Data.StartOdometer, 1, true) + Helper.GetUM(UnitOfMeasures.Distance, false);
-			TripEndOdometerText.Text = Helper.FormatNumber(Trip.Data.EndOdometer, 1, true) + Helper.GetUM(UnitOfMeasures.Distance, false);
+			TripStartOdometerText.Text = Helper.FormatNumber(TripEngine.Data.StartOdometer, 1, true) + Helper.GetUM(UnitOfMeasures.Distance, false);
+			TripEndOdometerText.Text = Helper.FormatNumber(TripEngine.Data.EndOdometer, 1, true) + Helper.GetUM(UnitOfMeasures.Distance, false);
 			TripTotalHoursText.Text = Helper.FormatNumber(TripTotalHours, 1, true);
 			TripIdleHoursText.Text = Helper.FormatNumber(TripIdleHours, 1, true);
 			// Gaseous fuel is measured by weight, liquid fuel by volume. The idle fuel line always
@@ -465,7 +465,7 @@ namespace FennoVan
 			// Economy and range figures are only shown once the trip distance is enough for them.
 			// Before that, the text says whether the key is on, meaning calculating, or off,
 			// meaning waiting.
-			if (Trip.IsFuelEconomyReady(TripDistance))
+			if (TripEngine.IsFuelEconomyReady(TripDistance))
 			{
 				TripFuelEconomyText.Text = Helper.FormatNumber(TripFuelEconomy, 1, true) + Helper.GetUM(UnitOfMeasures.FuelEcon, false);
 				TripDriveEconomyText.Text = Helper.FormatNumber(TripDriveEconomy, 1, true) + Helper.GetUM(UnitOfMeasures.FuelEcon, false);
@@ -499,17 +499,17 @@ namespace FennoVan
 			IdleFuelUsedText.Text = Helper.FormatNumber(IdleFuelUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Volume, false);
 			DefUsedText.Text = Helper.FormatNumber(DefUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Volume, false);
 
-			if (Trip.Data.TruckNo == "")
+			if (TripEngine.Data.TruckNo == "")
 				TripTruckNoLayout.IsVisible = false;
 			else
 			{
 				TripTruckNoLayout.IsVisible = true;
-				TripVehicleNoText.Text = Trip.Data.TruckNo;
+				TripVehicleNoText.Text = TripEngine.Data.TruckNo;
 			}
 
-			NonEngineFuelUsedTotalEntry.Text = Trip.Data.NonEngineFuelUsed.ToString();
+			NonEngineFuelUsedTotalEntry.Text = TripEngine.Data.NonEngineFuelUsed.ToString();
 
-			TripVINText.Text = Helper.FormatStringNA(Trip.Data.VIN);
+			TripVINText.Text = Helper.FormatStringNA(TripEngine.Data.VIN);
 
 			Controls.SetTextColorNA(StartLocationEntry);
 			Controls.SetTextColorNA(CurrentLocationEntry);
@@ -519,10 +519,10 @@ namespace FennoVan
 			Controls.SetTextColorNA(VINText);
 			Controls.SetTextColorNA(TripVINText);
 
-			Controls.SetTextColor(Trip.Data.StartDate, TripStartDateText);
-			Controls.SetTextColor(Trip.Data.EndDate, TripEndDateText);
-			Controls.SetTextColor(Trip.Data.StartOdometer, TripStartOdometerText);
-			Controls.SetTextColor(Trip.Data.EndOdometer, TripEndOdometerText);
+			Controls.SetTextColor(TripEngine.Data.StartDate, TripStartDateText);
+			Controls.SetTextColor(TripEngine.Data.EndDate, TripEndDateText);
+			Controls.SetTextColor(TripEngine.Data.StartOdometer, TripStartOdometerText);
+			Controls.SetTextColor(TripEngine.Data.EndOdometer, TripEndOdometerText);
 			Controls.SetTextColor(TripDuration, TripDurationText);
 			Controls.SetTextColor(TripDistance, TripDistanceText);
 
@@ -558,16 +558,16 @@ namespace FennoVan
 		{
 			// The flag is cleared before use, so the newest trip in TripNames is loaded only once
 			// per request.
-			if (Trip.IsShowingCurrentTrip)
+			if (TripEngine.IsShowingCurrentTrip)
 			{
-				Trip.IsShowingCurrentTrip = false;
-				await ShowPreviousTrip(Trip.TripNames[0]);
+				TripEngine.IsShowingCurrentTrip = false;
+				await ShowPreviousTrip(TripEngine.TripNames[0]);
 			}
 
 			// Order matters: a running trip wins over a selected one. The first load of the page
 			// starts a blank trip, and when nothing is selected the last trip is shown, or a new
 			// one if there is none.
-			if (Trip.IsStarted)
+			if (TripEngine.IsStarted)
 			{
 				await ShowCurrentTrip();
 				await UpdateUI();

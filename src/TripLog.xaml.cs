@@ -20,29 +20,29 @@ namespace FennoVan
 
 			CurrentTripName = "";
 
-			// An empty name is left for TripNameEntry_Edit to fill through Trip.GetTripName.
-			if (Trip.TripName != "") TripNameEntry.Text = Trip.TripName;
+			// An empty name is left for TripNameEntry_Edit to fill through TripEngine.GetTripName.
+			if (TripEngine.TripName != "") TripNameEntry.Text = TripEngine.TripName;
 
 			TripNameEntry_Edit();
 
-			Trip.Data.VIN = App.Vehicle.VIN;
+			TripEngine.Data.VIN = App.Vehicle.VIN;
 
 			// Set TripData.TruckNo
-			if (Trip.Data.TruckNo == "")
+			if (TripEngine.Data.TruckNo == "")
 			{
 				if (App.Settings.Data.TruckNo == "")
 				{
-					Trip.Data.TruckNo = App.Vehicle.Engine.UnitNo;
+					TripEngine.Data.TruckNo = App.Vehicle.Engine.UnitNo;
 
 					// "NA" from the engine unit number is treated as having no number.
-					if (Trip.Data.TruckNo == "NA") Trip.Data.TruckNo = "";
+					if (TripEngine.Data.TruckNo == "NA") TripEngine.Data.TruckNo = "";
 				}
-				else Trip.Data.TruckNo = App.Settings.Data.TruckNo;
+				else TripEngine.Data.TruckNo = App.Settings.Data.TruckNo;
 			}
 
 			await ShowLocation();
 
-			Trip.Data.NonEngineFuelUsed = App.Settings.Data.NonEngineFuelUsed;
+			TripEngine.Data.NonEngineFuelUsed = App.Settings.Data.NonEngineFuelUsed;
 
 			AutoEmailCheckBox.IsChecked = App.Settings.Data.TripAutoEmail;
 			DeleteTripCheckBox.IsChecked = App.Settings.Data.TripDeleteTrip;
@@ -60,26 +60,26 @@ namespace FennoVan
 
 		private async Task ShowCurrentTrip()
 		{
-			IsSideTrip = Trip.Data.IsSideTrip;
+			IsSideTrip = TripEngine.Data.IsSideTrip;
 
 			// The demo flag is recomputed on every display and is true only for a started demo
 			// trip.
-			Trip.Demo_IsStarted = false;
+			TripEngine.Demo_IsStarted = false;
 
-			if (Trip.IsStarted)
+			if (TripEngine.IsStarted)
 			{
-				if (Trip.Data.IsDemoTrip) Trip.Demo_IsStarted = true;
+				if (TripEngine.Data.IsDemoTrip) TripEngine.Demo_IsStarted = true;
 			}
 
 			SetTripTitle();
 
-			CurrentTripName = Trip.Data.Name;
+			CurrentTripName = TripEngine.Data.Name;
 			TripNameEntry.Text = CurrentTripName;
 
 			await ShowLocation();
 
-			TripNotesEditor.Text = Trip.Data.Notes;
-			NonEngineFuelUsedTotalEntry.Text = Trip.Data.NonEngineFuelUsed.ToString();
+			TripNotesEditor.Text = TripEngine.Data.Notes;
+			NonEngineFuelUsedTotalEntry.Text = TripEngine.Data.NonEngineFuelUsed.ToString();
 
 			TripInfoLayout.IsVisible = false;
 			LifeToDateLayout.IsVisible = false;
@@ -99,8 +99,8 @@ namespace FennoVan
 
 			CurrentTripName = "";
 
-			TripNotesEditor.Text = Trip.Data.Notes;
-			NonEngineFuelUsedTotalEntry.Text = Trip.Data.NonEngineFuelUsed.ToString();
+			TripNotesEditor.Text = TripEngine.Data.Notes;
+			NonEngineFuelUsedTotalEntry.Text = TripEngine.Data.NonEngineFuelUsed.ToString();
 
 			TripInfoLayout.IsVisible = false;
 			LifeToDateLayout.IsVisible = false;
@@ -127,11 +127,11 @@ namespace FennoVan
 
 		private void SetTripTitle()
 		{
-			if (Trip.IsStarted == true || SelectedTripName != "")
+			if (TripEngine.IsStarted == true || SelectedTripName != "")
 			{
-				TripTitle.Text = Trip.Data.Name;
+				TripTitle.Text = TripEngine.Data.Name;
 
-				if (Trip.IsStarted == false) TripTitle.FontAttributes = FontAttributes.None;
+				if (TripEngine.IsStarted == false) TripTitle.FontAttributes = FontAttributes.None;
 				else TripTitle.FontAttributes = FontAttributes.Bold;
 			}
 			else
@@ -146,7 +146,7 @@ namespace FennoVan
 
 		private void InitializeTrip()
 		{
-			Trip.InitializeTrip();
+			TripEngine.InitializeTrip();
 
 			CurrentTripName = "";
 
@@ -185,11 +185,11 @@ namespace FennoVan
 
 			// Read from the entry, because the truck number may have been edited without being
 			// committed.
-			Trip.Data.TruckNo = TruckNoEntry.Text.Trim();
+			TripEngine.Data.TruckNo = TruckNoEntry.Text.Trim();
 			
 			SetTripTitle();
 
-			await Trip.StartTrip();
+			await TripEngine.StartTrip();
 
 			if (App.IsDemoMode == true) await UpdateUI();
 
@@ -199,18 +199,18 @@ namespace FennoVan
 
 		private async Task StartSideTrip()
 		{
-			await Trip.SaveTrip();
+			await TripEngine.SaveTrip();
 
 			// The side trip name adds a suffix from home time. A parent "Run1" at 14:05 gives
 			// "Run1-ST1405". The parent is saved first, because SetNewTrip re-initializes the trip
 			// data.
-			Trip.TripName = Trip.Data.Name + Helper.GetHomeTime().ToString("-STHHmm");
+			TripEngine.TripName = TripEngine.Data.Name + Helper.GetHomeTime().ToString("-STHHmm");
 
 			await SetNewTrip();
 
 			// Set after SetNewTrip, which resets IsSideTrip to false.
 			IsSideTrip = true;
-			Trip.Data.IsSideTrip = IsSideTrip;
+			TripEngine.Data.IsSideTrip = IsSideTrip;
 
 			await ShowButtons();
 
@@ -224,7 +224,7 @@ namespace FennoVan
 			DeselectTrip();
 			InitializeTrip();
 			IsSideTrip = false;
-			Trip.Data.IsSideTrip = IsSideTrip;
+			TripEngine.Data.IsSideTrip = IsSideTrip;
 			SelectedTripIndex = 0;
 
 			// Per-trip ignore-location is reset for each new trip. The global IgnoreLocation
@@ -240,11 +240,11 @@ namespace FennoVan
 
 			if (App.IsDemoMode == true)
 			{
-				Trip.InitializeDemoTrip();
+				TripEngine.InitializeDemoTrip();
 
-				VINText.Text = Trip.Data.VIN;
-				TruckNoEntry.Text = Trip.Data.TruckNo;
-				StartNotesEditor.Text = Trip.Data.Notes;
+				VINText.Text = TripEngine.Data.VIN;
+				TruckNoEntry.Text = TripEngine.Data.TruckNo;
+				StartNotesEditor.Text = TripEngine.Data.Notes;
 			}
 
 			await ShowNewTrip();
@@ -269,7 +269,7 @@ namespace FennoVan
 
 			if (await CheckEndLocation() == false) return;
 
-			if (await Trip.EndTrip() == false) return;
+			if (await TripEngine.EndTrip() == false) return;
 
 			// If auto-email and delete are both on, the ended trip no longer appears in the list,
 			// so it is not shown.
@@ -281,10 +281,10 @@ namespace FennoVan
 			{
 				App.Alert.ShowQuickSuccessMessage(Language.Base.Trip_Saved, true, false);
 
-				if (Trip.Data.IsSideTrip == false) await ShowLastTrip();
+				if (TripEngine.Data.IsSideTrip == false) await ShowLastTrip();
 			}
 
-			if (Trip.Data.IsSideTrip == true) await ShowLastTrip(SelectedTripIndex + 1);
+			if (TripEngine.Data.IsSideTrip == true) await ShowLastTrip(SelectedTripIndex + 1);
 
 			RefreshUI(true);
 		}
@@ -293,7 +293,7 @@ namespace FennoVan
 		{
 			// Cancel deletes the stored trip under its current name. No end location or
 			// confirmation is requested.
-			Trip.DeleteTrip(CurrentTripName);
+			TripEngine.DeleteTrip(CurrentTripName);
 
 			ShowPreviousTrips();
 
@@ -301,7 +301,7 @@ namespace FennoVan
 
 			// A canceled side trip returns to the entry at the selected index. A main trip starts
 			// a fresh new-trip page.
-			if (Trip.Data.IsSideTrip == true)
+			if (TripEngine.Data.IsSideTrip == true)
 			{
 				await ShowLastTrip(SelectedTripIndex);
 				RefreshUI(true);
@@ -316,7 +316,7 @@ namespace FennoVan
 
 		private async Task EmailTrip()
 		{
-			await Trip.EmailTrip(SelectedTripName);
+			await TripEngine.EmailTrip(SelectedTripName);
 
 			if (App.Settings.Data.TripDeleteTrip == true) await ShowDeleteMessage();
 		}
@@ -325,7 +325,7 @@ namespace FennoVan
 		{
 			if (SelectedTripName == "") return;
 
-			Trip.DeleteTrip(SelectedTripName);
+			TripEngine.DeleteTrip(SelectedTripName);
 
 			InitializeTrip();
 
@@ -351,15 +351,15 @@ namespace FennoVan
 			// A previous trip shows its stored locations, with no GPS lookup and no field updates.
 			if (ShowingPreviousTrip == true) return;
 
-			if (Trip.IsStarted == false)
+			if (TripEngine.IsStarted == false)
 			{
 				// GPS fills the start location only before the trip starts and the end location
 				// only after. A field the user is editing is not overwritten.
-				if (IsEditingStartLocation == false && Trip.IgnoreGPSStartLocation == false) await Trip.GetAddress(true);
+				if (IsEditingStartLocation == false && TripEngine.IgnoreGPSStartLocation == false) await TripEngine.GetAddress(true);
 			}
 			else
 			{
-				if (IsEditingEndLocation == false && Trip.IgnoreGPSEndLocation == false) await Trip.GetAddress(false);
+				if (IsEditingEndLocation == false && TripEngine.IgnoreGPSEndLocation == false) await TripEngine.GetAddress(false);
 			}
 
 			if (IsEditingStartLocation == false)
@@ -385,19 +385,19 @@ namespace FennoVan
 
 			if (ShowStartLocation == true)
 			{
-				TripCity = Trip.Data.StartCity;
-				TripState = Trip.Data.StartState;
-				TripCountry = Trip.Data.StartCountry;
-				TripLatitude = Trip.Data.StartLatitude;
-				TripLongitude = Trip.Data.StartLongitude;
+				TripCity = TripEngine.Data.StartCity;
+				TripState = TripEngine.Data.StartState;
+				TripCountry = TripEngine.Data.StartCountry;
+				TripLatitude = TripEngine.Data.StartLatitude;
+				TripLongitude = TripEngine.Data.StartLongitude;
 			}
 			else
 			{
-				TripCity = Trip.Data.EndCity;
-				TripState = Trip.Data.EndState;
-				TripCountry = Trip.Data.EndCountry;
-				TripLatitude = Trip.Data.EndLatitude;
-				TripLongitude = Trip.Data.EndLongitude;
+				TripCity = TripEngine.Data.EndCity;
+				TripState = TripEngine.Data.EndState;
+				TripCountry = TripEngine.Data.EndCountry;
+				TripLatitude = TripEngine.Data.EndLatitude;
+				TripLongitude = TripEngine.Data.EndLongitude;
 			}
 
 			if (App.GPS.IsValidLocation(TripLatitude, TripLongitude) == false) return;
@@ -439,11 +439,11 @@ namespace FennoVan
 
 			// A name that already exists is regenerated once through SetTripName. If it is still
 			// taken, the user is sent back to the name field.
-			if (Trip.TripExists(Trip.TripName) == true)
+			if (TripEngine.TripExists(TripEngine.TripName) == true)
 			{
 				SetTripName();
 				
-				if (Trip.TripExists(Trip.TripName) == true)
+				if (TripEngine.TripExists(TripEngine.TripName) == true)
 				{
 					await App.Alert.ShowAlert(Language.Base.Trip_NewTrip, Language.Base.Trip_Exists, 0, 0, true);
 					TripNameEntry.Focus();
@@ -456,19 +456,19 @@ namespace FennoVan
 
 		private async Task<bool> CheckStartLocation()
 		{
-			if (Trip.IgnoreGPSStartLocation == true) return true;
+			if (TripEngine.IgnoreGPSStartLocation == true) return true;
 
 			string ConfirmPrefix = "";
 
 			// A GPS start location must exist before confirming. Without one, a notice is shown,
 			// but the trip may still start.
-			if (Trip.Data.IsUserStartLocation == false)
+			if (TripEngine.Data.IsUserStartLocation == false)
 			{
 				App.Alert.ShowInfoMessage(Language.Base.Trip_LocationWait, true, false);
 				
 				StartLocationTimer();
 
-				if (await Trip.LocationExists(true) == false)
+				if (await TripEngine.LocationExists(true) == false)
 				{
 					await ShowNoLocationNotice(Language.Base.Trip_StartLocation);
 				}
@@ -488,17 +488,17 @@ namespace FennoVan
 
 		private async Task<bool> CheckEndLocation()
 		{
-			if (Trip.IgnoreGPSEndLocation == true) return true;
+			if (TripEngine.IgnoreGPSEndLocation == true) return true;
 
 			string ConfirmPrefix = "";
 
-			if (Trip.Data.IsUserEndLocation == false)
+			if (TripEngine.Data.IsUserEndLocation == false)
 			{
 				App.Alert.ShowInfoMessage(Language.Base.Trip_LocationWait, true, false);
 				
 				StartLocationTimer();
 
-				if (await Trip.LocationExists(false) == false)
+				if (await TripEngine.LocationExists(false) == false)
 				{
 					if (TripEndLocation != "")
 					{
@@ -547,11 +547,11 @@ namespace FennoVan
 
 		private void ShowPreviousTrips()
 		{
-			Trip.GetTripNames(false);
+			TripEngine.GetTripNames(false);
 
-			PreviousTripsList.ItemsSource = Trip.TripNames;
+			PreviousTripsList.ItemsSource = TripEngine.TripNames;
 
-			PreviousTripsLayout.IsVisible = Trip.NofTrips > 0;
+			PreviousTripsLayout.IsVisible = TripEngine.NofTrips > 0;
 		}
 
 		private async Task ShowPreviousTrip(string TripName = "")
@@ -566,9 +566,9 @@ namespace FennoVan
 
 			ShowingPreviousTrip = true;
 
-			await Trip.GetTrip(SelectedTripName);
+			await TripEngine.GetTrip(SelectedTripName);
 
-			IsSideTrip = Trip.Data.IsSideTrip;
+			IsSideTrip = TripEngine.Data.IsSideTrip;
 			PreviousTripsList.SelectedItem = SelectedTripName;
 
 			await ShowTrip();
@@ -585,12 +585,12 @@ namespace FennoVan
 
 		private async Task<bool> ShowLastTrip(int Index = 0)
 		{
-			if (Trip.NofTrips == 0) return false;
+			if (TripEngine.NofTrips == 0) return false;
 
 			// Index 0 is the first name GetTripNames returned. EndTrip passes SelectedTripIndex +
 			// 1 for a side trip, which assumes the parent trip sits one entry after the side trip
 			// in that list.
-			SelectedTripName = Trip.TripNames[Index];
+			SelectedTripName = TripEngine.TripNames[Index];
 
 			await ShowPreviousTrip();
 
@@ -602,9 +602,9 @@ namespace FennoVan
 			int Index;
 
 			// When the name is not found, the loop ends with Index equal to NofTrips, not -1.
-			for (Index = 0; Index < Trip.NofTrips; Index++)
+			for (Index = 0; Index < TripEngine.NofTrips; Index++)
 			{
-				if (Trip.TripNames[Index] == TripName) break;
+				if (TripEngine.TripNames[Index] == TripName) break;
 			}
 
 			return Index;
@@ -639,13 +639,13 @@ namespace FennoVan
 			// as they are.
 			IsShowButtons = false;
 
-			if (Trip.IsStarted == true)
+			if (TripEngine.IsStarted == true)
 			{
-				if (await Trip.IsVehicleDataAvailable(false))
+				if (await TripEngine.IsVehicleDataAvailable(false))
 				{
 					// Once vehicle data is available, the trip distance decides between End and
 					// Cancel. A trip not yet counted as valid can only be canceled.
-					if (Trip.IsValidTrip(TripDistance))
+					if (TripEngine.IsValidTrip(TripDistance))
 					{
 						if (IsEndButton == false)
 						{
@@ -666,7 +666,7 @@ namespace FennoVan
 				{
 					// Without vehicle data, Cancel stays if the trip was just started, was already
 					// cancelable, or is not valid. End appears only when none of these holds.
-					if (IsStartButton == true || IsCancelButton == true || Trip.IsValidTrip(TripDistance) == false)
+					if (IsStartButton == true || IsCancelButton == true || TripEngine.IsValidTrip(TripDistance) == false)
 					{
 						if (IsCancelButton == false)
 						{
@@ -776,11 +776,11 @@ namespace FennoVan
 				return;
 			}
 
-			await Trip.FuelFillUp();
+			await TripEngine.FuelFillUp();
 
 			// After a fill-up with no trip running, the trip's non-engine fuel count starts again
 			// from zero.
-			if (Trip.IsStarted == false) Trip.Data.NonEngineFuelUsed = 0;
+			if (TripEngine.IsStarted == false) TripEngine.Data.NonEngineFuelUsed = 0;
 
 			await UpdateUI();
 		}
@@ -811,7 +811,7 @@ namespace FennoVan
 			if (NonEngineFuelUsed == 0) return;
 
 			// This shows the total from before the new value is added. UpdateUI runs afterward.
-			NonEngineFuelUsedTotalEntry.Text = Trip.Data.NonEngineFuelUsed.ToString();
+			NonEngineFuelUsedTotalEntry.Text = TripEngine.Data.NonEngineFuelUsed.ToString();
 
 			if (App.IsDemoMode == true)
 			{
@@ -819,8 +819,8 @@ namespace FennoVan
 			}
 			else
 			{
-				Trip.Data.NonEngineFuelUsed += NonEngineFuelUsed;
-				Trip.IsDataUpdated = true;
+				TripEngine.Data.NonEngineFuelUsed += NonEngineFuelUsed;
+				TripEngine.IsDataUpdated = true;
 
 				// The running total in settings is added to here, but IsUpdated is not set.
 				App.Settings.Data.NonEngineFuelUsed += NonEngineFuelUsed;
@@ -890,10 +890,10 @@ namespace FennoVan
 
 			await NonEngineFuelUsedEntry_Edit();
 
-			Trip.SetStartData();
+			TripEngine.SetStartData();
 
 			// Only trips that already exist are saved here. A new trip is written when it starts.
-			if (Trip.IsNew == false && Trip.IsDataUpdated == true) await Trip.SaveTrip();
+			if (TripEngine.IsNew == false && TripEngine.IsDataUpdated == true) await TripEngine.SaveTrip();
 		}
 
 		private void TripNameEntry_Edit()
@@ -907,8 +907,8 @@ namespace FennoVan
 
 		private void SetTripName(string NewTripName = "")
 		{
-			Trip.GetTripName(NewTripName);
-			TripNameEntry.Text = Trip.TripName;
+			TripEngine.GetTripName(NewTripName);
+			TripNameEntry.Text = TripEngine.TripName;
 		}
 
 		private void TruckNoEntry_Edit()
@@ -916,11 +916,11 @@ namespace FennoVan
 			if (TripInfoLayout.IsVisible == false) return;
 
 			string TruckNo = TruckNoEntry.Text.Trim();
-			if (TruckNo == Trip.Data.TruckNo) return;
+			if (TruckNo == TripEngine.Data.TruckNo) return;
 
-			Trip.Data.TruckNo = TruckNo;
+			TripEngine.Data.TruckNo = TruckNo;
 			TruckNoEntry.Text = TruckNo;
-			Trip.IsDataUpdated = true;
+			TripEngine.IsDataUpdated = true;
 		}
 
 		private void StartLocationEntry_Edit()
@@ -956,11 +956,11 @@ namespace FennoVan
 			if (CurrentTripLayout.IsVisible == false) return;
 
 			string Notes = TripNotesEditor.Text.Trim();
-			if (Notes == Trip.Data.Notes) return;
+			if (Notes == TripEngine.Data.Notes) return;
 
-			Trip.Data.Notes = Notes;
+			TripEngine.Data.Notes = Notes;
 			TripNotesEditor.Text = Notes;
-			Trip.IsDataUpdated = true;
+			TripEngine.IsDataUpdated = true;
 		}
 
 		private void GetUserLocation(Entry UserLocation, bool IsStartLocation) // City, State
@@ -1008,36 +1008,36 @@ namespace FennoVan
 
 				// The editing flag is cleared before this early return, so an unchanged entry
 				// still lets ShowLocation refresh the field.
-				if (TripCity == Trip.Data.StartCity && TripState == Trip.Data.StartState) return;
+				if (TripCity == TripEngine.Data.StartCity && TripState == TripEngine.Data.StartState) return;
 
-				Trip.Data.StartCity = TripCity;
-				Trip.Data.StartState = TripState;
+				TripEngine.Data.StartCity = TripCity;
+				TripEngine.Data.StartState = TripState;
 				// A typed location has no country or coordinates, so they are zeroed.
 				// ShowTripLocation then finds no valid location and shows no map for it.
-				Trip.Data.StartCountry = "";
-				Trip.Data.StartLatitude = 0;
-				Trip.Data.StartLongitude = 0;
+				TripEngine.Data.StartCountry = "";
+				TripEngine.Data.StartLatitude = 0;
+				TripEngine.Data.StartLongitude = 0;
 				// Clearing the city hands the location back to GPS. Any non-empty city marks it as
 				// user-entered, and GPS lookups then leave it alone.
-				Trip.Data.IsUserStartLocation = (TripCity != "");
+				TripEngine.Data.IsUserStartLocation = (TripCity != "");
 			}
 			else
 			{
 				IsEditingEndLocation = false;
 
-				if (TripCity == Trip.Data.EndCity && TripState == Trip.Data.EndState) return;
+				if (TripCity == TripEngine.Data.EndCity && TripState == TripEngine.Data.EndState) return;
 
-				Trip.Data.EndCity = TripCity;
-				Trip.Data.EndState = TripState;
-				Trip.Data.EndCountry = "";
-				Trip.Data.EndLatitude = 0;
-				Trip.Data.EndLongitude = 0;
-				Trip.Data.IsUserEndLocation = (TripCity != "");
+				TripEngine.Data.EndCity = TripCity;
+				TripEngine.Data.EndState = TripState;
+				TripEngine.Data.EndCountry = "";
+				TripEngine.Data.EndLatitude = 0;
+				TripEngine.Data.EndLongitude = 0;
+				TripEngine.Data.IsUserEndLocation = (TripCity != "");
 			}
 
 			// Set only when the city or state actually changed. EditPage saves an existing trip
 			// based on this flag.
-			Trip.IsDataUpdated = true;
+			TripEngine.IsDataUpdated = true;
 		}
 
 		private void TripNameEntry_Completed(object sender, EventArgs e)
@@ -1073,7 +1073,7 @@ namespace FennoVan
 		private async void StartLocation_DoubleClicked(object sender, EventArgs e) // Callback
 		{
 			// A typed location has no coordinates, so there is nothing to map.
-			if (Trip.Data.IsUserStartLocation == true) return;
+			if (TripEngine.Data.IsUserStartLocation == true) return;
 
 			await ShowTripLocation(true, Language.Base.Trip_StartLocation);
 		}

@@ -1396,8 +1396,8 @@ namespace FennoVan
         {
             // Each source resets its key-off state only if its bus is in use. The trip is closed
             // first.
-            if (Trip.IsStarted)
-                await Trip.InitializeKeyOff();
+            if (TripEngine.IsStarted)
+                await TripEngine.InitializeKeyOff();
             if (!J1939.IgnoreBus)
                 J1939.Data.InitializeKeyOff();
             if (!J1708.IgnoreBus)
