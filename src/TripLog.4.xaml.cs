@@ -11,15 +11,6 @@ namespace FennoVan {
 [XamlCompilation(XamlCompilationOptions.Compile)]
 
 	public partial class TripLog : BasePage {
-
-		/// <summary>
-		/// Code-behind only builds the page; all trip behaviour lives outside this constructor.
-		/// </summary>
-		public TripLog() {
-			// Must run first so the compiled XAML's named elements exist before use.
-			InitializeComponent();
-		}
-
 	}
 
 }

@@ -757,6 +757,15 @@ namespace FennoVan
 			}
 		}
 
+		private void ClearButtons()
+		{
+			// With every flag off, the next ShowButtons draws the set that fits the trip.
+			IsStartButton = false;
+			IsNewButton = false;
+			IsCancelButton = false;
+			IsEndButton = false;
+		}
+
 		private void EnableButtons(bool IsEnabled)
 		{
 			StartButton.IsEnabled = IsEnabled;
