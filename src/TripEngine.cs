@@ -154,9 +154,19 @@ namespace FennoVan
 
 		public static void InitializeDemoTrip()
 		{
-			Data.IsDemoTrip = true;
+			SetVehicleData(true);
+		}
+
+		/// <summary>
+		/// The truck number of the settings, or else the engine's unit number.
+		/// </summary>
+		private static void SetVehicleData(bool IsDemoTrip)
+		{
+			Data.IsDemoTrip = IsDemoTrip;
 			Data.VIN = App.Vehicle.VIN;
-			Data.TruckNo = App.Vehicle.Engine.UnitNo == "NA" ? "" : App.Vehicle.Engine.UnitNo;
+			Data.TruckNo = App.Settings.Data.TruckNo;
+			if (Data.TruckNo == "" && App.Vehicle.Engine.UnitNo != "NA")
+				Data.TruckNo = App.Vehicle.Engine.UnitNo;
 		}
 
 		/// <summary>
@@ -311,10 +321,7 @@ namespace FennoVan
 					DeleteTrip(Data.Name);
 
 				InitializeTrip();
-				if (App.IsDemoMode)
-					InitializeDemoTrip();
-				Data.VIN = App.Vehicle.VIN;
-				Data.TruckNo = App.Settings.Data.TruckNo != "" ? App.Settings.Data.TruckNo : Data.TruckNo;
+				SetVehicleData(App.IsDemoMode);
 				Data.NonEngineFuelUsed = App.Settings.Data.NonEngineFuelUsed;
 				if (!IgnoreGPSStartLocation)
 					await GetAddress(true);
@@ -617,7 +624,8 @@ namespace FennoVan
 		}
 
 		/// <summary>
-		/// A running trip counts to the current readings, an ended one to its end readings.
+		/// A running trip counts to the current readings (the last ones while they are not
+		/// available), an ended one to its end readings.
 		/// </summary>
 		public static float Distance()
 		{
@@ -626,7 +634,7 @@ namespace FennoVan
 
 		public static float FuelUsed()
 		{
-			return GetUsed(IsStarted ? App.Vehicle.TotalFuelUsed : Data.EndFuelUsed, Data.StartFuelUsed);
+			return GetUsed(IsStarted ? GetValue(App.Vehicle.TotalFuelUsed, Data.LastFuelUsed) : Data.EndFuelUsed, Data.StartFuelUsed);
 		}
 
 		public static float DefUsed()
@@ -634,12 +642,12 @@ namespace FennoVan
 			if (App.IgnoreDEF)
 				return -999;
 
-			return GetUsed(IsStarted ? App.Vehicle.DefUsed : Data.EndDefUsed, Data.StartDefUsed);
+			return GetUsed(IsStarted ? GetValue(App.Vehicle.DefUsed, Data.LastDefUsed) : Data.EndDefUsed, Data.StartDefUsed);
 		}
 
 		private static float IdleFuelUsed()
 		{
-			return GetUsed(IsStarted ? App.Vehicle.IdleFuelUsed : Data.EndIdleFuelUsed, Data.StartIdleFuelUsed);
+			return GetUsed(IsStarted ? GetValue(App.Vehicle.IdleFuelUsed, Data.LastIdleFuelUsed) : Data.EndIdleFuelUsed, Data.StartIdleFuelUsed);
 		}
 
 		private static float GetDistance(bool IsCurrentTrip)
@@ -647,7 +655,7 @@ namespace FennoVan
 			if (App.Settings.Data.TripIgnoreOdometer)
 				return Data.CalcDistance;
 
-			return GetUsed(IsCurrentTrip ? App.Vehicle.OdometerDistance : Data.EndOdometer, Data.StartOdometer);
+			return GetUsed(IsCurrentTrip ? GetValue(App.Vehicle.OdometerDistance, Data.LastOdometer) : Data.EndOdometer, Data.StartOdometer);
 		}
 
 		private static float GetUsed(float EndValue, float StartValue)
@@ -665,7 +673,7 @@ namespace FennoVan
 		public static float FuelEconomy(bool IsCurrentTrip)
 		{
 			float TripDistance = GetDistance(IsCurrentTrip);
-			float TripFuelUsed = GetUsed(IsCurrentTrip ? App.Vehicle.TotalFuelUsed : Data.EndFuelUsed, Data.StartFuelUsed);
+			float TripFuelUsed = GetUsed(IsCurrentTrip ? GetValue(App.Vehicle.TotalFuelUsed, Data.LastFuelUsed) : Data.EndFuelUsed, Data.StartFuelUsed);
 
 			if (!IsFuelEconomyReady(TripDistance) || TripFuelUsed == -999)
 				return -999;
@@ -762,8 +770,8 @@ namespace FennoVan
 				Language.Base.Trip_EndDate + ": " + Helper.FormatDate(Data.EndDate) + GetPlace(Data.EndCity, Data.EndState) + "\r\n" +
 				Language.Base.Trip_Duration + ": " + Helper.FormatDuration((IsStarted ? Helper.GetHomeTime().Ticks : Data.EndDate) - Data.StartDate) + Helper.GetUM(Helper.UnitOfMeasures.Time) + "\r\n" +
 				Language.Base.Trip_Distance + ": " + GetText(Distance(), Helper.UnitOfMeasures.Distance) + "\r\n" +
-				Language.Base.Trip_TotalHours + ": " + GetText(GetUsed(IsStarted ? App.Vehicle.TotalHours : Data.EndTotalHours, Data.StartTotalHours), Helper.UnitOfMeasures.Hours) + "\r\n" +
-				Language.Base.Trip_IdleHours + ": " + GetText(GetUsed(IsStarted ? App.Vehicle.IdleHours : Data.EndIdleHours, Data.StartIdleHours), Helper.UnitOfMeasures.Hours) + "\r\n" +
+				Language.Base.Trip_TotalHours + ": " + GetText(GetUsed(IsStarted ? GetValue(App.Vehicle.TotalHours, Data.LastTotalHours) : Data.EndTotalHours, Data.StartTotalHours), Helper.UnitOfMeasures.Hours) + "\r\n" +
+				Language.Base.Trip_IdleHours + ": " + GetText(GetUsed(IsStarted ? GetValue(App.Vehicle.IdleHours, Data.LastIdleHours) : Data.EndIdleHours, Data.StartIdleHours), Helper.UnitOfMeasures.Hours) + "\r\n" +
 				"\r\n" +
 				Language.Base.Trip_FuelUsed + ": " + GetText(FuelUsed(), App.Settings.Data.UsesGaseousFuel ? Helper.UnitOfMeasures.Weight : Helper.UnitOfMeasures.Volume) + "\r\n" +
 				Language.Base.Trip_IdleFuelUsed + ": " + GetText(IdleFuelUsed(), Helper.UnitOfMeasures.Volume) + "\r\n" +
