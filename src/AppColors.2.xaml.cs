@@ -278,6 +278,18 @@ namespace FennoVan {
     }
 
     /// <summary>
+    /// Stores the picked colour name for the selected item in the scheme shown, and shows it in the
+    /// item's row (child 1 the name, child 2 the swatch). Apply or Reset then applies the colours.
+    /// </summary>
+    private async void ColorPicker_Clicked(String ColorName) {
+      if (PreviousAppColorLayout == null) return;
+      SelectedColorName = ColorName;
+      SelectedColorIndex = AppColor.GetColorNameIndex(ColorName);
+      AppColor.SetColorName(SelectedAppColor, IsDayColors, ColorName);
+      await SetControls((Label)PreviousAppColorLayout.Children[1], (Label)PreviousAppColorLayout.Children[2], ColorName);
+    }
+
+    /// <summary>
     /// Resets the picker row highlighted last and records the new one. Called without an argument,
     /// it leaves nothing to reset next time.
     /// </summary>

@@ -5,6 +5,59 @@ namespace FennoVan
 {
 	public partial class AppColors : SettingsPage
 	{
+		// Built by InitializeComponent. Each colour row is a Layout with three Labels: the item's
+		// Text, the colour's Name and a Color swatch.
+		private Label PageTitle, DayNight, ColorText, ColorTitle, TextTitle, DataTitle, ListItemTitle, Button1Title, Button2Title, Button3Title;
+		private StackLayout ColorPickerLayouts;
+		private ScrollView PickerScrollView, ColorsScrollView;
+		private AppButton DayNightButton, ApplyButton, ResetButton;
+		private NavigationBar NavLayout;
+		private Label PageForegroundText, PageForegroundName, PageForegroundColor;
+		private Label PageBackgroundText, PageBackgroundName, PageBackgroundColor;
+		private Label PageButtonText, PageButtonName, PageButtonColor;
+		private Label ProgressBarText, ProgressBarName, ProgressBarColor;
+		private Label ButtonBorderText, ButtonBorderName, ButtonBorderColor;
+		private Label LineSeparatorText, LineSeparatorName, LineSeparatorColor;
+		private Label RowHeaderText, RowHeaderName, RowHeaderColor;
+		private Label TextTitleText, TextTitleName, TextTitleColor;
+		private Label TextDataText, TextDataName, TextDataColor;
+		private Label TextInfoText, TextInfoName, TextInfoColor;
+		private Label EditForegroundText, EditForegroundName, EditForegroundColor;
+		private Label EditBackgroundText, EditBackgroundName, EditBackgroundColor;
+		private Label TextHintText, TextHintName, TextHintColor;
+		private Label TextHiliteText, TextHiliteName, TextHiliteColor;
+		private Label TextLinkText, TextLinkName, TextLinkColor;
+		private Label DataOkText, DataOkName, DataOkColor;
+		private Label DataNAText, DataNAName, DataNAColor;
+		private Label DataWarningText, DataWarningName, DataWarningColor;
+		private Label DataCriticalText, DataCriticalName, DataCriticalColor;
+		private Label ListItemInDashText, ListItemInDashName, ListItemInDashColor;
+		private Label ListItemNotInDashText, ListItemNotInDashName, ListItemNotInDashColor;
+		private Label ListItemReorderText, ListItemReorderName, ListItemReorderColor;
+		private Label ListItemSelectedText, ListItemSelectedName, ListItemSelectedColor;
+		private Label ListItemBorderText, ListItemBorderName, ListItemBorderColor;
+		private Label BlueButtonEnabledBackgroundText, BlueButtonEnabledBackgroundName, BlueButtonEnabledBackgroundColor;
+		private Label BlueButtonEnabledTextText, BlueButtonEnabledTextName, BlueButtonEnabledTextColor;
+		private Label BlueButtonDisabledBackgroundText, BlueButtonDisabledBackgroundName, BlueButtonDisabledBackgroundColor;
+		private Label BlueButtonDisabledTextText, BlueButtonDisabledTextName, BlueButtonDisabledTextColor;
+		private Label GreenButtonEnabledBackgroundText, GreenButtonEnabledBackgroundName, GreenButtonEnabledBackgroundColor;
+		private Label GreenButtonEnabledTextText, GreenButtonEnabledTextName, GreenButtonEnabledTextColor;
+		private Label GreenButtonDisabledBackgroundText, GreenButtonDisabledBackgroundName, GreenButtonDisabledBackgroundColor;
+		private Label GreenButtonDisabledTextText, GreenButtonDisabledTextName, GreenButtonDisabledTextColor;
+		private Label RedButtonEnabledBackgroundText, RedButtonEnabledBackgroundName, RedButtonEnabledBackgroundColor;
+		private Label RedButtonEnabledTextText, RedButtonEnabledTextName, RedButtonEnabledTextColor;
+		private Label RedButtonDisabledBackgroundText, RedButtonDisabledBackgroundName, RedButtonDisabledBackgroundColor;
+		private Label RedButtonDisabledTextText, RedButtonDisabledTextName, RedButtonDisabledTextColor;
+		private StackLayout PageForegroundLayout, PageBackgroundLayout, PageButtonLayout, ProgressBarLayout;
+		private StackLayout ButtonBorderLayout, LineSeparatorLayout, RowHeaderLayout, TextTitleLayout;
+		private StackLayout TextDataLayout, TextInfoLayout, EditForegroundLayout, EditBackgroundLayout;
+		private StackLayout TextHintLayout, TextHiliteLayout, TextLinkLayout, DataOkLayout;
+		private StackLayout DataNALayout, DataWarningLayout, DataCriticalLayout, ListItemInDashLayout;
+		private StackLayout ListItemNotInDashLayout, ListItemReorderLayout, ListItemSelectedLayout, ListItemBorderLayout;
+		private StackLayout BlueButtonEnabledBackgroundLayout, BlueButtonEnabledTextLayout, BlueButtonDisabledBackgroundLayout, BlueButtonDisabledTextLayout;
+		private StackLayout GreenButtonEnabledBackgroundLayout, GreenButtonEnabledTextLayout, GreenButtonDisabledBackgroundLayout, GreenButtonDisabledTextLayout;
+		private StackLayout RedButtonEnabledBackgroundLayout, RedButtonEnabledTextLayout, RedButtonDisabledBackgroundLayout, RedButtonDisabledTextLayout;
+
 		private void InitializeComponent()
 		{
 			var header = new StackLayout

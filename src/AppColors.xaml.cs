@@ -247,7 +247,7 @@ namespace FennoVan
             // An empty list leaves the picker with no children.
             for (int Index = 0; Index < AppColor.ColorNames.Count; Index++)
             {
-                await InitializePicker(Index);
+                await AddColorPicker(Index);
             }
         }
 
@@ -403,6 +403,32 @@ namespace FennoVan
             // change continues without any message.
             if (!IsNavigateHome)
                 await App.Alert.ShowAlert(Language.Base.CustomColors_ColorsTitle, Language.Base.CustomColors_NavigateHome);
+        }
+
+        /// <summary>
+        /// True when the page was opened from Home, so going back there needs no notice.
+        /// </summary>
+        private bool IsNavigateHome
+        {
+            get { return App.PreviousPageId == App.ClassId(App.Pages.Home); }
+        }
+
+        private async void DayNightButton_Clicked(object sender, EventArgs e)
+        {
+            // The other scheme is shown; DisplayData also relabels the button.
+            IsDayColors = !IsDayColors;
+            await DisplayData();
+        }
+
+        private async void ApplyButton_Clicked(object sender, EventArgs e)
+        {
+            await ApplyColors();
+        }
+
+        private async void ResetButton_Clicked(object sender, EventArgs e)
+        {
+            await ResetColors();
+            await DisplayData();
         }
 
         private void ShowButtons()
