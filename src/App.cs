@@ -8,7 +8,7 @@ namespace FennoVan
     /// App-wide state for the truck data app: static settings, demo and factory-reset flags, icon
     /// file names, the page list and swipe navigation.
     /// </summary>
-    public partial class App : AppBase
+    public class App : AppBase
     {
         public static AppSettings SettingsOld;
         public static AppSettingsXml Settings;
@@ -46,6 +46,8 @@ namespace FennoVan
         // The other version's app state. Where main holds the same value under another owner
         // (AppData, AppBase, Adapter, HomeBase, the storage settings), the member forwards to it.
         public static Apps FennoVanApp;
+        public static Vehicle Vehicle;
+        public static ColorsXml Colors;
         public static int TPMSAxles, TPMSTires;
         public static bool WasAuthenticated, IsUserDisconnecting;
         public static CommData CommData { get { return HomeBase.CommMessaging; } set { HomeBase.CommMessaging = value; } }

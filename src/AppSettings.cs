@@ -339,7 +339,7 @@ namespace FennoVan
 	/// <summary>
 	/// Current XML settings store; Get and Save take turns through two static busy flags.
 	/// </summary>
-	public partial class AppSettingsXml : SettingsBase
+	public class AppSettingsXml : SettingsBase
 	{
 		/// <summary>
 		/// These are plain static bools, not locks: they only make Get and Save wait on each other
@@ -581,10 +581,20 @@ namespace FennoVan
 		public bool IsUpdated;
 
 		/// <summary>
-		/// Saved with XmlSerializer, so public fields map by name: renaming one loses its stored
-		/// value, and new fields take their initializer value when reading older files.
+		/// Five miles, or its 8 km when the settings are metric.
 		/// </summary>
-		public partial class DataStructure
+		public int FuelEconDistanceDefault
+		{
+			get { return Data.Metric ? (int)Math.Round(SettingsXml.FuelEconDistanceDefaultMiles * 1.609344f) : SettingsXml.FuelEconDistanceDefaultMiles; }
+		}
+
+		/// <summary>
+		/// Saved with XmlSerializer, so public fields map by name: renaming one loses its stored
+		/// value, and new fields take their initializer value when reading older files. The other
+		/// version reads its settings (SettingsXml.mx) through it: main's fields of the same name
+		/// keep their types, and the mx ones of another type are [XmlIgnore].
+		/// </summary>
+		public class DataStructure : SettingsXml.mx
 		{
 			public bool AppBrightness;
 			public bool DoNotShowEULA;

@@ -267,6 +267,14 @@ namespace FennoVan
 			return new DateTime(Year, Month, Day, Hour, Minute, Seconds);
 		}
 
+		/// <summary>
+		/// The time now in the home time zone chosen in Settings, as the data log's home time.
+		/// </summary>
+		public static DateTime GetHomeTime()
+		{
+			return TimeZoneInfo.ConvertTimeFromUtc(DateTime.UtcNow, AppData.TimeZones[AppData.Storage.Data.TimeZoneIndex].Info);
+		}
+
 		public static long TimeDiff(long PrevTime)
 		{
 			return (DateTime.Now.Ticks - PrevTime) / TimeSpan.TicksPerMillisecond;

@@ -4,7 +4,7 @@ namespace FennoVan
     /// Holds the latest decoded readings for one truck. Numeric readings use -1 and switch or mode
     /// readings use NA to mean no value has been received yet.
     /// </summary>
-    public partial class TruckData
+    public class TruckData
     {
         public Truck.Identification Engine = new Truck.Identification();
         public Truck.Identification CabBody = new Truck.Identification();
@@ -247,6 +247,12 @@ namespace FennoVan
         public short TransControllingSource = -1;
         public SwitchState TransTorqueLockup = SwitchState.NA;
         public SwitchState TransShiftInProcess = SwitchState.NA;
+        public VehicleData.TireClass[] Tires = new VehicleData.TireClass[0];
+
+        public void AddDemoFaults()
+        {
+            VehicleData.AddDemoFaults(ActiveFaults, FreezeFrames);
+        }
 
         /// <summary>
         /// At key off the engine's moving readings that have been received drop to 0; readings

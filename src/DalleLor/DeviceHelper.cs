@@ -5,6 +5,8 @@ using Android.Provider;
 using android = Android;
 using FennoVan;
 using System;
+using System.Threading.Tasks;
+using Android.Media;
 using Xamarin.Forms;
 
 namespace DalleLor
@@ -13,7 +15,7 @@ namespace DalleLor
     /// Holds the current activity and application context, so every member here needs
     /// MainActivity.OnCreate to have set Activity and Context first.
     /// </summary>
-    public static partial class DeviceHelper
+    public static class DeviceHelper
     {
         public static DeviceBase.Types DeviceType;
         public static Activity Activity;
@@ -207,6 +209,69 @@ namespace DalleLor
         public static void KillApp()
         {
             android.OS.Process.KillProcess(android.OS.Process.MyPid());
+        }
+
+        /// <summary>
+        /// Plays one sound file through Android's MediaPlayer and reports Started and Ended to the
+        /// handler. Volume is on the alert scale, 0 to Audio.VolumeMax.
+        /// </summary>
+        public class AudioPlayer : IDisposable
+        {
+            public delegate void EventHandler(Audio.Events EventId);
+
+            private readonly MediaPlayer Player = new MediaPlayer();
+            private readonly EventHandler Handler;
+            private TaskCompletionSource<bool> Playing;
+            private double _Volume = Audio.VolumeMax;
+
+            public AudioPlayer(string FilePath, EventHandler Handler)
+            {
+                this.Handler = Handler;
+                Player.SetDataSource(FilePath);
+                Player.Prepare();
+                Player.Completion += (sender, e) =>
+                {
+                    Playing?.TrySetResult(true);
+                    Handler?.Invoke(Audio.Events.Ended);
+                };
+            }
+
+            public double Volume
+            {
+                get { return _Volume; }
+                set
+                {
+                    _Volume = value;
+                    float Level = (float)(value / Audio.VolumeMax);
+                    Player.SetVolume(Level, Level);
+                }
+            }
+
+            // Milliseconds.
+            public int Duration { get { return Player.Duration; } }
+
+            /// <summary>
+            /// Returns when the sound has played to its end or has been stopped.
+            /// </summary>
+            public async Task Play()
+            {
+                Playing = new TaskCompletionSource<bool>();
+                Handler?.Invoke(Audio.Events.Started);
+                Player.Start();
+                await Playing.Task;
+            }
+
+            public void Stop()
+            {
+                Player.Stop();
+                Playing?.TrySetResult(false);
+            }
+
+            public void Dispose()
+            {
+                Stop();
+                Player.Release();
+            }
         }
     }
 }
