@@ -3,7 +3,7 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 
 namespace FennoVan {
-  public partial class AppColors : SettingsPage {
+  public partial class AppColors : AsyncSettingsPage {
     /// <summary>
     /// The item enum value of the colour being edited, set when an item is tapped.
     /// </summary>

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices.ComTypes;
 
 namespace FennoVan
     {
-    public partial class AppColors : SettingsPage
+    public partial class AppColors : AsyncSettingsPage
         {
 
         //

@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class AppColors : SettingsPage
+	public partial class AppColors : AsyncSettingsPage
 	{
 		//Custom methods
 		private async Task AddColorPicker(int Index)

@@ -3,7 +3,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-	public partial class AppColors : SettingsPage
+	public partial class AppColors : AsyncSettingsPage
 	{
 		// Built by InitializeComponent. Each colour row is a Layout with three Labels: the item's
 		// Text, the colour's Name and a Color swatch.

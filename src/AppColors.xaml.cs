@@ -8,7 +8,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-    public partial class AppColors : SettingsPage
+    public partial class AppColors : AsyncSettingsPage
     {
         /// <summary>
         /// Starts empty and is set to a name only once a colour has been chosen.

@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class Testing : BasePage
+    public partial class Testing : AsyncBasePage
     {
         //Properties
         private bool IsDemoMode;

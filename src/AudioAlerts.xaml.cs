@@ -9,7 +9,7 @@ using DalleLor;
 
 namespace FennoVan
 	{
-	public partial class AudioAlerts : BasePage
+	public partial class AudioAlerts : AsyncBasePage
 		{
 		PageLink AlertWarmUpLink = null;
 		PageLink AlertCountLink = null;

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-    public partial class DashColors : BasePage
+    public partial class DashColors : AsyncBasePage
     {
         /// <summary>
         /// Which gauge part is being edited. GaugeColors_Clicked compares against it so that

@@ -15,7 +15,7 @@ using static FennoVan.Language;
 
 namespace FennoVan
 {
-    public partial class DashCustomize : BasePage
+    public partial class DashCustomize : AsyncBasePage
     {
         private void SetStackLayout()
         {

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-	public partial class DashCustomize : BasePage
+	public partial class DashCustomize : AsyncBasePage
 	{
 		async void ResizeButton_Clicked(System.Object sender, System.EventArgs e)
 		{

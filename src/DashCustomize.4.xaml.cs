@@ -4,7 +4,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-  public partial class DashCustomize : BasePage
+  public partial class DashCustomize : AsyncBasePage
   {
     private Label PageTitle, GroupNoText, ResizeGroupNoText, ResizeFactorText, GridSizeHorizontalText, GridSizeVerticalText;
     private Label ResizeAppDevicesTitle, ResizeAppWidthText, ResizeAppHeightText;

@@ -10,7 +10,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
 	[XamlCompilation(XamlCompilationOptions.Compile)]
-	public partial class DashCustomize : BasePage
+	public partial class DashCustomize : AsyncBasePage
 	{
         #region Classes
 

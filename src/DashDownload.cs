@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 
 namespace FennoVan
 {
-	public partial class DashDownload : BasePage
+	public partial class DashDownload : AsyncBasePage
 	{
 		const int RowIncrement = 10;
 

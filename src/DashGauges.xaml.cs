@@ -17,7 +17,7 @@ using GraphicGaugeList = FennoVan.DashCustomize.GraphicGaugeList;
 namespace FennoVan
 {
   [XamlCompilation(XamlCompilationOptions.Compile)]
-  public partial class DashGauges : BasePage
+  public partial class DashGauges : AsyncBasePage
   {
     private PageLink AddTextGaugesLink;
     private PageLink AddButtonGaugesLink;

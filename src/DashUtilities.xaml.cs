@@ -13,7 +13,7 @@ using DalleLor;
 
 namespace FennoVan
 {
-	public partial class DashUtilities : BasePage
+	public partial class DashUtilities : AsyncBasePage
 	{
 		#region Private Declarations
 

@@ -6,7 +6,7 @@ using Syncfusion.SfGauge.XForms;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         /// <summary>
         /// This builds a text gauge from its saved parameters, applies demo values and screenshot

@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         async Task LoadCircularGauge(BfVehicleDash.GaugeParameter GaugeParameter, int Index)
         {

@@ -5,7 +5,7 @@ using Xamarin.Essentials;
 
 namespace FennoVan
     {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
         {
         //** Misc
 

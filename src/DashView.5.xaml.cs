@@ -10,7 +10,7 @@ using System.Runtime.CompilerServices;
 
 namespace FennoVan
 {
-	public partial class DashView : BasePage
+	public partial class DashView : AsyncBasePage
 	{
 		private async Task ShowCircularGaugeData(BfCircularGauge CircularGauge)
 		{

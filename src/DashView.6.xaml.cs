@@ -10,7 +10,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         private async Task CheckTPMSEnabled()
         {

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         /// <summary>
         /// Raises at most one alert per call, checking danger low, then danger high, then warning

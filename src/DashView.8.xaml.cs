@@ -12,7 +12,7 @@ using DalleLor;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         /// <summary>
         /// Shifts the gauge by MoveX/MoveY, then re-applies snap, size and the full-screen offset

@@ -14,7 +14,7 @@ using DalleLor;
 
 namespace FennoVan
 {
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         #region Text Gauge Events
 

@@ -8,7 +8,7 @@ using FennoVan;
 
 namespace FennoVan
 { 
-    public partial class DashView : BasePage
+    public partial class DashView : AsyncBasePage
     {
         #region Methods
 

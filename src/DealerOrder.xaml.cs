@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class DealerOrder : SettingsPage
+    public partial class DealerOrder : AsyncSettingsPage
     {
         StackLayout[] DealerOrderView;
         Picker[] DealerOrderPicker;

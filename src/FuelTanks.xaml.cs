@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class FuelTanks : SettingsPage
+    public partial class FuelTanks : AsyncSettingsPage
     {
         private string FuelEconDistanceText;
 

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
     {
-    public partial class GaugeColors : BasePage
+    public partial class GaugeColors : AsyncBasePage
         {
         #region CONSTANT DEFINITIONS
 

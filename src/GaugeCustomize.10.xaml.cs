@@ -24,7 +24,7 @@ using Label = Xamarin.Forms.Label;
 
 namespace FennoVan
 {
-public partial class GaugeCustomize : BasePage
+public partial class GaugeCustomize : AsyncBasePage
 {
 
 #region Gauge Alignment ---------------------------------------------------------------------------

@@ -13,7 +13,7 @@ using static Library.FormsUtility;
 
 namespace FennoVan
 {
-	public partial class GaugeCustomize : BasePage
+	public partial class GaugeCustomize : AsyncBasePage
 	{
 		/// <summary>
 		/// On a rejected edit the input view stays open and its separator hidden, so the user can

@@ -15,7 +15,7 @@ using Path = System.IO.Path;
 
 namespace FennoVan
 {
-	public partial class GaugeCustomize : BasePage
+	public partial class GaugeCustomize : AsyncBasePage
 	{
 		/// <summary>
 		/// Static, so the selection persists across page instances for the app's lifetime; -1 means

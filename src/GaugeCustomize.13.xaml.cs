@@ -8,7 +8,7 @@ using Syncfusion.SfGauge.XForms;
 
 namespace FennoVan
 {
-	public partial class GaugeCustomize : BasePage
+	public partial class GaugeCustomize : AsyncBasePage
 	{
 		#region Classes
 

@@ -7,7 +7,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class GaugeCustomize : BasePage
+    public partial class GaugeCustomize : AsyncBasePage
     {
         /// <summary>
         /// Rebuilds every caption, picker list and entry setup each time the page is shown, so all

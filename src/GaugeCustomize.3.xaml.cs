@@ -7,7 +7,7 @@ using System.Threading.Tasks;
 
 namespace FennoVan
 {
-    public partial class GaugeCustomize : BasePage
+    public partial class GaugeCustomize : AsyncBasePage
     {
         //Data Connectivity Interface
         

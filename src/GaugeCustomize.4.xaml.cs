@@ -10,7 +10,7 @@ using Syncfusion.SfListView.XForms;
 
 namespace FennoVan
 {
-	public partial class GaugeCustomize : BasePage
+	public partial class GaugeCustomize : AsyncBasePage
 	{
         private void SetAlertLayouts()
 		{

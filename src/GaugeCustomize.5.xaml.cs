@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-  public partial class GaugeCustomize : BasePage
+  public partial class GaugeCustomize : AsyncBasePage
   {
     /// <summary>
     /// Copies a stored gauge's settings into the page's editing fields and, when ShowGauge is set,

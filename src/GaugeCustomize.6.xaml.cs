@@ -10,7 +10,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-    public partial class GaugeCustomize : BasePage
+    public partial class GaugeCustomize : AsyncBasePage
     {
         #region Full Gauge Routines
 

@@ -9,7 +9,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-    public partial class GaugeCustomize : BasePage
+    public partial class GaugeCustomize : AsyncBasePage
     {
         #region GaugeCustomize Methods - Resize
 

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
  
 namespace FennoVan
 {
-	public partial class GaugeCustomize: BasePage
+	public partial class GaugeCustomize: AsyncBasePage
 	{
         /// <summary>
         /// Applies a new gauge height from the height entry. Returns false only when the edit is

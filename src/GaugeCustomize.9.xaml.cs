@@ -2,7 +2,7 @@ using DalleLor;
 
 namespace FennoVan;
 
-public partial class GaugeCustomize : BasePage
+public partial class GaugeCustomize : AsyncBasePage
 {
     void FontSize_Clicked(object sender, System.EventArgs e)
     {

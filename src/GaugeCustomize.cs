@@ -6,7 +6,7 @@ using Syncfusion.SfGauge.XForms;
 
 namespace FennoVan
 {
-	public partial class GaugeCustomize : BasePage
+	public partial class GaugeCustomize : AsyncBasePage
 	{
 		// Rows built in code (Controls.Get...) into the layouts of GaugeCustomize.xaml
 		private PageLink BackupGaugeLink, RestoreGaugeLink, ColorsLink, GaugeNameLink, TireNoLink, GroupNoLink, DecimalsLink, TextImageLink;

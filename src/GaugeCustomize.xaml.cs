@@ -8,7 +8,7 @@ using Xamarin.Essentials;
 
 namespace FennoVan
 {
-    public partial class GaugeCustomize : BasePage
+    public partial class GaugeCustomize : AsyncBasePage
     {
         /// <summary>
         /// Setting true clears graphic, linear and circle; setting false clears nothing, so another

@@ -6,7 +6,7 @@ using DalleLor;
 
 namespace FennoVan
 {
-   public partial class SignalStrength : BasePage
+   public partial class SignalStrength : AsyncBasePage
    {
       #region Locals
 

@@ -3,7 +3,7 @@ namespace FennoVan
 	using System;
 	using Xamarin.Forms.Xaml;   
 #pragma warning disable CS1591 
-	public partial class TPMS  : BasePage
+	public partial class TPMS  : AsyncBasePage
 	{
 	     
 		public TPMS ()

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan {
   [XamlCompilation(XamlCompilationOptions.Compile)]
-  public partial class Tires : SettingsPage {
+  public partial class Tires : AsyncSettingsPage {
     private CheckBox TPMSEnabledCheckBox;
     private bool TPMSEnabled;
 

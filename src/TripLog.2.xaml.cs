@@ -6,7 +6,7 @@ using Acr.UserDialogs;
 
 namespace FennoVan
 {
-    public partial class TripLog : BasePage
+    public partial class TripLog : AsyncBasePage
     {
         #region Location
 

@@ -12,7 +12,7 @@ using Xamarin.Forms.Xaml.Diagnostics;
 
 namespace FennoVan
 {  
-	public partial class TripLog : BasePage
+	public partial class TripLog : AsyncBasePage
 	{
 		ScrollView TripScrollView;
 

@@ -10,7 +10,7 @@ using File = System.IO.File;
 namespace FennoVan {
 [XamlCompilation(XamlCompilationOptions.Compile)]
 
-	public partial class TripLog : BasePage {
+	public partial class TripLog : AsyncBasePage {
 	}
 
 }

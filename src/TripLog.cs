@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace FennoVan
 {
-	public partial class TripLog : BasePage
+	public partial class TripLog : AsyncBasePage
 	{
 		public override async Task ShowPage(ContentPage ContentPage)
 		{

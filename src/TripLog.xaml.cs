@@ -6,7 +6,7 @@ using Xamarin.Forms.Xaml;
 
 namespace FennoVan
 {
-	public partial class TripLog : BasePage
+	public partial class TripLog : AsyncBasePage
 	{
 		//++++++++++++++++++++++ MEMBERS ++++++++++++++++++++++
 

@@ -5,7 +5,7 @@ using Xamarin.Forms.Xaml;
 namespace FennoVan
 {
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    public partial class WebView : BasePage
+    public partial class WebView : AsyncBasePage
     {
         private string ViewTitle;
         private string FileName;
