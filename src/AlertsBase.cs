@@ -246,6 +246,88 @@ namespace FennoVan
 				HandleAlert(AlertsBase.EventIds.Closed);
 			}
 
+		/// <summary>
+		/// A titled alert; the task ends when it is closed.
+		/// </summary>
+		public Task ShowAlert(string Title, string Message)
+			{
+			return ShowAlert(Title, Message, 0, 0, true);
+			}
+
+		/// <summary>
+		/// While the alert shows, the alert sound plays AlertCount times, AlertTimeout seconds apart.
+		/// IsWaiting ends the task when the alert is closed, otherwise once it shows.
+		/// </summary>
+		public async Task ShowAlert(string Title, string Message, int AlertCount, int AlertTimeout, bool IsWaiting)
+			{
+			Task<bool> Closed = ShowDialog(Title, Message, Language.Base.Alert_OK, null);
+			PlayAlert(AlertCount, AlertTimeout, Closed);
+
+			if (IsWaiting)
+				await Closed;
+			}
+
+		/// <summary>
+		/// True for OK, false for Cancel.
+		/// </summary>
+		public Task<bool> ShowConfirmAlert(string Title, string Message)
+			{
+			return ShowDialog(Title, Message, Language.Base.Alert_OK, Language.Base.Alert_Cancel);
+			}
+
+		public Task<bool> ShowConfirmAlertYesNo(string Title, string Message)
+			{
+			return ShowDialog(Title, Message, Language.Base.Alert_Yes, Language.Base.Alert_No);
+			}
+
+		/// <summary>
+		/// True for Got It (the notice need not show again), false for OK.
+		/// </summary>
+		public Task<bool> ShowConfirmAlertGotIt(string Title, string Message)
+			{
+			return ShowDialog(Title, Message, Language.Base.Alert_GotIt, Language.Base.Alert_OK);
+			}
+
+		/// <summary>
+		/// Stops the sound of the alert shown.
+		/// </summary>
+		public Task CancelAlert()
+			{
+			AlertAudio.Stop();
+			return Task.CompletedTask;
+			}
+
+		readonly Audio AlertAudio = new Audio();
+
+		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed)
+			{
+			for (int Count = 0; Count < AlertCount && !Closed.IsCompleted; Count++)
+				{
+				if (Count > 0)
+					await Task.Delay(AlertTimeout * 1000);
+
+				await AlertAudio.Play(1);
+				}
+			}
+
+		/// <summary>
+		/// The dialog on the page shown; with no Cancel text it has one button and gives true.
+		/// </summary>
+		Task<bool> ShowDialog(string Title, string Message, string Accept, string Cancel)
+			{
+			if (AppBase.IsEnding)
+				return Task.FromResult(false);
+
+			return Xamarin.Forms.Device.InvokeOnMainThreadAsync(async () =>
+				{
+				if (Cancel != null)
+					return await AppBase.CurrentPage.DisplayAlert(Title, Message, Accept, Cancel);
+
+				await AppBase.CurrentPage.DisplayAlert(Title, Message, Accept);
+				return true;
+				});
+			}
+
 		public void ShowNoAdapterAlert()
 			{
 			// Every adapter and Bluetooth alert sets the same flag, so the handler always receives

@@ -26,6 +26,13 @@ namespace FennoVan
 			BaseAlerts(AppPage, HandleAlertEvent);
 		}
 
+		/// <summary>
+		/// Alerts of a page, which handles their closing when it is one of the app's pages.
+		/// </summary>
+		public Alerts(ContentPage AppPage) : this(AppPage, AppPage is HomeBase Page ? Page.AlertHandler : (AlertHandler)null)
+		{
+		}
+
 		//Methods
 		public void ShowDemoWarning()
 		{

@@ -13,6 +13,42 @@ namespace FennoVan
 		{
 		}
 
+		/// <summary>
+		/// The place of the position as the other version reads it, set where its state is found
+		/// (IFTALogging.GetState); a demo sets one of its own.
+		/// </summary>
+		public string City = "", StateCode = "", CountryCode = "", CountryName = "";
+
+		public string State { get { return StateCode; } }
+
+		public double Latitude { get { return GPSData.Latitude; } set { GPSData.Latitude = value; } }
+		public double Longitude { get { return GPSData.Longitude; } set { GPSData.Longitude = value; } }
+
+		/// <summary>
+		/// A position is known (GPSData.Exists).
+		/// </summary>
+		public bool IsAvailable { get { return GPSData.Exists; } }
+
+		public bool IsValidLocation()
+		{
+			return GPSData.Exists;
+		}
+
+		public string LatitudeString()
+		{
+			return GPSData.LatitudeString;
+		}
+
+		public string LongitudeString()
+		{
+			return GPSData.LongitudeString;
+		}
+
+		public string LatLongString(double Latitude, double Longitude, int Decimals)
+		{
+			return GPSData.ToString(Math.Round(Latitude, Decimals)) + ", " + GPSData.ToString(Math.Round(Longitude, Decimals));
+		}
+
 		public static float GetDistance(string ToLatitude, string ToLongitude)
 		{
 			return GetDistance(Convert.ToDouble(ToLatitude), Convert.ToDouble(ToLongitude));

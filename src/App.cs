@@ -33,7 +33,8 @@ namespace FennoVan
         /// Fault, FaultSave, Dealers and Dealer have their own entries but share the Faults title
         /// and icon in Controls.GetTitleName.
         /// </summary>
-        public enum Pages { Splash, EULA, Home, Trip, Drive, Repair, Faults, Fault, FaultSave, Dealers, Dealer, Info, Logging, LogFiles, IFTA, Remoting, Settings, About, None };
+        public enum Pages { Splash, EULA, Home, Trip, Drive, Repair, Faults, Fault, FaultSave, Dealers, Dealer, Info, Logging, LogFiles, IFTA, Remoting, Settings, About, None,
+            DashView, GaugeCustomize, Back, DashCustomize, DashGauges, AudioAlerts, DashDownload, DashUtilities, TripLog, TPMS, Settings1, DashColors, DataLogFiles, GaugeColors, Setup, SetupApp };
 
         /// <summary>
         /// The demo is shown only when demo mode is on and the user has not opted out. Settings
@@ -50,6 +51,44 @@ namespace FennoVan
         public static ColorsXml Colors;
         public static int TPMSAxles, TPMSTires;
         public static bool WasAuthenticated, IsUserDisconnecting;
+        public static NavigationBar NavBar;
+        /// <summary>
+        /// Set when a changed setting (the tire monitor) takes effect only after a restart.
+        /// </summary>
+        public static bool RestartApp;
+        public static bool IsIFTALogging { get { return IFTALogging.IsLogging; } }
+        public static string Name { get { return AppData.Product; } }
+
+        /// <summary>
+        /// The vehicle the app is for, as the texts name it.
+        /// </summary>
+        public static string VehicleType
+        {
+            get
+            {
+                switch (FennoVanApp)
+                {
+                    case Apps.Yachts: return "Yacht";
+                    case Apps.Motorhomes: return "Motorhome";
+                    case Apps.Firefighters: return "Fire Truck";
+                    default: return "Truck";
+                }
+            }
+        }
+
+        /// <summary>
+        /// The old settings files (AppSettings.bin, Storage.bin) that MigrateApp moved could not be
+        /// read: they were left by a version too old.
+        /// </summary>
+        public static bool IsInvalidMigratedApp
+        {
+            get { return (SettingsOld != null && SettingsOld.IsCorrupted) || (AppData.StorageOld != null && AppData.StorageOld.IsCorrupted); }
+        }
+        /// <summary>
+        /// Set while a file picker is open over the page, and while a page is shown again in a
+        /// new instance; the page's disappearing is not a leaving then.
+        /// </summary>
+        public static bool IsBrowsing, IsReloadingPage;
         public static CommData CommData { get { return HomeBase.CommMessaging; } set { HomeBase.CommMessaging = value; } }
         public static GPS GPS { get { return AppData.GPS; } set { AppData.GPS = value; } }
         public static Network Network { get { return AppData.Network; } set { AppData.Network = value; } }
@@ -140,5 +179,271 @@ namespace FennoVan
                 default: break;
             }
         }
+
+        #region Other version's navigation
+
+        /// <summary>
+        /// A page's id: its class name (the other version's pages set it as their ClassId).
+        /// </summary>
+        public static string ClassId(Pages AppPage)
+        {
+            return AppPage.ToString();
+        }
+
+        public static string PreviousPageId
+        {
+            get
+            {
+                if (PreviousPage == null)
+                    return "";
+                return string.IsNullOrEmpty(PreviousPage.ClassId) ? PreviousPage.GetType().Name : PreviousPage.ClassId;
+            }
+        }
+
+        /// <summary>
+        /// A page's disappearing is no leaving while it has not loaded or a file picker is open.
+        /// </summary>
+        public static bool IgnoreDisappearing(bool IsPageLoaded)
+        {
+            return !IsPageLoaded || IsBrowsing;
+        }
+
+        /// <summary>
+        /// The page class of that name, or null.
+        /// </summary>
+        public static Type GetPageType(string Name)
+        {
+            Type PageType = typeof(App).Assembly.GetType(typeof(App).Namespace + "." + Name);
+            return PageType != null && typeof(Page).IsAssignableFrom(PageType) ? PageType : null;
+        }
+
+        /// <summary>
+        /// A new page of that class; an argument goes to its public field of the argument's type.
+        /// </summary>
+        public static Page CreatePage(Type PageType, object Arg = null)
+        {
+            Page NewPage = (Page)Activator.CreateInstance(PageType);
+            if (Arg != null)
+            {
+                foreach (System.Reflection.FieldInfo Field in PageType.GetFields())
+                {
+                    if (Field.FieldType.IsInstanceOfType(Arg))
+                    {
+                        Field.SetValue(NewPage, Arg);
+                        break;
+                    }
+                }
+            }
+            return NewPage;
+        }
+
+        /// <summary>
+        /// A new page of that id, or null when there is no such page class.
+        /// </summary>
+        public static Page CreatePage(Pages AppPage, object Arg = null)
+        {
+            Type PageType = GetPageType(ClassId(AppPage));
+            return PageType == null ? null : CreatePage(PageType, Arg);
+        }
+
+        /// <summary>
+        /// Pushes a new page of that id on the navigation stack, unless it is the page shown.
+        /// </summary>
+        public static async Task Navigate(Pages AppPage, object Arg = null)
+        {
+            if (AppPage == Pages.Home)
+            {
+                await NavigateHome();
+                return;
+            }
+            if (AppPage == Pages.Back)
+            {
+                await NavigateBack();
+                return;
+            }
+
+            if (CurrentPage.GetType().Name == ClassId(AppPage))
+                return;
+
+            Page NewPage = CreatePage(AppPage, Arg);
+            if (NewPage != null)
+                await CurrentPage.Navigation.PushAsync(NewPage);
+        }
+
+        public static async Task NavigateBack()
+        {
+            if (CurrentPage.Navigation.NavigationStack.Count > 1)
+                await CurrentPage.Navigation.PopAsync();
+        }
+
+        /// <summary>
+        /// Back to Home, the root of the stack once a page is shown over it.
+        /// </summary>
+        public static Task NavigateHome()
+        {
+            return CurrentPage.Navigation.PopToRootAsync();
+        }
+
+        /// <summary>
+        /// Takes input from the page (the current one when none is given) while it works.
+        /// </summary>
+        public static Task DisablePage(ContentPage AppPage = null)
+        {
+            return SetPageEnabled(AppPage ?? CurrentPage, false);
+        }
+
+        public static Task EnablePage(ContentPage AppPage = null)
+        {
+            return SetPageEnabled(AppPage ?? CurrentPage, true);
+        }
+
+        private static Task SetPageEnabled(ContentPage AppPage, bool IsEnabled)
+        {
+            return Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => { AppPage.IsEnabled = IsEnabled; });
+        }
+
+        /// <summary>
+        /// Ends the app as Home's Back does (Home's clean-up); before Home is shown, the process
+        /// ends.
+        /// </summary>
+        public static Task EndApplication()
+        {
+            foreach (Page StackPage in CurrentPage.Navigation.NavigationStack)
+            {
+                if (StackPage is Home HomePage)
+                {
+                    HomePage.SayGoodbye();
+                    return Task.CompletedTask;
+                }
+            }
+            return KillMe();
+        }
+
+        /// <summary>
+        /// Ends the app and its process.
+        /// </summary>
+        public static Task KillApplication()
+        {
+            KillApp = true;
+            return EndApplication();
+        }
+
+        public static Task KillMe()
+        {
+            DalleLor.DeviceHelper.KillApp();
+            return Task.CompletedTask;
+        }
+
+        #endregion
+
+        #region Other version's start and services
+
+        /// <summary>
+        /// The other version's start on its first page: the app state and data (title, version,
+        /// folder) as main's Startup sets them; the page is the current one and shows the alerts.
+        /// </summary>
+        public static void Initialize(ContentPage StartPage)
+        {
+            Initialize();
+            AppData.Initialize(typeof(App).Assembly);
+            CurrentPage = StartPage;
+            Alert = new Alerts(StartPage);
+        }
+
+        /// <summary>
+        /// Notifications show through the toast service (no run-time permission on the Android the
+        /// app runs on); true when it is there.
+        /// </summary>
+        public static Task<bool> RequestNotificationPermission()
+        {
+            return Task.FromResult(DependencyService.Get<Plugin.Toasts.IToastNotificator>() != null);
+        }
+
+        /// <summary>
+        /// The storage permission is the app's manifest one; true when the app's folder can be
+        /// written.
+        /// </summary>
+        public static Task<bool> RequestStoragePermissions()
+        {
+            return Task.Run(() =>
+            {
+                try
+                {
+                    string Folder = ExternalStorage.GetPath();
+                    System.IO.Directory.CreateDirectory(Folder);
+                    string TestFile = System.IO.Path.Combine(Folder, ".write");
+                    System.IO.File.WriteAllText(TestFile, "");
+                    System.IO.File.Delete(TestFile);
+                    return true;
+                }
+                catch (Exception)
+                {
+                    return false;
+                }
+            });
+        }
+
+        /// <summary>
+        /// The app's folder under external storage, made if missing.
+        /// </summary>
+        public static Task InitializeAppPath()
+        {
+            AppData.AppPath = ExternalStorage.GetPath();
+            System.IO.Directory.CreateDirectory(AppData.AppPath);
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Turns the phone's Bluetooth off and on again, so the next connection starts clean.
+        /// </summary>
+        public static async Task<bool> RestartBluetooth()
+        {
+            Android.Bluetooth.BluetoothAdapter BTAdapter = Android.Bluetooth.BluetoothAdapter.DefaultAdapter;
+            if (BTAdapter == null)
+                return false;
+
+            BTAdapter.Disable();
+            for (int Wait = 0; BTAdapter.IsEnabled && Wait < 30; Wait++)
+                await Task.Delay(100);
+
+            BTAdapter.Enable();
+            for (int Wait = 0; !BTAdapter.IsEnabled && Wait < 30; Wait++)
+                await Task.Delay(100);
+
+            return BTAdapter.IsEnabled;
+        }
+
+        /// <summary>
+        /// On a Freightliner, whose engine data can be missing or wrong, a notice that the value
+        /// may be, until the user chooses Got It.
+        /// </summary>
+        public static async Task CheckFreightlinerWarning(string DataName)
+        {
+            if (!Settings.Data.FreightlinerFuelDataWarning || Truck.CabBody.Make != "Freightliner")
+                return;
+
+            if (await Alert.ShowConfirmAlertGotIt(DataName, Language.Base.Alert_FreightlinerData.Replace("#Data#", DataName)))
+            {
+                Settings.Data.FreightlinerFuelDataWarning = false;
+                Settings.IsUpdated = true;
+            }
+        }
+
+        /// <summary>
+        /// Opens the map at a position (the phone's at 0, 0), as Dealer's map link does.
+        /// </summary>
+        public static Task ShowMap(string Title, double Latitude = 0, double Longitude = 0)
+        {
+            if (Latitude == 0 && Longitude == 0)
+            {
+                Latitude = GPSData.Latitude;
+                Longitude = GPSData.Longitude;
+            }
+
+            DalleLor.DeviceHelper.NavigateURL("http://maps.google.com/maps?q=" + GPSData.ToString(Latitude) + "," + GPSData.ToString(Longitude) + "(" + Uri.EscapeDataString(Title) + ")");
+            return Task.CompletedTask;
+        }
+
+        #endregion
     }
 }

@@ -126,7 +126,12 @@ namespace FennoVan
         /// </summary>
         public static void SetLanguage()
         {
-            switch (AppData.Storage.Data.Language)
+            SetLanguage(AppData.Storage.Data.Language);
+        }
+
+        public static void SetLanguage(Languages AppLanguage)
+        {
+            switch (AppLanguage)
             {
                 case Languages.English: Language.Base = new ILanguage(); break;
                 case Languages.French: Language.Base = new Language_French(); break;

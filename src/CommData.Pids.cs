@@ -68,6 +68,55 @@ namespace FennoVan
             return Task.CompletedTask;
         }
 
+        /// <summary>
+        /// Connects the adapter (Connect) and waits, up to the connection timeout setting, for its
+        /// handshake.
+        /// </summary>
+        public async Task<bool> ConnectAdapter()
+        {
+            if (!await Task.Run(() => Connect()))
+                return false;
+
+            for (int Wait = 0; !IsConnected && Wait < App.Settings.Data.ConnectionTimeout * 10; Wait++)
+                await Task.Delay(100);
+
+            return IsConnected;
+        }
+
+        /// <summary>
+        /// Disconnects the adapter and waits for the link to close.
+        /// </summary>
+        public Task StopConnection()
+        {
+            return Task.Run(() => Disconnect(true));
+        }
+
+        /// <summary>
+        /// As ClearAdapterData(SyncPid); IsClearingLocalData also clears the app's own request
+        /// lists.
+        /// </summary>
+        public Task ClearAdapterData(bool SyncPid, bool IsClearingLocalData)
+        {
+            return Task.Run(() =>
+            {
+                ClearAdapterData(SyncPid);
+                if (IsClearingLocalData)
+                    ClearLocalData();
+            });
+        }
+
+        /// <summary>
+        /// Sends the command and waits for the adapter's answer (SendSyncPID); false when none came.
+        /// </summary>
+        public Task<bool> SendSyncPid(global::FennoVan.PIDCommands Pid)
+        {
+            return Task.Run(() =>
+            {
+                SendSyncPID((byte)Pid);
+                return IsConnected && PidSyncWaitTime <= PidSyncMaxWaitTime;
+            });
+        }
+
         // The VIN request (J1939 vehicle id and the J1587 multi-section VIN) and its removal.
         public void AddRequestedVINPID()
         {

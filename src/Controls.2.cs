@@ -393,6 +393,11 @@ namespace FennoVan
         /// Sets Text first and the width second. The overloads that take Color apply it through the
         /// Color setter, which restyles the button.
         /// </summary>
+        public void SetProperties(string Text)
+        {
+            this.Text = Text;
+        }
+
         public void SetProperties(string Text, double WidthPercent)
         {
             this.Text = Text;

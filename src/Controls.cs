@@ -1,3 +1,4 @@
+using System.Threading.Tasks;
 using Xamarin.Forms;
 
 namespace FennoVan
@@ -37,6 +38,11 @@ namespace FennoVan
         // The other version's names for main's theme sizes. A row spans the screen width.
         public static double RowWidth { get { return AppBase.ScreenSize.Width; } }
 
+        /// <summary>
+        /// The text-size theme under the other version's name (FontSizes keeps Themes' order).
+        /// </summary>
+        public static FontSizes AppFontSize { get { return (FontSizes)AppTheme; } }
+
         public static int GetButtonHeight()
         {
             return ButtonHeight;
@@ -50,6 +56,66 @@ namespace FennoVan
         public static float GetImageSizeFactor()
         {
             return GetTextSizeFactor();
+        }
+
+        /// <summary>
+        /// A check box row with its title; Tires' trailer boxes have none.
+        /// </summary>
+        public static CheckBox GetCheckBoxRow(StackLayout Layout, string Title, TextSizes TextSize, bool IsChecked = false)
+        {
+            CheckBox Check = GetCheckBoxRowText(Layout, Title, TextSize);
+            Check.IsChecked = IsChecked;
+            return Check;
+        }
+
+        public static CheckBox GetCheckBoxRow(StackLayout Layout, bool IsChecked)
+        {
+            return GetCheckBoxRow(Layout, "", TextSizes.TextBody, IsChecked);
+        }
+
+        public static CheckBox GetCheckBoxLeft(StackLayout Layout, bool IsChecked, string Title, string Text, TextSizes TextSize = TextSizes.TextSettings)
+        {
+            CheckBox Check = GetCheckBoxLeft(Layout, Title, Text, TextSize);
+            Check.IsChecked = IsChecked;
+            return Check;
+        }
+
+        /// <summary>
+        /// A settings row: its title, and the picker's prompt.
+        /// </summary>
+        public static void SetRowPicker(Picker Picker, Label Title, string Text)
+        {
+            SetRowTitle(Title, Text, TextSizes.TextSettings);
+            Picker.Title = Text;
+            Picker.FontSize = GetTextSize(TextSizes.TextSettings);
+        }
+
+        /// <summary>
+        /// As SetRowText, and the line height.
+        /// </summary>
+        public static void SetRowText(Label Control, TextSizes TextSize, int RowTextWidthPercent, double LineHeight)
+        {
+            SetRowText(Control, TextSize, RowTextWidthPercent);
+            Control.LineHeight = LineHeight;
+        }
+
+        /// <summary>
+        /// Grey for a not-available text, as SetTextColor shows a value that is not available.
+        /// </summary>
+        public static void SetTextColorNA(Label Control)
+        {
+            bool IsNA = Control.Text == "NA" || Control.Text == App.Settings.Data.NotAvailable;
+            Control.TextColor = IsNA ? DataColor.NA : DataColor.Ok;
+        }
+
+        public static Task ScrollToTop(ScrollView ScrollView, bool IsAnimated)
+        {
+            return ScrollView.ScrollToAsync(0, 0, IsAnimated);
+        }
+
+        public static Task ScrollToBottom(ScrollView ScrollView, bool IsAnimated)
+        {
+            return ScrollView.ScrollToAsync(ScrollView.Content, ScrollToPosition.End, IsAnimated);
         }
 
         public static void SetRowTextStyle(Label Control)

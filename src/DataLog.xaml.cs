@@ -10,7 +10,7 @@ using DalleLor;
 namespace FennoVan
 {
   [XamlCompilation(XamlCompilationOptions.Compile)]
-  public partial class DataLog : BasePage
+  public partial class DataLog : AsyncBasePage
   { // DataLog
 
     #region Properties
@@ -63,9 +63,6 @@ namespace FennoVan
 
     public override async Task<bool> OnAppearingAsync(bool SetBackgroundColor = true, bool DelayConnectData = false)
     { // OnAppearingAsync
-      // App.Logging may have been released when the page was last left, so it is recreated before
-      // the base class loads the page.
-      if (App.Logging == null) App.Logging = new Logging();
       return await base.OnAppearingAsync(true, false);
     } // OnAppearingAsync
 
@@ -78,13 +75,11 @@ namespace FennoVan
           await App.Vehicle.StopVehicleInfo();
 
           SaveData();
-          // The Logging object is disposed on leaving only when no log is running and the user is
-          // not opening the log file list, which still uses it. OnAppearingAsync creates a new one
-          // on return.
-          if (!IsShowingLogFiles && !App.Logging.IsLogging)
+          // The logger is released on leaving only when no log is running and the user is not
+          // opening the log file list, which still uses it.
+          if (!IsShowingLogFiles && !DataLogging.IsLogging)
           { // if
-            await App.Logging.Dispose();
-            App.Logging = null;
+            await DataLogging.Dispose();
           } // if
 
           // The flag applies only to this one navigation away and is then cleared.
@@ -138,10 +133,10 @@ namespace FennoVan
       Controls.SetRowHeader(DataOptionsTitle, Language.Base.Logging_DataOptions, TextSizes.TextBody, 27);
 
       LoggingPIDs = App.Settings.Data.LoggingPIDs;
-      // Builds the 50 data-item rows; the loop index is the item number, its bit position in
+      // Builds one row per data item; the loop index is the item number, its bit position in
       // LoggingPIDs and the checkbox TabIndex, so it must stay below 64 for the ulong mask and
-      // match the Logging.PID values.
-      for (byte I = 0; I < 50; I++)
+      // match the DataLogging.PID values.
+      for (byte I = 0; I < DataLogging.MaxPIDs; I++)
       { // for
         StackLayout RowLayout = new StackLayout
         {
@@ -152,11 +147,11 @@ namespace FennoVan
         Tap.Tapped += PIDCheckBox_Checked;
         RowLayout.GestureRecognizers.Add(Tap);
 
-        CheckBox CheckBox = Controls.GetCheckBoxRow(RowLayout, App.Logging.GetDescription((Logging.PID)I), TextSizes.TextBody);
+        CheckBox CheckBox = Controls.GetCheckBoxRow(RowLayout, DataLogging.GetDescription((DataLogging.PID)I), TextSizes.TextBody);
         // PIDCheckBox_Checked reads the item number back from TabIndex, so the tap handler needs
         // no lookup table.
         CheckBox.TabIndex = I;
-        CheckBox.IsChecked = App.Logging.IsLoggingPID(I);
+        CheckBox.IsChecked = DataLogging.IsLoggingPID(I);
         // CheckCount starts from the saved selection; SetStartStopButton hides the Start button
         // while it is zero.
         if (CheckBox.IsChecked) CheckCount++;
@@ -173,7 +168,7 @@ namespace FennoVan
 
       #region FreightlinerMode
 
-      if (App.FennoVanApp != Enums.FennoVanApps.FennoVan) TruckNoEntryLayout.IsVisible = false;
+      if (App.FennoVanApp != Apps.Trucks) TruckNoEntryLayout.IsVisible = false;
       #endregion
 
       #region IgnoreVehicleInfo
@@ -185,7 +180,7 @@ namespace FennoVan
         if (!App.Vehicle.VINExists)
         { // if
           VehicleInfoLayout.IsVisible = false;
-          App.Settings.Data.LoggingVehicleInfo = false;
+          App.Settings.Data.TruckInfoLogging = false;
         } // if
       } // if
       #endregion
@@ -216,7 +211,7 @@ namespace FennoVan
 
     public override async Task DisplayData()
     { // DisplayData
-      FileName = FileNamePrefix + App.Logging.GetFileName();
+      FileName = FileNamePrefix + DataLogging.GetFileName();
       #region TruckNo
 
       // The global truck number takes priority. The logging truck number is used only when it is
@@ -232,18 +227,18 @@ namespace FennoVan
       #endregion
 
       Interval = App.Settings.Data.LoggingInterval;
-      EmailInterval = App.Settings.Data.LoggingEmailInterval;
+      EmailInterval = App.Settings.Data.EmailLoggingInterval;
 
       #region Fonts
 
       FileNameEntry.Text = FileName;
       TruckNoEntry.Text = TruckNo;
       IntervalEntry.Text = Interval.ToString();
-      AutoEmailCheckBox.IsChecked = App.Settings.Data.LoggingAutoEmail;
-      EmailStopCheckBox.IsChecked = App.Settings.Data.LoggingStopLoggingEmail;
-      DeleteLogCheckBox.IsChecked = App.Settings.Data.LoggingDeleteFile;
+      AutoEmailCheckBox.IsChecked = App.Settings.Data.AutoEmailLogging;
+      EmailStopCheckBox.IsChecked = App.Settings.Data.EmailStopLoggingFile;
+      DeleteLogCheckBox.IsChecked = App.Settings.Data.DeleteLoggingFile;
       EmailIntervalEntry.Text = EmailInterval.ToString();
-      VehicleInfoCheckBox.IsChecked = App.Settings.Data.LoggingVehicleInfo;
+      VehicleInfoCheckBox.IsChecked = App.Settings.Data.TruckInfoLogging;
       UTCDateCheckBox.IsChecked = App.Settings.Data.LoggingUTCDate;
       LocalDateCheckBox.IsChecked = App.Settings.Data.LoggingLocalDate;
       HomeDateCheckBox.IsChecked = App.Settings.Data.LoggingHomeDate;
@@ -256,16 +251,16 @@ namespace FennoVan
     { // UpdateGUI
       if (!await base.UpdateGUI()) return false;
 
-      if (App.Settings.Data.LoggingVehicleInfo) await App.Vehicle.GetVehicleInfo(false);
+      if (App.Settings.Data.TruckInfoLogging) await App.Vehicle.GetVehicleInfo(false);
 
       // Tracks changes to IsLogging, for example logging stopped elsewhere, and refreshes the
       // controls only when the state changes.
-      if (!LoggingStarted && App.Logging.IsLogging)
+      if (!LoggingStarted && DataLogging.IsLogging)
       { // if
         LoggingStarted = true;
         SetStartStopLogging();
       } // if
-      else if (LoggingStarted && !App.Logging.IsLogging)
+      else if (LoggingStarted && !DataLogging.IsLogging)
       { // else
         LoggingStarted = false;
         SetStartStopLogging();
@@ -273,7 +268,7 @@ namespace FennoVan
 
       // VinExists and EngineIdExists are set once when the data arrives, or when vehicle info is
       // not wanted, and are never cleared on this page.
-      if (App.Vehicle.VINExists || !App.Settings.Data.LoggingVehicleInfo)
+      if (App.Vehicle.VINExists || !App.Settings.Data.TruckInfoLogging)
       { // if
         if (!VinExists)
         { // if
@@ -282,7 +277,7 @@ namespace FennoVan
         } // if
       } // if
 
-      if (App.Vehicle.Engine.IdExists || !App.Settings.Data.LoggingVehicleInfo)
+      if (App.Vehicle.Engine.IdExists || !App.Settings.Data.TruckInfoLogging)
       { // if
         if (!EngineIdExists)
         { // if
@@ -309,10 +304,7 @@ namespace FennoVan
     /// </summary>
     private void SetStartStopLogging()
     { // SetStartStopLogging
-      // Returns early if App.Logging has been released, because the controls below depend on it.
-      if (App.Logging == null) return;
-
-      if (App.Logging.IsLogging)
+      if (DataLogging.IsLogging)
       { // if
         #region Stop
 
@@ -342,16 +334,16 @@ namespace FennoVan
         SetStartStopButton();
 
         ShowLogsButton.IsVisible = true;
-        ShowLogsButton.IsEnabled = App.Logging.GetLogFileCount() > 0;
+        ShowLogsButton.IsEnabled = DataLogging.GetLogFileCount() > 0;
         #endregion
       } // else
     } // SetStartStopLogging
 
     private void EnableCheckboxes(bool IsEnabled)
     { // EnableCheckboxes
-      // Assumes LogOptionsLayout holds exactly the 50 rows built in ShowPage, each with its
-      // CheckBox as the first child; adding any other child to that layout would break the casts.
-      for (int I = 0; I < 50; I++)
+      // Assumes LogOptionsLayout holds exactly the rows built in ShowPage, each with its CheckBox
+      // as the first child; adding any other child to that layout would break the casts.
+      for (int I = 0; I < DataLogging.MaxPIDs; I++)
       { // for
         var child = LogOptionsLayout.Children[I];
         var checkbox = (child as StackLayout).Children[0] as CheckBox;
@@ -371,7 +363,7 @@ namespace FennoVan
       StartStopButton.IsVisible = true;
       StartStopButton.Text = Language.Base.Logging_StartButton;
 
-      if (App.Settings.Data.LoggingVehicleInfo)
+      if (App.Settings.Data.TruckInfoLogging)
       { // if
         // With vehicle info on, Start shows a wait caption and stays disabled until both VIN and
         // engine ID are known.
@@ -390,7 +382,7 @@ namespace FennoVan
     { // StartStopLogging
       try
       {
-        if (!App.Logging.IsLogging)
+        if (!DataLogging.IsLogging)
         { // if
           ShowLogsButton.IsVisible = false;
 
@@ -400,7 +392,7 @@ namespace FennoVan
           if (!await EditEmailInterval()) return;
 
           // Running on battery only warns; logging still starts.
-          if (!DeviceBase.IsPowered)
+          if (!AppData.Device.IsPowered)
           { // if
             await App.Alert.ShowAlert(Language.Base.Logging_Title, Language.Base.Logging_BatteryPower);
           } // if
@@ -408,15 +400,15 @@ namespace FennoVan
           // The entry is read again here because Start may be tapped without the file name entry
           // firing Completed or Unfocused.
           FileName = FileNameEntry.Text.Trim();
-          if (FileName == "") FileName = FileNamePrefix + App.Logging.FileNameDefault;
+          if (FileName == "") FileName = FileNamePrefix + DataLogging.FileNameDefault;
 
           // A generated name that clashes with an existing file is silently replaced with the
           // default; a user-chosen name is never overwritten, and the user is sent back to edit
           // it.
-          if (App.Logging.LogFileExists(FileName))
+          if (DataLogging.LogFileExists(FileName))
           { // if
             if (!App.Settings.Data.LoggingIsUserFileName)
-              FileName = FileNamePrefix + App.Logging.FileNameDefault;
+              FileName = FileNamePrefix + DataLogging.FileNameDefault;
             else
             {
               await App.Alert.ShowAlert(Language.Base.Logging_Title, Language.Base.Logging_File_Exists);
@@ -428,7 +420,7 @@ namespace FennoVan
           FileNameEntry.Text = FileName;
           TruckNo = TruckNoEntry.Text.Trim();
 
-          if (App.Settings.Data.LoggingAutoEmail)
+          if (App.Settings.Data.AutoEmailLogging)
           { // if
             await CheckEmail();
           } // if
@@ -436,12 +428,12 @@ namespace FennoVan
           // Settings are saved before StartLogging and StopLogging, presumably so those calls read
           // the current options.
           SaveData();
-          await App.Logging.StartLogging();
+          DataLogging.StartLogging();
         } // if
         else
         { // else
           SaveData();
-          await App.Logging.StopLogging(true);
+          DataLogging.StopLogging();
           ShowLogsButton.IsVisible = true;
         } // else
       }
@@ -454,14 +446,14 @@ namespace FennoVan
       App.Settings.Data.LoggingFileName = FileName;
       App.Settings.Data.LoggingTruckNo = TruckNo;
 
-      App.Settings.Data.LoggingInterval = Interval;
+      App.Settings.Data.LoggingInterval = (short)Interval;
       // The value is narrowed to short, so it must stay within short range or it will wrap.
-      App.Settings.Data.LoggingEmailInterval = (short)EmailInterval;
+      App.Settings.Data.EmailLoggingInterval = (short)EmailInterval;
       App.Settings.Data.LoggingPIDs = LoggingPIDs;
-      App.Settings.Data.LoggingAutoEmail = AutoEmailCheckBox.IsChecked;
-      App.Settings.Data.LoggingStopLoggingEmail = EmailStopCheckBox.IsChecked;
-      App.Settings.Data.LoggingDeleteFile = DeleteLogCheckBox.IsChecked;
-      App.Settings.Data.LoggingVehicleInfo = VehicleInfoCheckBox.IsChecked;
+      App.Settings.Data.AutoEmailLogging = AutoEmailCheckBox.IsChecked;
+      App.Settings.Data.EmailStopLoggingFile = EmailStopCheckBox.IsChecked;
+      App.Settings.Data.DeleteLoggingFile = DeleteLogCheckBox.IsChecked;
+      App.Settings.Data.TruckInfoLogging = VehicleInfoCheckBox.IsChecked;
       App.Settings.Data.LoggingUTCDate = UTCDateCheckBox.IsChecked;
       App.Settings.Data.LoggingLocalDate = LocalDateCheckBox.IsChecked;
       App.Settings.Data.LoggingHomeDate = HomeDateCheckBox.IsChecked;
@@ -479,20 +471,20 @@ namespace FennoVan
     private bool EditFileName()
     { // EditFileName
       string EditText = FileNameEntry.Text.Trim();
-      if ((EditText != "") && (!EditText.StartsWith(App.Logging.DefaultNamePrefix)))
+      if ((EditText != "") && (!EditText.StartsWith(DataLogging.DefaultNamePrefix)))
       { // if
         App.Settings.Data.LoggingIsUserFileName = true;
       } // if
       else
       { // else
         App.Settings.Data.LoggingIsUserFileName = false;
-        EditText = App.Logging.GetFileName();
+        EditText = DataLogging.GetFileName();
         FileNameEntry.Text = EditText;
       } // else
 
       // In demo mode a user name gets the demo prefix; a name that already starts with the default
       // prefix is left as it is.
-      if (App.IsDemoMode && (!EditText.StartsWith(App.Logging.DefaultNamePrefix)))
+      if (App.IsDemoMode && (!EditText.StartsWith(DataLogging.DefaultNamePrefix)))
       { // if
         EditText = FileNamePrefix + EditText;
         FileNameEntry.Text = EditText;
@@ -610,7 +602,7 @@ namespace FennoVan
 
       // Ticking the location item without GPS only warns; the item stays selected and logging can
       // still start.
-      if ((PID == (int)Logging.PID.Location) && CheckBox.IsChecked && !App.GPS.IsAvailable)
+      if ((PID == (int)DataLogging.PID.GPS) && CheckBox.IsChecked && !App.GPS.IsAvailable)
       { // if
         await App.Alert.ShowAlert(Language.Base.Logging_Title, Language.Base.Alert_GPSRequired.Replace("#IgnoreLocation#", Language.Base.Settings_IgnoreLocation));
       } // if

@@ -4,7 +4,7 @@ using Xamarin.Forms;
 
 namespace FennoVan
 {
-    public partial class DataLogFiles : BasePage
+    public partial class DataLogFiles : AsyncBasePage
     {
         //Private vartiables
         ListViewClass LogFilesList;
@@ -103,7 +103,7 @@ namespace FennoVan
         //-------------------------------------
         void ShowLogFiles()
         {
-            LogFileNames = App.Logging.GetLogFiles();
+            LogFileNames = DataLogging.GetLogFiles();
             NofLogFiles = LogFileNames.Length;
             LogFilesList.ItemsSource = LogFileNames;
         }
@@ -124,14 +124,14 @@ namespace FennoVan
             // sending succeeded.
             await App.DisablePage();
 
-            // With LoggingDeleteFile on, the list is reloaded after a successful send so that it
+            // With DeleteLoggingFile on, the list is reloaded after a successful send so that it
             // matches the files that remain.
-            if (await App.Logging.EmailLogFile(SelectedLogFileName, true))
+            if (await Task.Run(() => DataLogging.EmailLogFile(SelectedLogFileName)))
             {
                 App.Alert.ShowQuickInfoMessage(Language.Base.Logging_Emailing);
 
                 //Delete Log File
-                if (App.Settings.Data.LoggingDeleteFile)
+                if (App.Settings.Data.DeleteLoggingFile)
                     await DisplayData();
             }
 
@@ -147,7 +147,7 @@ namespace FennoVan
                 return;
 
             // The list is reloaded straight after deleting, which also reselects the new top file.
-            App.Logging.DeleteLogFile(SelectedLogFileName);
+            DataLogging.DeleteLogFile(SelectedLogFileName);
             await DisplayData();
     
             // NofLogFiles was just refreshed by DisplayData, so this checks the list after the

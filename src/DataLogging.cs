@@ -185,7 +185,50 @@ namespace FennoVan
 			if (IsLogging)
 				return App.Settings.Data.LoggingFileName;
 			else
-				return DateTime.UtcNow.ToString("yyyyMMdd-HHmm");
+				return FileNameDefault;
+		}
+
+		/// <summary>
+		/// The name a log gets when none is given: the UTC time, as yyyyMMdd-HHmm.
+		/// </summary>
+		public static String FileNameDefault
+		{
+			get { return DateTime.UtcNow.ToString("yyyyMMdd-HHmm"); }
+		}
+
+		/// <summary>
+		/// The start of today's default names (the UTC date); a name starting with it counts as a
+		/// default name.
+		/// </summary>
+		public static String DefaultNamePrefix
+		{
+			get { return DateTime.UtcNow.ToString("yyyyMMdd"); }
+		}
+
+		public static Boolean LogFileExists(String FileName)
+		{
+			return File.Exists(Path.Combine(AppData.AppPath, FolderName, FileName + FileExt));
+		}
+
+		public static Int32 GetLogFileCount()
+		{
+			return GetLogFiles().Length;
+		}
+
+		/// <summary>
+		/// Releases what an idle logger holds: its timers and its closed log file. A running log
+		/// is left as it is.
+		/// </summary>
+		public static System.Threading.Tasks.Task Dispose()
+		{
+			if (!IsLogging)
+			{
+				LoggingTimer.Change(-1, -1);
+				StopRequestTimer();
+				StopAutoEmail();
+				LoggingFile?.Dispose();
+			}
+			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
 		public static Boolean StartAutoLogging()

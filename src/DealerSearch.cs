@@ -53,6 +53,26 @@ namespace FennoVan
 			}
 		}
 
+		public static Int32 GetDealerOrderCount()
+		{
+			return NofOrderedDealers;
+		}
+
+		/// <summary>
+		/// Moves the used slots up, in their order, so the unused ones (0) come last.
+		/// </summary>
+		public static void RemoveDealerOrderGaps()
+		{
+			Int32 To = 0;
+			for (Int32 From = 0; From < DealerOrder.Length; From++)
+			{
+				if (DealerOrder[From] > 0)
+					DealerOrder[To++] = DealerOrder[From];
+			}
+			while (To < DealerOrder.Length)
+				DealerOrder[To++] = 0;
+		}
+
 		/// <summary>
 		/// Searches each name in turn (null names are skipped), so the results come in the dealer
 		/// order. With Filter, only places whose name holds the dealer name are kept.

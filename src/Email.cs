@@ -66,18 +66,35 @@ namespace FennoVan
 		/// The other version's notice: its send options (flags, attachment) have no counterpart
 		/// here, so it is logged and mailed to the owner as Helper.SendNotification does.
 		/// </summary>
-		public static void SendNotification(String Message, Exception ex, params object[] Options)
+		public static Task SendNotification(String Message, Exception ex, params object[] Options)
 		{
-			Helper.SendNotification(Message, ex);
+			return Task.Run(() => Helper.SendNotification(Message, ex));
 		}
 
 		/// <summary>
 		/// Logs the exception to the exception file and mails it (Helper.SendException).
 		/// </summary>
-		public static void SendException(String Message, Exception ex, params object[] Options)
+		public static Task SendException(String Message, Exception ex, params object[] Options)
 		{
 			Helper.LogException(Message, ex);
-			Helper.SendException();
+			return Task.Run(() => Helper.SendException());
+		}
+
+		/// <summary>
+		/// The alert text for the last send: sent, busy, timed out or failed.
+		/// </summary>
+		public static String AlertMessage
+		{
+			get
+			{
+				if (IsSent)
+					return Language.Base.Alert_EmailSuccess;
+				if (IsBusy)
+					return Language.Base.Alert_EmailIsBusy;
+				if (IsTimedOut)
+					return Language.Base.Alert_EmailTimedOut;
+				return Language.Base.Alert_EmailFailed;
+			}
 		}
 
 		public static void SendMail(String To, String From, String Subject, String Body)

@@ -3,6 +3,7 @@
 global using SwitchStates = FennoVan.SwitchState;
 global using FuelTankTypes = FennoVan.App.FuelTankTypes;
 global using BuildLocations = FennoVan.Adapter.BuildLocations;
+global using UnitOfMeasures = FennoVan.Helper.UnitOfMeasures;
 
 namespace FennoVan
 {
@@ -33,6 +34,11 @@ namespace FennoVan
 	public enum FontSizes { Default, Small, Medium, Large, Xlarge }
 
 	public enum KeyboardTypes { Text, Numeric, NumericMinusSign, Email }
+
+	/// <summary>
+	/// The adapter's assembly test is main's adapter test command.
+	/// </summary>
+	public enum PIDCommands : byte { AssemblyTest = (byte)CommData.PIDExt.Test }
 
 	/// <summary>
 	/// J1939 source addresses: 0 is the engine, 15 the engine retarder.

@@ -137,6 +137,18 @@ namespace FennoVan
       Helper.LogMessage(Message, ex);
     }
 
+    /// <summary>
+    /// With IsSendingNotification the entry is also mailed (Email.SendNotification, which logs
+    /// it); the other version's further options have no counterpart here.
+    /// </summary>
+    public static void LogMessage(string Message, Exception ex, bool IsSendingNotification, params bool[] Options)
+    {
+      if (IsSendingNotification)
+        Email.SendNotification(Message, ex);
+      else
+        Helper.LogMessage(Message, ex);
+    }
+
     public static void Write(string Message, EntryTypes EntryType)
     {
       Write(Message);

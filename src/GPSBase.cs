@@ -292,6 +292,22 @@ namespace FennoVan
       States.Add(NewZealandState,NewZealand);
     }
     
+    /// <summary>
+    /// The country of a code ParseState gives: the country's name, or USA for a US state.
+    /// </summary>
+    public String GetCountry(string State)
+    {
+      switch (State)
+      {
+        case CanadaState: return Canada;
+        case MexicoState: return Mexico;
+        case AustraliaState: return Australia;
+        case NewZealandState: return NewZealand;
+      }
+
+      return States.ContainsKey(State) ? CountryName.Trim() : "";
+    }
+
     public String ParseState()
     {
       return ParseState(GPSData.Addresses);

@@ -47,6 +47,8 @@ namespace FennoVan
 				case UnitOfMeasures.Hours:
 					return " hr";
 				case UnitOfMeasures.Time:
+				// Durations of a day or more are still hours and minutes (FormatDuration).
+				case UnitOfMeasures.DayTime:
 					return " (h:mm)";
 				default:
 					return "";
@@ -69,6 +71,7 @@ namespace FennoVan
 			Volts,
 			Inches,
 			Time,
+			DayTime,
 		}
 
 		#endregion Private
@@ -565,6 +568,18 @@ namespace FennoVan
 			return Round(Number, Decimals).ToString("N" + Decimals);
 		}
 
+		/// <summary>
+		/// As FormatNumber(Number, Decimals); IsGrouped false leaves out the thousands separators.
+		/// </summary>
+		public static string FormatNumber(float Number, int Decimals, bool IsGrouped)
+		{
+			if (IsGrouped || Number < 0)
+			{
+				return FormatNumber(Number, Decimals);
+			}
+			return Round(Number, Decimals).ToString("F" + Decimals);
+		}
+
 		public static string FormatDuration(long Duration)
 		{
 			if (Duration < 0)
@@ -1002,6 +1017,31 @@ namespace FennoVan
 				Timer.Dispose();
 				Timer = null;
 			}
+		}
+
+		/// <summary>
+		/// The text of a file that comes with the app (an embedded resource).
+		/// </summary>
+		public static string GetAppFile(string FileName)
+		{
+			using (StreamReader Reader = GetAppFileStream(FileName))
+			{
+				return Reader.ReadToEnd();
+			}
+		}
+
+		/// <summary>
+		/// Copies a file of the folder under a new name, replacing one of that name; false when the
+		/// file is not there.
+		/// </summary>
+		public static bool CopyFile(string DirectoryPath, string FileName, string NewFileName)
+		{
+			if (!FileExists(DirectoryPath, FileName))
+			{
+				return false;
+			}
+			File.Copy(Path.Combine(DirectoryPath, FileName), Path.Combine(DirectoryPath, NewFileName), true);
+			return true;
 		}
 
 		public static Stream GetEmbeddedResourceStream(string resourceFileName)

@@ -6,11 +6,9 @@ using Xamarin.Essentials;
 
 using Acr.UserDialogs;
 
-using static FennoVan.Api;
-
 namespace FennoVan
 {
-    public partial class IFTALog : BasePage
+    public partial class IFTALog : AsyncBasePage
     {
         string State = "";
         string Country = "";
@@ -72,7 +70,7 @@ namespace FennoVan
                 }
             }
 
-            if (App.IFTA.FileExists())
+            if (IFTALogging.FileExists())
             {
                 EmailButton.IsEnabled = true;
                 DeleteButton.IsEnabled = true;
@@ -94,10 +92,6 @@ namespace FennoVan
 
         public override async Task<bool> OnAppearingAsync(bool SetBackgroundColor = true, bool DelayConnectData = false)
         {
-            // The IFTA object is released on disappearing when it is not recording, so it is
-            // recreated here before the base class uses it.
-            if (App.IFTA == null) App.IFTA = new IFTA();
-
             return await base.OnAppearingAsync(true, false);
         }
 
@@ -120,10 +114,9 @@ namespace FennoVan
 
                     // A running log keeps its IFTA instance, so recording continues after the page
                     // is left.
-                    if (!App.IFTA.IsLogging)
+                    if (!IFTALogging.IsLogging)
                     {
-                        await App.IFTA.Dispose();
-                        App.IFTA = null;
+                        await IFTALogging.Dispose();
                     }
                 }
 
@@ -271,10 +264,10 @@ namespace FennoVan
         {
             if (!LoggingStarted)
             {
-                await App.IFTA.GetState();
+                IFTALogging.GetState(null);
 
                 // Check the device location on the first run
-                if (App.IFTA.State == "") await App.Alert.ShowAlert(Language.Base.IFTA_Title, Language.Base.IFTA_NoLocation, 0, 0, true);
+                if (IFTALogging.State == "") await App.Alert.ShowAlert(Language.Base.IFTA_Title, Language.Base.IFTA_NoLocation, 0, 0, true);
             }
 
             TruckInfoCheckBox.IsChecked = App.Settings.Data.IFTATruckInfo;
@@ -377,15 +370,15 @@ namespace FennoVan
 
             // These branches run only on a change in recording status. SendPids is sent once each
             // time recording starts.
-            if (!LoggingStarted && App.IFTA.IsLogging)
+            if (!LoggingStarted && IFTALogging.IsLogging)
             {
                 LoggingStarted = true;
 
-                await App.IFTA.SendPids();
+                IFTALogging.SendPids();
 
                 SetButtons();
             }
-            else if (LoggingStarted && !App.IFTA.IsLogging)
+            else if (LoggingStarted && !IFTALogging.IsLogging)
             {
                 LoggingStarted = false;
 
@@ -394,7 +387,7 @@ namespace FennoVan
 
             // The flag only ever turns on. Once data is available for a state, it stays set until
             // the page is rebuilt.
-            if (!IFTADataAvailable && App.IFTA.IsIFTADataAvailable(State))
+            if (!IFTADataAvailable && IFTALogging.IsIFTADataAvailable(State))
             {
                 IFTADataAvailable = true;
                 SetButtons();
@@ -436,7 +429,7 @@ namespace FennoVan
             else StateText.Text = State;
 
             // Yellow marks a state that is being recorded while GPS is missing.
-            if (State != "" && App.IFTA.IsLogging && App.IFTA.IsMissingGPS)
+            if (State != "" && IFTALogging.IsLogging && IFTALogging.IsMissingGPS)
             {
                 StateText.BackgroundColor = Color.Yellow;
             }
@@ -496,14 +489,14 @@ namespace FennoVan
 
         async Task<bool> GetIFTAState()
         {
-            await App.IFTA.GetState();
+            IFTALogging.GetState(null);
 
             // The state is replaced only when the new lookup is non-empty and different. A failed
             // lookup keeps the last known state.
-            if (App.IFTA.State != "" && State != App.IFTA.State)
+            if (IFTALogging.State != "" && State != IFTALogging.State)
             {
-                State = App.IFTA.State;
-                Country = App.IFTA.Country;
+                State = IFTALogging.State;
+                Country = IFTALogging.Country;
                 return true;
             }
 
@@ -514,7 +507,7 @@ namespace FennoVan
         {
             try
             {
-                if (!App.IFTA.IsLogging)
+                if (!IFTALogging.IsLogging)
                 {
                     // A zero or negative fuel counter needs confirmation, because the state totals
                     // are computed from these counters.
@@ -532,13 +525,13 @@ namespace FennoVan
 
                     // Email and delete stay disabled until recording stops, because recording may
                     // replace the file.
-                    await App.IFTA.StartLogging();
+                    IFTALogging.StartLogging();
 
                     EventLog.LogMessage("Starting IFTA Recording");
                 }
                 else
                 {
-                    await App.IFTA.StopLogging();
+                    IFTALogging.StopLogging();
 
                     EmailButton.IsEnabled = true;
                     DeleteButton.IsEnabled = true;
@@ -556,7 +549,7 @@ namespace FennoVan
 
         void SetButtons()
         {
-            if (App.IFTA.IsLogging)
+            if (IFTALogging.IsLogging)
             {
                 TruckInfoCheckBox.IsEnabled = false;
                 StartStopButton.Text = Language.Base.IFTA_StopRecording;
@@ -567,7 +560,7 @@ namespace FennoVan
             else
             {
                 TruckInfoCheckBox.IsEnabled = true;
-                if (App.IFTA.FileExists())
+                if (IFTALogging.FileExists())
                 {
                     EmailButton.IsEnabled = true;
                     DeleteButton.IsEnabled = true;
@@ -630,7 +623,7 @@ namespace FennoVan
 
         async void EmailButton_Clicked(object sender, EventArgs e)
         {
-            await App.IFTA.EmailLogFile();
+            await Task.Run(() => IFTALogging.EmailLogFile());
 
             SetButtons();
 
@@ -641,7 +634,7 @@ namespace FennoVan
         {
             // After a delete the cached state and totals are cleared, so stale figures from the
             // deleted log are not shown.
-            App.IFTA.DeleteLogFile();
+            IFTALogging.DeleteLogFile();
 
             await InitializeState();
 
@@ -665,7 +658,7 @@ namespace FennoVan
 
             // The IFTA settings are reset before the new lookup, so UpdateGUI does not rebuild
             // totals from the old snapshot.
-            App.IFTA.InitializeSettings();
+            IFTALogging.InitializeSettings();
 
             await GetState();
         }

@@ -20,6 +20,22 @@ namespace FennoVan
 		/// </summary>
 		public static String State = "";
 
+		/// <summary>
+		/// The country of State: its name for a country code, USA for a state.
+		/// </summary>
+		public static String Country
+		{
+			get { return State == "" ? "" : AppData.GPS.GetCountry(State); }
+		}
+
+		/// <summary>
+		/// No GPS position is known, so a state crossing would go unseen.
+		/// </summary>
+		public static Boolean IsMissingGPS
+		{
+			get { return !GPSData.Exists; }
+		}
+
 		public const String FolderName = "IFTA";
 		public const String FileName = "IFTA.csv";
 
@@ -118,6 +134,11 @@ namespace FennoVan
 		public static void GetState(Object obj)
 		{
 			State = AppData.GPS.ParseState();
+			if (State != "")
+			{
+				AppData.GPS.StateCode = State;
+				AppData.GPS.CountryCode = AppData.GPS.CountryName = Country;
+			}
 
 			if (!IsLogging || State == "" || State == App.Settings.Data.IFTAState)
 				return;
@@ -302,6 +323,21 @@ namespace FennoVan
 
 			IsEmailingLogFile = false;
 			return IsEmailSent;
+		}
+
+		/// <summary>
+		/// Releases what an idle log holds: its timers and its file. A running log is left as it
+		/// is.
+		/// </summary>
+		public static System.Threading.Tasks.Task Dispose()
+		{
+			if (!IsLogging)
+			{
+				StateTimer.Change(-1, -1);
+				StopRequestTimer();
+				CloseLogFile();
+			}
+			return System.Threading.Tasks.Task.CompletedTask;
 		}
 
 		public static void DeleteLogFile()

@@ -900,8 +900,12 @@ namespace FennoVan
         public string Alert_CorruptedSettings = "Some of your settings were corrupted and have been reset. Please check them.";
 
         public string Alert_GotIt = "Got It";
+        public string Alert_Yes = "Yes";
+        public string Alert_No = "No";
+        public string Alert_Cancel = "Cancel";
         public string Alert_AppClosingTitle = "Closing the App";
         public string Alert_AppClosingNotice = "The app will close and disconnect from the adapter. To use it again, open it from your device.";
+        public string Alert_FreightlinerData = "Freightliner engines may not send their #Data# to the adapter, so it can be missing or wrong.";
         public string Alert_MigrationTitle = "App Migration";
         public string Alert_MigrationFailed = "Your settings could not be moved from the previous version of #FennoVanApp# because that version is too old.\n\nDo you want to close the app? Tap No to continue with a new setup.";
         public string Alert_FuelTankNotice = "Your fuel tank capacity is not set. Set it in #FuelTanks# to see the fuel remaining and the distance remaining.";

@@ -60,8 +60,34 @@ namespace FennoVan
     public class NavButton : ContentView
     {
         private Type NavPage;
+        private string PageName;
+
+        /// <summary>
+        /// For a XAML nav bar: Page names the page.
+        /// </summary>
+        public NavButton()
+        {
+        }
 
         public NavButton(Type NavPage)
+        {
+            ShowButton(NavPage);
+        }
+
+        /// <summary>
+        /// The page's class name, or Close for the button that ends the app.
+        /// </summary>
+        public string Page
+        {
+            get { return PageName; }
+            set
+            {
+                PageName = value;
+                ShowButton(App.GetPageType(value));
+            }
+        }
+
+        private void ShowButton(Type NavPage)
         {
             string IconFile = "";
             this.NavPage = NavPage;
@@ -84,9 +110,11 @@ namespace FennoVan
             this.Content = ImageButton;
         }
 
-        private void NavButton_Clicked(object sender, EventArgs e)
+        private async void NavButton_Clicked(object sender, EventArgs e)
         {
             Button ImageButton = (Button)sender;
+            // A named page that is no page class (Close) ends the app.
+            if (NavPage == null) { await App.KillApplication(); return; }
             // Clicking the button for the page already shown does nothing.
             if (((AppBase.CurrentPage).GetType()).ToString() == NavPage.FullName) { return; }
             try
@@ -114,6 +142,8 @@ namespace FennoVan
             else if (NavPage == typeof(Remoting)) { Navigation.PushAsync(new Remoting()); }
             else if (NavPage == typeof(Settings1)) { Navigation.PushAsync(new Settings1()); }
             else if (NavPage == typeof(About)) { Navigation.PushAsync(new About()); }
+            // The pages a XAML nav bar names besides these.
+            else if (NavPage != typeof(Home)) { await Navigation.PushAsync(App.CreatePage(NavPage)); }
         }
     }
 }

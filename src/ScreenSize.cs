@@ -27,6 +27,11 @@ namespace FennoVan
 		public double HeightPixels;
 		public double TrueWidth;
 		public double TrueHeight;
+		/// <summary>
+		/// The screen's size in its current orientation, as the other version names it.
+		/// </summary>
+		public double BaseWidth { get { return Width; } }
+		public double BaseHeight { get { return Height; } }
 
 		//-------------------------------------------------------------
 		//  ScreenSize Methods
@@ -46,6 +51,11 @@ namespace FennoVan
 		public static double Width(this ScreenSize Size, Xamarin.Forms.VisualElement Page = null)
 			{
 			return (Page != null && Page.Width > 0) ? Page.Width : Size.Width;
+			}
+
+		public static double Height(this ScreenSize Size, Xamarin.Forms.VisualElement Page = null)
+			{
+			return (Page != null && Page.Height > 0) ? Page.Height : Size.Height;
 			}
 		}
 	}

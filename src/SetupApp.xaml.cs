@@ -92,10 +92,10 @@ namespace FennoVan
                     throw new Exception("User declined storage permission");
                 await App.InitializeAppPath();
 
-                var FileName = "Settings.xml";
+                var FileName = "AppSettings.xml";
                 SettingsExist = Helper.FileExists(App.AppPath, FileName);
                 // Checked before the settings are loaded, so SettingsExist shows whether this is a
-                // fresh install. Settings.xml and Dash.xml are copied to .bak before Initialize
+                // fresh install. AppSettings.xml and Dash.xml are copied to .bak before Initialize
                 // reads them.
                 if (SettingsExist)
                 {
@@ -103,7 +103,7 @@ namespace FennoVan
                     Helper.CopyFile(App.AppPath, FileName, FileName + ".bak");
                     Helper.CopyFile(App.AppPath, FileName2, FileName2 + ".bak");
                 }
-                App.Settings = new SettingsXml();
+                App.Settings = new AppSettingsXml(App.AppPath);
                 await App.Settings.Initialize(true);
 
                 EventLog.Open();
@@ -151,7 +151,7 @@ namespace FennoVan
 
             // Setup is pushed first, then this page is removed, so going back never returns to the
             // startup screen.
-            await Navigation.PushAsync(new Setup(), false);
+            await Navigation.PushAsync(App.CreatePage(App.Pages.Setup), false);
             Navigation.RemovePage(this);            
         }
         

@@ -206,6 +206,21 @@ namespace DalleLor
             Helper.DeleteDirectory(Context.CacheDir.AbsolutePath);
         }
 
+        /// <summary>
+        /// Moves what an earlier version of the app left in its binary settings files into the XML
+        /// settings, as main's start does (App.IsInvalidMigratedApp tells when they could not be
+        /// read).
+        /// </summary>
+        public static Task MigrateApp(Apps SelectedApp)
+        {
+            return Task.Run(() =>
+            {
+                Helper.LogMessage("Moving the earlier settings of the " + SelectedApp + " app.");
+                App.SettingsOld = new AppSettings(AppData.AppPath);
+                AppData.StorageOld = new Storage(AppData.AppPath);
+            });
+        }
+
         public static void KillApp()
         {
             android.OS.Process.KillProcess(android.OS.Process.MyPid());
