@@ -293,11 +293,11 @@ namespace FennoVan
 		/// </summary>
 		public Task CancelAlert()
 			{
-			AlertAudio.Stop();
+			AlertAudio?.Stop();
 			return Task.CompletedTask;
 			}
 
-		readonly Audio AlertAudio = new Audio();
+		Audio AlertAudio;
 
 		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed)
 			{
@@ -306,6 +306,7 @@ namespace FennoVan
 				if (Count > 0)
 					await Task.Delay(AlertTimeout * 1000);
 
+				AlertAudio ??= new Audio();
 				await AlertAudio.Play(1);
 				}
 			}

@@ -84,6 +84,7 @@ namespace FennoVan
         {
             get { return (SettingsOld != null && SettingsOld.IsCorrupted) || (AppData.StorageOld != null && AppData.StorageOld.IsCorrupted); }
         }
+
         /// <summary>
         /// Set while a file picker is open over the page, and while a page is shown again in a
         /// new instance; the page's disappearing is not a leaving then.
@@ -265,9 +266,11 @@ namespace FennoVan
             if (CurrentPage.GetType().Name == ClassId(AppPage))
                 return;
 
+            // Taken before the new page is made: a page makes itself the current one.
+            INavigation Navigation = CurrentPage.Navigation;
             Page NewPage = CreatePage(AppPage, Arg);
             if (NewPage != null)
-                await CurrentPage.Navigation.PushAsync(NewPage);
+                await Navigation.PushAsync(NewPage);
         }
 
         public static async Task NavigateBack()

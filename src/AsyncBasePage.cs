@@ -59,6 +59,7 @@ namespace FennoVan
     private bool IsPageStarted;
     private bool IsPageShown;
     private bool IsAppearing;
+    private bool IsUpdatingGUI;
     private bool IsDataConnected;
 
     #endregion
@@ -321,7 +322,27 @@ namespace FennoVan
     }
 
     protected override Task ShowDemoBridge() { return ShowDemo(); }
-    protected override Task UpdateGUIBridge() { return UpdateGUI(); }
+
+    protected override async Task UpdateGUIBridge()
+    {
+      // As main's sync update, one update runs at a time; data that comes meanwhile is shown by
+      // the next one.
+      if (IsUpdatingGUI)
+      {
+        return;
+      }
+
+      IsUpdatingGUI = true;
+      try
+      {
+        await UpdateGUI();
+      }
+      finally
+      {
+        IsUpdatingGUI = false;
+      }
+    }
+
     protected override Task ConnectDataBridge() { return ConnectData(false, false, true, true); }
 
     #endregion

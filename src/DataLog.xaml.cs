@@ -63,6 +63,9 @@ namespace FennoVan
 
     public override async Task<bool> OnAppearingAsync(bool SetBackgroundColor = true, bool DelayConnectData = false)
     { // OnAppearingAsync
+      // The logger is set up again before the base class loads the page, as main's Logging page
+      // does: its item names follow the language and the fuel setting.
+      DataLogging.Initialize();
       return await base.OnAppearingAsync(true, false);
     } // OnAppearingAsync
 

@@ -92,6 +92,9 @@ namespace FennoVan
 
         public override async Task<bool> OnAppearingAsync(bool SetBackgroundColor = true, bool DelayConnectData = false)
         {
+            // The log's folder is set before the base class uses it, as main's IFTA page does.
+            IFTALogging.Initialize();
+
             return await base.OnAppearingAsync(true, false);
         }
 

@@ -61,6 +61,7 @@ namespace FennoVan
     {
         private Type NavPage;
         private string PageName;
+        private const string ClosePage = "Close";
 
         /// <summary>
         /// For a XAML nav bar: Page names the page.
@@ -75,7 +76,8 @@ namespace FennoVan
         }
 
         /// <summary>
-        /// The page's class name, or Close for the button that ends the app.
+        /// The page's class name, or Close for the button that ends the app. A name that is no page
+        /// of the app gives a button that does nothing.
         /// </summary>
         public string Page
         {
@@ -113,8 +115,8 @@ namespace FennoVan
         private async void NavButton_Clicked(object sender, EventArgs e)
         {
             Button ImageButton = (Button)sender;
-            // A named page that is no page class (Close) ends the app.
-            if (NavPage == null) { await App.KillApplication(); return; }
+            if (PageName == ClosePage) { await App.KillApplication(); return; }
+            if (NavPage == null) { return; }
             // Clicking the button for the page already shown does nothing.
             if (((AppBase.CurrentPage).GetType()).ToString() == NavPage.FullName) { return; }
             try
