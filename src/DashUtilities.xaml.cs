@@ -464,7 +464,7 @@ namespace FennoVan
 				await Email.SendMail(ShareEmail, App.Settings.Data.EmailAddress, Message, Body, Attachments, ShowUI);
 
 				// This should send a string status if it was not sent successfully.
-				if (await Email.IsSent() == false) EmailStatus = Email.AlertMessage;
+				if (Email.IsSent == false) EmailStatus = Email.AlertMessage;
 			}
 			catch (Exception ex)
 			{
@@ -620,7 +620,7 @@ namespace FennoVan
 				await Email.SendMail("", App.UserEmailAddress, Subject, Message, Attachments, ShowUI);
 				// A failed notification email is only logged. The upload still counts as
 				// successful because the database entry exists.
-				if (await Email.IsSent() == false) EventLog.LogMessage("DashUtilities UploadDashDatabase - Failed to Send Email.");
+				if (Email.IsSent == false) EventLog.LogMessage("DashUtilities UploadDashDatabase - Failed to Send Email.");
 
 				// Delete file no longer needed
 				if (Helper.DeleteFile(BfVehicleDash.ScreenShotPath, true) == false) EventLog.LogMessage("DashUtilities UploadDashDatabase - Failed to Delete Screenshot File.");
