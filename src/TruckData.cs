@@ -166,6 +166,30 @@ namespace FennoVan
             DefTotalUsed = -1;
             DPFRegenDuration = -1;
             DPFRegenDistance = -1;
+            FanSpeed = -1;
+            ExhaustBrake = -1;
+            RetarderPercent = -1;
+            RetarderTemp = -1;
+            AmbientTemp = -1;
+            FuelPressure = -1;
+            CrankcasePressure = -1;
+            DefConcentration = -1;
+            DPFIntakeTemp = -1;
+            DPFExhaustTemp = -1;
+            RegenState = RegenStates.NA;
+            TransCurrentGear = -1;
+            TransSelectedGear = -1;
+            TransCurrentGearText = "NA";
+            TransSelectedGearText = "NA";
+            TransInShaftSpeed = -1;
+            TransOutShaftSpeed = -1;
+            TransControllingSource = -1;
+            TransTorqueLockup = SwitchState.NA;
+            TransShiftInProcess = SwitchState.NA;
+            // No tire data: every tire without an axle, as the other version's readers expect.
+            Tires = new VehicleData.TireClass[Vehicle.MaxTires];
+            for (int Tire = 0; Tire < Tires.Length; Tire++)
+                Tires[Tire] = new VehicleData.TireClass();
             ActiveFaults = new FaultCodes();
             InActiveFaults = new FaultCodes();
             FreezeFrames = new FreezeFrames();
@@ -213,7 +237,8 @@ namespace FennoVan
         }
 
         // The other version's readings. Those main already decodes forward to main's fields; the
-        // others start not received (-1, NA) and are filled by the decoders and the demo.
+        // others start not received (-1, NA; "NA" for the gear texts), are reset by Initialize and
+        // are filled by J1939.ProcessPGN and the demo.
         public short EngineLoad { get { return PctLoad; } set { PctLoad = value; } }
         public short EngineTorque { get { return PctTorque; } set { PctTorque = value; } }
         public short DriverTorque { get { return DrvPctTorque; } set { DrvPctTorque = value; } }
@@ -247,7 +272,7 @@ namespace FennoVan
         public short TransControllingSource = -1;
         public SwitchState TransTorqueLockup = SwitchState.NA;
         public SwitchState TransShiftInProcess = SwitchState.NA;
-        public VehicleData.TireClass[] Tires = new VehicleData.TireClass[0];
+        public VehicleData.TireClass[] Tires;
 
         public void AddDemoFaults()
         {

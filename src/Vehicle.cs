@@ -1554,11 +1554,12 @@ namespace FennoVan
         /// </summary>
         public Int16 RPM
         {
-            // Sources are tried in priority order J1939, J1708, OBD2; the first that is not -999
-            // wins. The same order is used by most merged readings below.
+            // Sources are tried in priority order J1939, J1708, OBD2; the first that has a value
+            // wins (J1939's TruckData marks "not received" with -1, the others with -999). The same
+            // order is used by most merged readings below.
             get
             {
-                if (J1939.Data.RPM != -999)
+                if (J1939.Data.RPM != -1)
                     return J1939.Data.RPM;
                 if (J1708.Data.RPM != -999)
                     return J1708.Data.RPM;
@@ -1571,7 +1572,7 @@ namespace FennoVan
             // is dropped.
             set
             {
-                if (J1939.Data.RPM != -999)
+                if (J1939.Data.RPM != -1)
                 {
                     J1939.Data.RPM = value;
                     return;
@@ -1601,7 +1602,7 @@ namespace FennoVan
                 // dead-reckoning below uses it before any unit conversion.
                 if (App.Settings.Data.UseGPSSpeed)
                     _Speed = App.GPS.Speed;
-                else if (J1939.Data.Speed != -999)
+                else if (J1939.Data.Speed != -1)
                     _Speed = J1939.Data.Speed;
                 else if (J1708.Data.Speed != -999)
                     _Speed = J1708.Data.Speed;
@@ -1695,7 +1696,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.LoResMaxSpeed != -999)
+                if (J1939.Data.LoResMaxSpeed != -1)
                     _LoResMaxSpeed = J1939.Data.LoResMaxSpeed;
                 else if (J1708.Data.LoResMaxSpeed != -999)
                     _LoResMaxSpeed = J1708.Data.LoResMaxSpeed;
@@ -1719,7 +1720,7 @@ namespace FennoVan
             get
             {
                 _HiResMaxSpeed = J1939.Data.HiResMaxSpeed;
-                if (_HiResMaxSpeed == -999)
+                if (_HiResMaxSpeed == -1)
                     return -999;
 
                 if (IsMetric)
@@ -1799,7 +1800,7 @@ namespace FennoVan
             get
             {
                 _HiResDistance = J1939.Data.HiResDistance;
-                if (_HiResDistance == -999)
+                if (_HiResDistance == -1)
                     return -999;
 
                 // The hi-res value is in metres. For example, 1,500,000 m is 1500 km, or 1500000 *
@@ -1920,7 +1921,7 @@ namespace FennoVan
             get
             {
                 _HiResOdometer = J1939.Data.HiResOdometer;
-                if (_HiResOdometer == -999)
+                if (_HiResOdometer == -1)
                     return -999;
 
                 if (IsMetric)
@@ -1978,7 +1979,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.EngineLoad != -999)
+                if (J1939.Data.EngineLoad != -1)
                     return J1939.Data.EngineLoad;
                 if (J1708.Data.EngineLoad != -999)
                     return J1708.Data.EngineLoad;
@@ -1989,7 +1990,7 @@ namespace FennoVan
             }
             set
             {
-                if (J1939.Data.EngineLoad != -999)
+                if (J1939.Data.EngineLoad != -1)
                 {
                     J1939.Data.EngineLoad = value;
                     return;
@@ -2019,7 +2020,7 @@ namespace FennoVan
                 // EngineTorque.
                 IsActualTorque = false;
 
-                if (J1939.Data.EngineTorque != -999)
+                if (J1939.Data.EngineTorque != -1)
                     return J1939.Data.EngineTorque;
                 if (J1708.Data.EngineTorque != -999)
                     return J1708.Data.EngineTorque;
@@ -2035,7 +2036,7 @@ namespace FennoVan
             }
             set
             {
-                if (J1939.Data.EngineTorque != -999)
+                if (J1939.Data.EngineTorque != -1)
                 {
                     J1939.Data.EngineTorque = value;
                     return;
@@ -2065,11 +2066,11 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.DriverTorque;
+                return J1939.Data.DriverTorque != -1 ? J1939.Data.DriverTorque : (Int16)(-999);
             }
             set
             {
-                if (J1939.Data.DriverTorque != -999)
+                if (J1939.Data.DriverTorque != -1)
                 {
                     J1939.Data.DriverTorque = value;
                     return;
@@ -2351,7 +2352,7 @@ namespace FennoVan
             get
             {
                 _HiResFuelUsed = J1939.Data.HiResFuelUsed;
-                if (_HiResFuelUsed == -999)
+                if (_HiResFuelUsed == -1)
                     return -999;
 
                 if (IsMetric == false)
@@ -2370,7 +2371,7 @@ namespace FennoVan
             get
             {
                 _GaseousFuelUsed = J1939.Data.GaseousFuelUsed;
-                if (_GaseousFuelUsed == -999)
+                if (_GaseousFuelUsed == -1)
                     return -999;
 
                 if (IsMetric == false)
@@ -2434,7 +2435,7 @@ namespace FennoVan
 
                 float Value = -999;
 
-                if (J1939.Data.PrimaryFuelLevel != -999)
+                if (J1939.Data.PrimaryFuelLevel != -1)
                     Value = J1939.Data.PrimaryFuelLevel;
                 else if (J1708.Data.PrimaryFuelLevel != -999)
                     Value = J1708.Data.PrimaryFuelLevel;
@@ -2486,7 +2487,7 @@ namespace FennoVan
                 }
 
                 float Value = J1939.Data.SecondaryFuelLevel;
-                if (Value == -999)
+                if (Value == -1)
                 {
                     return App.Settings.Data.LastSecondaryFuelLevel;
                 }
@@ -2788,7 +2789,7 @@ namespace FennoVan
                     return -999;
 
                 float Value = J1939.Data.DefLevel;
-                if (Value == -999)
+                if (Value == -1)
                 {
                     return App.Settings.Data.LastDefLevel;
                 }
@@ -2841,7 +2842,7 @@ namespace FennoVan
                 if (App.Settings.Data.CalculateDefUsed)
                     _DefUsed = CalculateDefUsed();
                 else
-                    _DefUsed = J1939.Data.DefUsed;
+                    _DefUsed = J1939.Data.DefUsed != -1 ? J1939.Data.DefUsed : -999;
 
                 if (_DefUsed == -999)
                     return -999;
@@ -2943,7 +2944,7 @@ namespace FennoVan
             get
             {
                 _DefTemp = J1939.Data.DefTemp;
-                if (_DefTemp == -999)
+                if (_DefTemp == -1)
                     return -999;
 
                 if (IsMetric)
@@ -2960,7 +2961,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.DefConcentration;
+                return J1939.Data.DefConcentration != -1 ? J1939.Data.DefConcentration : -999;
             }
         }
 
@@ -2973,7 +2974,7 @@ namespace FennoVan
             get
             {
                 _DefFluidTemp = J1939.Data.DefFluidTemp;
-                if (_DefFluidTemp == -999)
+                if (_DefFluidTemp == -1)
                     return -999;
 
                 if (IsMetric)
@@ -3035,7 +3036,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TotalHours != -999)
+                if (J1939.Data.TotalHours != -1)
                     _TotalHours = J1939.Data.TotalHours;
                 else if (J1708.Data.TotalHours != -999)
                     _TotalHours = J1708.Data.TotalHours;
@@ -3057,7 +3058,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.IdleHours != -999)
+                if (J1939.Data.IdleHours != -1)
                     _IdleHours = J1939.Data.IdleHours;
                 else if (J1708.Data.IdleHours != -999)
                     _IdleHours = J1708.Data.IdleHours;
@@ -3099,7 +3100,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.OilTemp != -999)
+                if (J1939.Data.OilTemp != -1)
                     _OilTemp = J1939.Data.OilTemp;
                 else if (J1708.Data.OilTemp != -999)
                     _OilTemp = J1708.Data.OilTemp;
@@ -3123,7 +3124,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.CoolantTemp != -999)
+                if (J1939.Data.CoolantTemp != -1)
                     _CoolantTemp = J1939.Data.CoolantTemp;
                 else if (J1708.Data.CoolantTemp != -999)
                     _CoolantTemp = J1708.Data.CoolantTemp;
@@ -3147,7 +3148,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TransTemp != -999)
+                if (J1939.Data.TransTemp != -1)
                     _TransTemp = J1939.Data.TransTemp;
                 else if (J1708.Data.TransTemp != -999)
                     _TransTemp = J1708.Data.TransTemp;
@@ -3171,7 +3172,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.RetarderTemp != -999)
+                if (J1939.Data.RetarderTemp != -1)
                     _RetarderTemp = J1939.Data.RetarderTemp;
                 else if (J1708.Data.RetarderTemp != -999)
                     _RetarderTemp = J1708.Data.RetarderTemp;
@@ -3195,7 +3196,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.ExhaustTemp != -999)
+                if (J1939.Data.ExhaustTemp != -1)
                     _ExhaustTemp = J1939.Data.ExhaustTemp;
                 else if (J1708.Data.ExhaustTemp != -999)
                     _ExhaustTemp = J1708.Data.ExhaustTemp;
@@ -3217,7 +3218,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.IntakeTemp != -999)
+                if (J1939.Data.IntakeTemp != -1)
                     _IntakeTemp = J1939.Data.IntakeTemp;
                 else if (J1708.Data.IntakeTemp != -999)
                     _IntakeTemp = J1708.Data.IntakeTemp;
@@ -3241,7 +3242,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.AmbientTemp != -999)
+                if (J1939.Data.AmbientTemp != -1)
                     _AmbientTemp = J1939.Data.AmbientTemp;
                 else if (J1708.Data.AmbientTemp != -999)
                     _AmbientTemp = J1708.Data.AmbientTemp;
@@ -3266,7 +3267,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.OilPressure != -999)
+                if (J1939.Data.OilPressure != -1)
                     _OilPressure = J1939.Data.OilPressure;
                 else if (J1708.Data.OilPressure != -999)
                     _OilPressure = J1708.Data.OilPressure;
@@ -3290,7 +3291,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.FuelPressure != -999)
+                if (J1939.Data.FuelPressure != -1)
                     _FuelPressure = J1939.Data.FuelPressure;
                 else if (J1708.Data.FuelPressure != -999)
                     _FuelPressure = J1708.Data.FuelPressure;
@@ -3314,7 +3315,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.CoolantPressure != -999)
+                if (J1939.Data.CoolantPressure != -1)
                     _CoolantPressure = J1939.Data.CoolantPressure;
                 else if (J1708.Data.CoolantPressure != -999)
                     _CoolantPressure = J1708.Data.CoolantPressure;
@@ -3338,7 +3339,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.CrankcasePressure != -999)
+                if (J1939.Data.CrankcasePressure != -1)
                     _CrankcasePressure = J1939.Data.CrankcasePressure;
                 else if (J1708.Data.CrankcasePressure != -999)
                     _CrankcasePressure = J1708.Data.CrankcasePressure;
@@ -3362,7 +3363,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.IntakePressure != -999)
+                if (J1939.Data.IntakePressure != -1)
                     _IntakePressure = J1939.Data.IntakePressure;
                 else if (J1708.Data.IntakePressure != -999)
                     _IntakePressure = J1708.Data.IntakePressure;
@@ -3397,7 +3398,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.BarPressure != -999)
+                if (J1939.Data.BarPressure != -1)
                     _BarPressure = J1939.Data.BarPressure;
                 else if (J1708.Data.BarPressure != -999)
                     _BarPressure = J1708.Data.BarPressure;
@@ -3555,7 +3556,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.BrakeAppPressure != -999)
+                if (J1939.Data.BrakeAppPressure != -1)
                     _BrakeAppPressure = J1939.Data.BrakeAppPressure;
                 else if (J1708.Data.BrakeAppPressure != -999)
                     _BrakeAppPressure = J1708.Data.BrakeAppPressure;
@@ -3579,7 +3580,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.BrakePrimaryPressure != -999)
+                if (J1939.Data.BrakePrimaryPressure != -1)
                     _BrakePrimaryPressure = J1939.Data.BrakePrimaryPressure;
                 else if (J1708.Data.BrakePrimaryPressure != -999)
                     _BrakePrimaryPressure = J1708.Data.BrakePrimaryPressure;
@@ -3603,7 +3604,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.BrakeSecondaryPressure != -999)
+                if (J1939.Data.BrakeSecondaryPressure != -1)
                     _BrakeSecondaryPressure = J1939.Data.BrakeSecondaryPressure;
                 else if (J1708.Data.BrakeSecondaryPressure != -999)
                     _BrakeSecondaryPressure = J1708.Data.BrakeSecondaryPressure;
@@ -3626,7 +3627,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.ExhaustBrake != -999)
+                if (J1939.Data.ExhaustBrake != -1)
                     return J1939.Data.ExhaustBrake;
                 if (J1708.Data.ExhaustBrake != -999)
                     return J1708.Data.ExhaustBrake;
@@ -3644,7 +3645,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.RetarderPercent != -999)
+                if (J1939.Data.RetarderPercent != -1)
                     return J1939.Data.RetarderPercent;
                 if (J1708.Data.RetarderPercent != -999)
                     return J1708.Data.RetarderPercent;
@@ -3723,7 +3724,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TransCurrentGear != -999)
+                if (J1939.Data.TransCurrentGear != -1)
                     return J1939.Data.TransCurrentGear;
                 if (J1708.Data.TransCurrentGear != -999)
                     return J1708.Data.TransCurrentGear;
@@ -3741,7 +3742,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TransCurrentGearText != App.Settings.Data.NotAvailable)
+                if (J1939.Data.TransCurrentGearText != "NA")
                     return J1939.Data.TransCurrentGearText;
                 if (J1708.Data.TransCurrentGearText != App.Settings.Data.NotAvailable)
                     return J1708.Data.TransCurrentGearText;
@@ -3770,7 +3771,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TransSelectedGear != -999)
+                if (J1939.Data.TransSelectedGear != -1)
                     return J1939.Data.TransSelectedGear;
                 if (J1708.Data.TransSelectedGear != -999)
                     return J1708.Data.TransSelectedGear;
@@ -3788,7 +3789,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.TransSelectedGearText != App.Settings.Data.NotAvailable)
+                if (J1939.Data.TransSelectedGearText != "NA")
                     return J1939.Data.TransSelectedGearText;
                 if (J1708.Data.TransSelectedGearText != App.Settings.Data.NotAvailable)
                     return J1708.Data.TransSelectedGearText;
@@ -3806,7 +3807,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.TransInShaftSpeed;
+                return J1939.Data.TransInShaftSpeed != -1 ? J1939.Data.TransInShaftSpeed : (Int16)(-999);
             }
         }
 
@@ -3817,7 +3818,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.TransOutShaftSpeed;
+                return J1939.Data.TransOutShaftSpeed != -1 ? J1939.Data.TransOutShaftSpeed : (Int16)(-999);
             }
         }
 
@@ -3839,7 +3840,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.TransControllingSource;
+                return J1939.Data.TransControllingSource != -1 ? J1939.Data.TransControllingSource : (Int16)(-999);
             }
         }
 
@@ -3913,7 +3914,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.CoolantLevel != -999)
+                if (J1939.Data.CoolantLevel != -1)
                     return J1939.Data.CoolantLevel;
                 if (J1708.Data.CoolantLevel != -999)
                     return J1708.Data.CoolantLevel;
@@ -3931,7 +3932,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.ThrottlePos != -999)
+                if (J1939.Data.ThrottlePos != -1)
                     return J1939.Data.ThrottlePos;
                 if (J1708.Data.ThrottlePos != -999)
                     return J1708.Data.ThrottlePos;
@@ -3949,7 +3950,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.AccPedalPos != -999)
+                if (J1939.Data.AccPedalPos != -1)
                     return J1939.Data.AccPedalPos;
                 if (J1708.Data.AccPedalPos != -999)
                     return J1708.Data.AccPedalPos;
@@ -3967,7 +3968,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.BatteryPotential != -999)
+                if (J1939.Data.BatteryPotential != -1)
                     return J1939.Data.BatteryPotential;
                 if (J1708.Data.BatteryPotential != -999)
                     return J1708.Data.BatteryPotential;
@@ -3996,7 +3997,7 @@ namespace FennoVan
         {
             get
             {
-                if (J1939.Data.FanSpeed != -999)
+                if (J1939.Data.FanSpeed != -1)
                     return J1939.Data.FanSpeed;
                 if (J1708.Data.FanSpeed != -999)
                     return J1708.Data.FanSpeed;
@@ -4014,7 +4015,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.DPFAshPercent;
+                return J1939.Data.DPFAshPercent != -1 ? J1939.Data.DPFAshPercent : (Int16)(-999);
             }
         }
 
@@ -4025,7 +4026,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.DPFSootPercent;
+                return J1939.Data.DPFSootPercent != -1 ? J1939.Data.DPFSootPercent : (Int16)(-999);
             }
         }
 
@@ -4062,7 +4063,7 @@ namespace FennoVan
             get
             {
                 _DPFIntakePressureLoRes = J1939.Data.DPFIntakePressureLoRes;
-                if (_DPFIntakePressureLoRes == -999)
+                if (_DPFIntakePressureLoRes == -1)
                     return -999;
 
                 if (IsMetric)
@@ -4081,7 +4082,7 @@ namespace FennoVan
             get
             {
                 _DPFIntakePressureHiRes = J1939.Data.DPFIntakePressureHiRes;
-                if (_DPFIntakePressureHiRes == -999)
+                if (_DPFIntakePressureHiRes == -1)
                     return -999;
 
                 if (IsMetric)
@@ -4100,7 +4101,7 @@ namespace FennoVan
             get
             {
                 _DPFIntakeTemp = J1939.Data.DPFIntakeTemp;
-                if (_DPFIntakeTemp == -999)
+                if (_DPFIntakeTemp == -1)
                     return -999;
 
                 if (IsMetric)
@@ -4119,7 +4120,7 @@ namespace FennoVan
             get
             {
                 _DPFExhaustTemp = J1939.Data.DPFExhaustTemp;
-                if (_DPFExhaustTemp == -999)
+                if (_DPFExhaustTemp == -1)
                     return -999;
 
                 if (IsMetric)
@@ -4169,7 +4170,7 @@ namespace FennoVan
         {
             get
             {
-                return J1939.Data.RegenTime;
+                return J1939.Data.RegenTime != -1 ? J1939.Data.RegenTime : -999;
             }
         }
 
@@ -4183,7 +4184,7 @@ namespace FennoVan
             get
             {
                 _RegenDistance = J1939.Data.RegenDistance;
-                if (_RegenDistance == -999)
+                if (_RegenDistance == -1)
                     return -999;
 
                 if (IsMetric)
