@@ -115,13 +115,20 @@ namespace FennoVan
 			TripReset = 0xDE00,
 			CabMessage = 0xE000,
 			Request = 0xEA00,  // J1939 Requests
+			ERC1 = 0xF000, //Electronic Retarder Controller 1 (ERC1 - 61440)
+			ETC1 = 0xF002, //Electronic Transmission Controller 1 (ETC1 - 61442)
 			EEC2 = 0xF003, //Electronic Engine Controller 2-EEC2 61443 sec
 			EEC1 = 0xF004, //Electronic Engine Controller #1-EEC1 61444 sec
+			ETC2 = 0xF005, //Electronic Transmission Controller 2 (ETC2 - 61445)
 			HiResFuelConsumption = 0xFD09, // High Resolution Fuel Consumption (HI-RES Fuel)64777sec
 			AfterTreatmentService = 0xFD7B, //After _Treatmen Service (65)/After Treatmen Service (64891)
+			DPFControl = 0xFD7C, //Diesel Particulate Filter Control 1 (DPFC1 - 64892)
 			J2012DTC = 0xFD8A, //OBDII Diagnostic Trouble Code 2012 (J2012DTC - 64906)
 			AfterTreatmentGas = 0xFD8C, //Aftertreatment #1 Intake Gas
 			AfterTreatmentInfo = 0xFD98, //After_Treatmen Information (65)/After Treatmen Information (64920)
+			DEFInfo = 0xFD9B, //Aftertreatment 1 Diesel Exhaust Fluid Information (A1DEFI - 64923)
+			AfterTreatmentOutletGas2 = 0xFDB3, //Aftertreatment 1 Outlet Gas 2 (AT1OG2 - 64947)
+			AfterTreatmentIntakeGas2 = 0xFDB4, //Aftertreatment 1 Intake Gas 2 (AT1IG2 - 64948)
 			DEFTank = 0xFE56, //DEF Tank Information1 (DEFTK1 - 65110)
 			AirPressure = 0xFEAE, //Air Pressure (AIRP - 65198)
 			GaseousFuelConsumption = 0xFEAF, //Gaseous Fusll Consumption (G-FC - 65199)
@@ -156,6 +163,7 @@ namespace FennoVan
 			VehicleElectricalPower = 0xFEF7, //Vehicle Electrical Power-VEP-65271
 			TransmissionFluids = 0xFEF8, //Transmission Fluids-TF-65272
 			Brakes = 0xFEFA, //Brakes-BRK 65274
+			RetarderFluids = 0xFEFB, //Retarder Fluids-RF 65275
 			DashDisplay = 0xFEFC, // Dash Display
 			J1587 = 0xFFFE, //J1587 messages
 			End = 0x0000
@@ -174,6 +182,7 @@ namespace FennoVan
 			Instruments = 23,
 			ClimateControl = 25,
 			Body = 33,
+			ExhaustRetarder = 41,
 			FennoVan = 43,
 			Cab = 49,
 			Exhaust = 61,
@@ -432,6 +441,8 @@ namespace FennoVan
 			PerformancePGNs[PGNs.InletExhaustCond] = 1000;
 			PerformancePGNs[PGNs.EngineFluidLevPres] = 1000;
 			PerformancePGNs[PGNs.AfterTreatmentGas] = 1000;
+			PerformancePGNs[PGNs.ERC1] = 1000;
+			PerformancePGNs[PGNs.ETC2] = 1000;
 
 			MinIntervalPGNs = new Dictionary<PGNs, short>();
 			MinIntervalPGNs[PGNs.EEC1] = 50;
@@ -508,6 +519,14 @@ namespace FennoVan
 			PidPGNs[CommData.PID.DPFIntakePressureHiRes] = PGNs.AfterTreatmentGas;
 			PidPGNs[CommData.PID.AfterTreatmentService] = PGNs.AfterTreatmentService;
 			PidPGNs[CommData.PID.AfterTreatmentInfo] = PGNs.AfterTreatmentInfo;
+
+			PidPGNs[CommData.PID.RetarderPercent] = PGNs.ERC1;
+			PidPGNs[CommData.PID.RetarderTemp] = PGNs.RetarderFluids;
+			PidPGNs[CommData.PID.TransGear] = PGNs.ETC2;
+			PidPGNs[CommData.PID.DefConcentration] = PGNs.DEFInfo;
+			PidPGNs[CommData.PID.DPFIntakeTemp] = PGNs.AfterTreatmentIntakeGas2;
+			PidPGNs[CommData.PID.DPFExhaustTemp] = PGNs.AfterTreatmentOutletGas2;
+			PidPGNs[CommData.PID.RegenState] = PGNs.DPFControl;
 
 			PidPGNs[CommData.PID.EngineId] = PGNs.ComponentId;
 			PidPGNs[CommData.PID.TruckId] = PGNs.ComponentId;

@@ -26,6 +26,9 @@ namespace FennoVan
             { BFPIDs.DefTemp, PID.DEFTank }, { BFPIDs.DefUsed, PID.AfterTreatmentInfo }, { BFPIDs.DPFPressureLoRes, PID.DPFIntakePressureLoRes },
             { BFPIDs.Faults, PID.ActiveFaults }, { BFPIDs.EngineVIN, PID.VIN }, { BFPIDs.CabBodyVIN, PID.VIN },
             { BFPIDs.VehicleId, PID.TruckId }, { BFPIDs.VehicleSoftwareId, PID.TruckSoftwareId },
+            { BFPIDs.FanSpeed, PID.FanState }, { BFPIDs.AmbientAirTemp, PID.BarPressure }, { BFPIDs.OutsideTemperature, PID.BarPressure },
+            { BFPIDs.FuelPressure, PID.OilPressure }, { BFPIDs.CrankcasePressure, PID.OilPressure }, { BFPIDs.Transmission2, PID.TransGear },
+            { BFPIDs.DPFExhaustTemperature, PID.DPFExhaustTemp },
         };
 
         public static bool GetPID(BFPIDs Pid, out PID MainPid)

@@ -1129,6 +1129,7 @@ namespace FennoVan
             _PGN = PGN;
             _PGNData = PGNData;
             _PGNSource = Source;            
+            J1939.ProcessPGN(Source, PGN, PGNData);
 
             SwitchState Switch;
 
@@ -2127,6 +2128,13 @@ namespace FennoVan
             FreezeFrames = 66,
             InActiveFaults = 67,
             J2012Faults = 68,
+            RetarderPercent = 69,
+            RetarderTemp = 70,
+            TransGear = 71,
+            DefConcentration = 72,
+            DPFIntakeTemp = 73,
+            DPFExhaustTemp = 74,
+            RegenState = 75,
         }
 
         public enum PIDCommands : byte
