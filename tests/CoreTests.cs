@@ -11,11 +11,13 @@ namespace FennoVan.Tests
     /// </summary>
     public class CoreTests
     {
+        readonly string Dir;
+
         public CoreTests()
         {
-            string dir = Path.Combine(Path.GetTempPath(), "fennovan-core-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            AppData.Storage = new StorageXml(dir);
+            Dir = Path.Combine(Path.GetTempPath(), "fennovan-core-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Dir);
+            AppData.Storage = new StorageXml(Dir);
             Language.Base = new ILanguage();
             J1939.Data.Initialize();
             J1587.Data.Initialize();
@@ -60,6 +62,42 @@ namespace FennoVan.Tests
             J1587Filter.RPM = 9000;
             J1587Filter.RPM = 2700;
             Assert.Equal(1700, J1587.Data.RPM);
+        }
+
+        [Fact]
+        public void RetarderAndGearPgnsAreDecodedAndANeverReceivedReadingIsNotAvailableThroughVehicle()
+        {
+            // ERC1 from the engine retarder: actual torque 0x5F - 125 = -30 %, kept as 30 %.
+            J1939.ProcessPGN((CANData.Sources)15, CANData.PGNs.ERC1, new byte[] { 0xF0, 0x5F, 0x7D, 0xFF, 0xFF, 0x7D, 0xFF, 0x7D });
+            Assert.Equal(30, J1939.Data.RetarderPercent);
+            Assert.Equal(-1, J1939.Data.ExhaustBrake);
+
+            // ETC2: selected gear 0x83 - 125 = 6, current 5, no requested range, current range "D".
+            J1939.ProcessPGN(CANData.Sources.Transmission, CANData.PGNs.ETC2, new byte[] { 0x83, 0xFF, 0xFF, 0x82, 0xFF, 0xFF, 0x44, 0x20 });
+            Assert.Equal(6, J1939.Data.TransSelectedGear);
+            Assert.Equal(5, J1939.Data.TransCurrentGear);
+            Assert.Equal("", J1939.Data.TransSelectedGearText);
+            Assert.Equal("D", J1939.Data.TransCurrentGearText);
+
+            AppSettingsXml Saved = App.Settings;
+            try
+            {
+                App.Settings = new AppSettingsXml(Dir);
+                J1708.Initialize();
+                OBD2.Initialize();
+                Vehicle vehicle = new Vehicle();
+                Assert.Equal(30, vehicle.RetarderPercent);
+                Assert.Equal("6", vehicle.TransSelectedGear);
+                Assert.Equal("D", vehicle.TransCurrentGear);
+                // Never received on any bus: J1939's -1 reads as the other version's -999.
+                Assert.Equal(-999, vehicle.FanSpeed);
+                Assert.Equal(-999, vehicle.FuelPressure);
+                Assert.Equal(-999, vehicle.DPFSootPercent);
+            }
+            finally
+            {
+                App.Settings = Saved;
+            }
         }
 
         [Fact]
