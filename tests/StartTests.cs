@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Runtime.Serialization.Formatters.Binary;
 using FennoVan;
 using Launcher;
 using Xunit;
@@ -135,6 +137,32 @@ public class StartTests
 			Assert.Contains(Title(Language.Base.Home_Home), host.Command("swipe right"));
 			Assert.False(host.Ended);
 		}
+	}
+
+	[Fact]
+	public void TheProgramMigratesOldBinarySettingsAsItStarts()
+	{
+		// The launcher run as its own program (README's start), with its own runtime settings: the
+		// app reads the old binary settings (and writes its trips) with BinaryFormatter.
+		string storage = Path.Combine(Path.GetTempPath(), "fennovan-program-" + Guid.NewGuid().ToString("N"));
+		string appPath = Path.Combine(storage, "FennoVan");
+		Directory.CreateDirectory(appPath);
+		using (FileStream file = File.Create(Path.Combine(appPath, "Storage.bin")))
+		{
+			new BinaryFormatter().Serialize(file, new Storage.DataStructure { EmailAddress = "old@example.com" });
+		}
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true };
+		foreach (string arg in new[] { Path.Combine(AppContext.BaseDirectory, "Launcher.dll"), "--storage", storage }) start.ArgumentList.Add(arg);
+		using (Process program = Process.Start(start))
+		{
+			program.StandardInput.WriteLine("quit");
+			program.StandardInput.Close();
+			string screen = program.StandardOutput.ReadToEnd();
+			Assert.True(program.WaitForExit(60000));
+			Assert.Contains(Language.Base.EULA_Agree, screen);
+		}
+		Assert.False(File.Exists(Path.Combine(appPath, "Storage.bin")));
+		Assert.Equal("old@example.com", new StorageXml(appPath).Data.EmailAddress);
 	}
 
 	[Fact]
