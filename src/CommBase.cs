@@ -170,7 +170,9 @@ namespace FennoVan
 		public virtual void Disconnect(bool WaitForDisconnect)
 		{
 			IsConnecting = false;
-			CheckSendBuffer();
+			while (CheckSendBuffer())
+			{
+			}
 			ClearSendBuffer();
 		}
 
@@ -311,27 +313,29 @@ namespace FennoVan
 				SendBuffer.Clear();
 		}
 
-		public void CheckSendBuffer()
+		/// <summary>
+		/// Sends the oldest buffered packet; false when none is waiting. The data thread calls it
+		/// once a pass, so what the adapter sends is read between writes.
+		/// </summary>
+		public bool CheckSendBuffer()
 		{
 			lock (SendLock)
 			{
-				while (true)
+				byte[] DataBuffer;
+
+				lock (SendBuffer)
 				{
-					byte[] DataBuffer;
+					if (SendBuffer.Count == 0)
+						return false;
 
-					lock (SendBuffer)
-					{
-						if (SendBuffer.Count == 0)
-							return;
-
-						DataBuffer = SendBuffer[0];
-						SendBuffer.RemoveAt(0);
-					}
-
-					IsSendingData = true;
-					SendClientData(DataBuffer, DataBuffer.Length);
-					IsSendingData = false;
+					DataBuffer = SendBuffer[0];
+					SendBuffer.RemoveAt(0);
 				}
+
+				IsSendingData = true;
+				SendClientData(DataBuffer, DataBuffer.Length);
+				IsSendingData = false;
+				return true;
 			}
 		}
 

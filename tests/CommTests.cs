@@ -127,6 +127,27 @@ namespace FennoVan.Tests
         }
 
         [Fact]
+        public void AnOlderAdapterOverBleIsReadWhileDrivesRequestsGoOutAgainEachSecond()
+        {
+            // Firmware 3.6: Drive sends its on-request list again each second, and BLE writes it
+            // 100 ms a packet; what the adapter sends must still be read in between.
+            string File36 = Path.Combine(Dir, "vehicle-3.6.txt");
+            File.WriteAllText(File36, File.ReadAllText(SimulatedAdapter.VehicleFile).Replace("firmware 3.8", "firmware 3.6"));
+            SimulatedAdapter.VehicleFile = File36;
+            Connect();
+            Assert.False(Adapter.IsFWVersion_3_7_Plus);
+            Comm.SendPIDs(new[] { CommData.PID.GetCANAvailable, CommData.PID.GetJ1708Available });
+            Assert.True(WaitFor(() => CANData.IsAvailable && J1587.IsAvailable));
+
+            CommData.PID[] OnRequest = { CommData.PID.MaxSpeed, CommData.PID.FuelUsed, CommData.PID.IdleFuelUsed, CommData.PID.IdleHours, CommData.PID.TotalHours, CommData.PID.AfterTreatmentService };
+            using (new Timer(State => Comm.SendPIDs(OnRequest, 1000), null, 0, 1000))
+            {
+                Comm.SendPIDs(new[] { CommData.PID.RPM, CommData.PID.Speed });
+                Assert.True(WaitFor(() => Truck.RPM == 1200 && J1939.Data.Speed == 100), "RPM " + Truck.RPM);
+            }
+        }
+
+        [Fact]
         public void WrongAuthenticationIsReportedAndTheAdapterStaysLocked()
         {
             string File = Path.Combine(Dir, "locked.txt");
