@@ -293,7 +293,7 @@ namespace FennoVan
 			if (App.IsDemoMode)
 			{
 				App.Alert.ShowQuickInfoMessage (Language.Base.Faults_DealersDemo);
-				NofRows = 2;
+				NofRows = Math.Min (NofRows, 2);
 			}
 			int Order = 0;
 			float Dist = 32767;

@@ -2,8 +2,9 @@
 // FormsApplicationActivity and the renderers behind it): the Android platform assemblies are not
 // available off the phone. LoadApplication sets the app going; the platform then does what the
 // renderers do apart from drawing: it lays the shown page out on the screen, sends Appearing and
-// Disappearing as pages come and go, passes Back to the pages, keeps the open alerts and action
-// sheets until they are answered, and keeps the toasts shown since the screen was last read.
+// Disappearing as pages come and go, passes Back to the pages, keeps the open alerts, action
+// sheets and picker lists until they are answered, and keeps the toasts shown since the screen was
+// last read.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -69,13 +70,17 @@ namespace Xamarin.Forms.Platform.Android
 		}
 	}
 
-	/// <summary>An alert or action sheet on the screen, waiting for one of its buttons.</summary>
+	/// <summary>An alert, action sheet or picker list on the screen, waiting for one of its buttons (or items).</summary>
 	public class OpenDialog
 	{
 		public string Title;
 		public string Message;
 		public string[] Buttons;
+		/// <summary>A picker's selection list: its items, one of which Choose picks.</summary>
+		public List<string> Items;
 		internal Action<string> Answer;
+		internal Action<int> Choose;
+		internal Picker Picker;
 	}
 
 	public partial class Platform : IDisposable
@@ -181,6 +186,20 @@ namespace Xamarin.Forms.Platform.Android
 			return true;
 		}
 
+		/// <summary>Picks item Index of the open picker list; false if none is open or it has no such item.</summary>
+		public bool Choose(int index)
+		{
+			OpenDialog dialog;
+			lock (Dialogs)
+			{
+				dialog = Dialogs.LastOrDefault();
+				if (dialog == null || dialog.Items == null || index < 0 || index >= dialog.Items.Count) return false;
+				Dialogs.Remove(dialog);
+			}
+			dialog.Choose(index);
+			return true;
+		}
+
 		internal bool SendBackPressed()
 		{
 			// Back closes an open dialog first, as on the phone (an alert's cancel button).
@@ -237,6 +256,38 @@ namespace Xamarin.Forms.Platform.Android
 				Message = "",
 				Buttons = buttons.ToArray(),
 				Answer = pressed => arguments.SetResult(pressed ?? arguments.Cancel)
+			};
+			lock (Dialogs) Dialogs.Add(dialog);
+		}
+
+		// Android's picker renderer opens the picker's selection list when it takes focus, shown or
+		// not; an item picked sets SelectedIndex (SelectedIndexChanged if it changes), and the list
+		// closing, picked or cancelled, takes the focus away.
+		private void OnPickerFocus(object sender, VisualElement.FocusRequestArgs args)
+		{
+			Picker picker = (Picker)sender;
+			IElementController controller = picker;
+			args.Result = true;
+			lock (Dialogs) Dialogs.RemoveAll(d => d.Picker == picker);
+			if (!args.Focus)
+			{
+				controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+				return;
+			}
+			controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, true);
+			OpenDialog dialog = new OpenDialog
+			{
+				Title = picker.Title,
+				Message = "",
+				Buttons = new[] { "Cancel" },
+				Items = picker.Items.ToList(),
+				Picker = picker,
+				Answer = pressed => controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false),
+				Choose = index =>
+				{
+					controller.SetValueFromRenderer(Picker.SelectedIndexProperty, index);
+					controller.SetValueFromRenderer(VisualElement.IsFocusedPropertyKey, false);
+				}
 			};
 			lock (Dialogs) Dialogs.Add(dialog);
 		}
@@ -313,6 +364,7 @@ namespace Xamarin.Forms.Platform.Android
 		private void Render(Element element)
 		{
 			if (element is VisualElement visual) visual.IsPlatformEnabled = true;
+			if (element is Picker picker && Rendered.Add(picker)) ((IVisualElementController)picker).FocusChangeRequested += OnPickerFocus;
 			if (element is Page && Rendered.Add(element))
 			{
 				element.DescendantAdded += (sender, e) => Render(e.Element);
