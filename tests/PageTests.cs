@@ -162,11 +162,17 @@ public class PageTests
 		Host host = Start(true);
 		AppData.Storage.Data.PlacesURL = "http://127.0.0.1:18091/";
 		App.Settings.Data.DealerSearchRadius = 100;
-		int[] order = new int[DealerSearch.MaxDealers];
-		order[0] = Array.IndexOf(DealerSearch.DealerNames, "Peterbilt");
-		order[1] = Array.IndexOf(DealerSearch.DealerNames, "Freightliner");
-		App.Settings.Data.DealerOrder = DealerSearch.DealerOrder = order;
+		App.Settings.Data.DealerOrder = DealerSearch.DealerOrder = new int[DealerSearch.MaxDealers];
 
+		// Settings' dealer rows open their (hidden) picker's list; the first dealer is Peterbilt.
+		// Only one is set: in demo mode the list shows it alone.
+		PickDealer(host, 1, "Peterbilt");
+		Open(host, "faults", Text.Faults_LocateButton);
+		host.Command("tap " + Text.Faults_LocateButton);
+		Assert.True(host.WaitFor("Peterbilt of Fargo", 20), host.Screen());
+		Assert.DoesNotContain("Freightliner of Fargo", host.Screen());
+
+		PickDealer(host, 2, "Freightliner");
 		Open(host, "faults", Text.Faults_LocateButton);
 		host.Command("tap " + Text.Faults_LocateButton);
 		Assert.True(host.WaitFor("Freightliner of Fargo", 20), host.Screen());
@@ -183,6 +189,22 @@ public class PageTests
 		host.Command("back");
 		screen = host.Command("type " + RadiusLine(host) + " ten");
 		Assert.Contains(Text.Settings_NumericError, screen);
+	}
+
+	// Settings, Dealer Search Order, the row of this position (1 = first), and the dealer in the
+	// list that opens.
+	private static void PickDealer(Host host, int position, string dealer)
+	{
+		GoHome();
+		Open(host, "settings", Text.Settings_DealerSearch);
+		host.Command("tap " + Text.Settings_DealerSearch);
+		Assert.True(host.WaitFor(Text.Settings_DealerOrderTitle.Split('\n')[1], 10), host.Screen());
+		string screen = host.Command("tap " + (position + 1));
+		Assert.Contains("! Picker: ", screen);
+		screen = host.Command("pick " + Array.IndexOf(DealerSearch.DealerNames, dealer));
+		Assert.Equal(Array.IndexOf(DealerSearch.DealerNames, dealer), App.Settings.Data.DealerOrder[position - 1]);
+		Assert.Contains("Label: " + dealer, screen);
+		GoHome();
 	}
 
 	private static string RadiusLine(Host host)
@@ -308,6 +330,42 @@ public class PageTests
 		string screen = host.Command("tap " + Text.Trip_EndButton);
 		Assert.False(App.Settings.Data.TripStarted);
 		Assert.Contains(Text.Trip_TooShort, screen);
+
+		// One of 30 km is saved and listed, and opens; Delete Trip removes it.
+		host.Command("tap " + Text.Trip_StartButton);
+		Assert.True(host.WaitFor(Text.Trip_Info, 10), host.Screen());
+		Assert.True(host.WaitFor(Text.Trip_StartButton, 10), host.Screen());
+		host.Command("tap " + Text.Trip_StartButton);
+		Assert.True(host.WaitFor(Text.Trip_EndButton, 10), host.Screen());
+		string name = App.Settings.Data.TripName;
+		host.Command("drive 30");
+		Assert.True(SpinWait.SpinUntil(() => Truck.Odometer > App.Settings.Data.TripDistance + 18, 20000), Truck.Odometer.ToString());
+		screen = host.Command("tap " + Text.Trip_EndButton);
+		Assert.Contains(Text.Trip_Saved, screen);
+		Assert.True(File.Exists(Path.Combine(AppData.AppPath, "Trips", name + ".bin")));
+		Assert.Contains("Label: " + name, screen);
+		Assert.Contains("Label: 19 mi", host.Command("tap " + name));
+		host.Command("tap " + Text.Trip_DeleteButton);
+		Assert.False(File.Exists(Path.Combine(AppData.AppPath, "Trips", name + ".bin")));
+		Assert.DoesNotContain("Label: " + name, host.Screen());
+	}
+
+	[Fact]
+	public void TheKeyTurnedAndTheAdapterOutOfRangeAndBackAreHandled()
+	{
+		Host host = Start(false);
+		host.Command("key off");
+		Assert.True(host.WaitFor(Text.Alert_KeyIsOff, 10), host.Screen());
+		Assert.False(HomeBase.KeyIsOn);
+		host.Command("key on");
+		Assert.True(host.WaitFor(Text.Alert_KeyIsOn, 10), host.Screen());
+
+		// Out of range the link is lost and the app keeps trying; back in range it reconnects.
+		host.Command("adapter off");
+		Assert.True(SpinWait.SpinUntil(() => !HomeBase.CommMessaging.IsConnected, 20000));
+		host.Command("adapter on");
+		Assert.True(host.WaitFor(Text.Alert_Reconnected, 60), host.Screen());
+		Assert.True(HomeBase.CommMessaging.IsConnected);
 	}
 
 	[Fact]

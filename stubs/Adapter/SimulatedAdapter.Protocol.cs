@@ -130,11 +130,11 @@ namespace Stubs.Adapter
 					break;
 
 				case GetCANAvailable:
-					link.Send(Record(GetCANAvailable, (byte)(CanAvailable ? 1 : 0)));
+					link.Send(Record(GetCANAvailable, (byte)(CanLive ? 1 : 0)));
 					break;
 
 				case GetJ1708Available:
-					link.Send(Record(GetJ1708Available, (byte)(J1708Available ? 1 : 0)));
+					link.Send(Record(GetJ1708Available, (byte)(J1708Live ? 1 : 0)));
 					break;
 
 				case GetMessages:
@@ -213,6 +213,8 @@ namespace Stubs.Adapter
 				case Disconnect:
 					lock (Subscriptions) Subscriptions.Clear();
 					link.Send(Record(pid));
+					// Cleared, the adapter looks at its buses afresh and tells what it finds.
+					if (pid == ClearData) SendBusStates(link);
 					break;
 
 				case ResetFactorySettings:
@@ -342,13 +344,13 @@ namespace Stubs.Adapter
 				if (entry.IsPid != isPid || entry.Code != code) continue;
 				if (isPid)
 				{
-					if (!J1708Available || (source != 0 && source != entry.Source)) continue;
+					if (!J1708Live || (source != 0 && source != entry.Source)) continue;
 					// [154][MID][PID hi lo][length][data]
 					link.Send(Record(PIDData, Concat(new byte[] { entry.Source, (byte)(code >> 8), (byte)code, (byte)entry.Data.Length }, entry.Data)));
 				}
 				else
 				{
-					if (!CanAvailable || (source != 255 && source != entry.Source)) continue;
+					if (!CanLive || (source != 255 && source != entry.Source)) continue;
 					// [151][source][PGN hi lo][priority][data page][length][data]
 					link.Send(Record(PGNData, Concat(new byte[] { entry.Source, (byte)(code >> 8), (byte)code, 6, 0, (byte)entry.Data.Length }, entry.Data)));
 					if (Sniffing) link.Send(Record(SniffData, Text("PGN " + code.ToString("X4") + " SA " + entry.Source + ": " + BitConverter.ToString(entry.Data))));

@@ -48,6 +48,37 @@ namespace Stubs.Adapter
 			if (link != null) link.Close();
 		}
 
+		/// <summary>
+		/// Takes the adapter out of the phone's range (its link is lost and no search finds it) or
+		/// brings it back; it stays powered, with its settings.
+		/// </summary>
+		public static void SetInRange(bool inRange)
+		{
+			SimulatedAdapter adapter = Instance;
+			if (adapter == null) return;
+			adapter.OutOfRange = !inRange;
+			if (!inRange) DropLink();
+		}
+
+		/// <summary>
+		/// Turns the truck's key: off, its J1939 and J1708 buses go quiet; on, they are live again
+		/// as the vehicle file has them. The adapter tells the app, as it does when a bus starts or stops.
+		/// </summary>
+		public static void SetKey(bool on)
+		{
+			SimulatedAdapter adapter = Instance;
+			if (adapter == null) return;
+			adapter.KeyOn = on;
+			Link link = adapter.Active;
+			if (link != null) adapter.SendBusStates(link);
+		}
+
+		private void SendBusStates(Link link)
+		{
+			link.Send(Record(GetCANAvailable, (byte)(CanLive ? 1 : 0)));
+			link.Send(Record(GetJ1708Available, (byte)(J1708Live ? 1 : 0)));
+		}
+
 		/// <summary>Line noise: the next frame sent to the app arrives with a wrong checksum.</summary>
 		public static void CorruptNextFrame()
 		{
@@ -57,7 +88,7 @@ namespace Stubs.Adapter
 		internal static IList<BluetoothDevice> DevicesInRange()
 		{
 			SimulatedAdapter adapter = Instance;
-			return adapter != null ? adapter.Devices : new List<BluetoothDevice>();
+			return adapter != null && !adapter.OutOfRange ? adapter.Devices : new List<BluetoothDevice>();
 		}
 
 		// The GATT table, as the app's BLE link looks for it.
@@ -77,10 +108,14 @@ namespace Stubs.Adapter
 		private byte[] Hardware = { 3, 1 };
 		private byte[] SerialNo = new byte[5];
 		private string User = "", Password = "";
-		private bool CanAvailable = true, J1708Available = true, Sniffing, Corrupt;
+		private bool CanAvailable = true, J1708Available = true, Sniffing, Corrupt, OutOfRange, KeyOn = true;
 		private byte[] UserData = new byte[0];
 		private int UserDataOffset;
 		private Link Active;
+
+		// A bus is live while the file has it and the key is on.
+		private bool CanLive { get { return CanAvailable && KeyOn; } }
+		private bool J1708Live { get { return J1708Available && KeyOn; } }
 
 		private SimulatedAdapter(string vehicleFile)
 		{
@@ -127,6 +162,40 @@ namespace Stubs.Adapter
 						break;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The truck covers this many km: its total distance (VD, VDHR) grows by them, and its total
+		/// fuel used (LFC, HRLFC) by the fuel that the file's average economy (LFE) takes for them.
+		/// </summary>
+		public static void Drive(double km)
+		{
+			SimulatedAdapter adapter = Instance;
+			if (adapter == null) return;
+			lock (adapter.Vehicle)
+			{
+				Entry economy = adapter.Vehicle.Find(e => !e.IsPid && e.Code == 0xFEF2);
+				double kmPerLitre = economy != null ? (economy.Data[4] | (economy.Data[5] << 8)) / 512.0 : 0;
+				double litres = kmPerLitre > 0 ? km / kmPerLitre : 0;
+				foreach (Entry entry in adapter.Vehicle)
+				{
+					if (entry.IsPid) continue;
+					switch (entry.Code)
+					{
+						case 0xFEE0: Count(entry.Data, 4, km / 0.125); break;
+						case 0xFEC1: Count(entry.Data, 0, km * 200); break;
+						case 0xFEE9: Count(entry.Data, 4, litres / 0.5); break;
+						case 0xFD09: Count(entry.Data, 4, litres * 1000); break;
+					}
+				}
+			}
+		}
+
+		// Adds to the 4-byte (low byte first) count at offset.
+		private static void Count(byte[] data, int offset, double counts)
+		{
+			uint value = BitConverter.ToUInt32(data, offset) + (uint)Math.Round(counts);
+			BitConverter.GetBytes(value).CopyTo(data, offset);
 		}
 
 		private static byte[] Version(string text)
@@ -356,7 +425,7 @@ namespace Stubs.Adapter
 		{
 			lock (Lock)
 			{
-				if (Instance != this) return null;
+				if (Instance != this || OutOfRange) return null;
 				if (Active != null) Active.Close();
 				BleLink link = new BleLink(this, gatt);
 				Active = link;
@@ -368,7 +437,7 @@ namespace Stubs.Adapter
 		{
 			lock (Lock)
 			{
-				if (Instance != this || !string.Equals(uuid, SerialPortUUID, StringComparison.OrdinalIgnoreCase)) return null;
+				if (Instance != this || OutOfRange || !string.Equals(uuid, SerialPortUUID, StringComparison.OrdinalIgnoreCase)) return null;
 				if (Active != null) Active.Close();
 				ClassicLink link = new ClassicLink(this);
 				Active = link;

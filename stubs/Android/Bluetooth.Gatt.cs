@@ -50,14 +50,18 @@ namespace Android.Bluetooth
 			thread.IsBackground = true;
 			thread.Start();
 
-			// Auto-connect: the link opens once the adapter answers; until then nothing is reported.
-			// A Disconnect before that cancels the attempt, as on Android.
-			Post(() =>
-			{
-				if (IsDisconnected) return;
-				Link = Device.Peer.OpenBle(this);
-				if (Link != null) Callback.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Connected);
-			}, RadioDelay);
+			// Auto-connect: the link opens once the adapter answers (it may be out of range for a
+			// while); until then nothing is reported. A Disconnect before that cancels the attempt,
+			// as on Android.
+			Post(TryConnect, RadioDelay);
+		}
+
+		private void TryConnect()
+		{
+			if (IsDisconnected) return;
+			Link = Device.Peer.OpenBle(this);
+			if (Link != null) Callback.OnConnectionStateChange(this, GattStatus.Success, ProfileState.Connected);
+			else Post(TryConnect, 500);
 		}
 
 		public IList<BluetoothGattService> Services { get; private set; }

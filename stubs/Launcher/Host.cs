@@ -15,8 +15,10 @@
 // without it no adapter is found), --gps LAT,LON (the phone's position), --places FILE (the address
 // table for reverse geocoding), --set Field=Value (a StorageXml setting written to the storage before
 // the app starts; may repeat).
-// Commands: tap N|TEXT, type N TEXT, pick N INDEX, answer TEXT, back, swipe left|right, wait SECONDS,
-// screen, quit. TEXT picks the first tappable line showing it (an image button shows its file name,
+// Commands: tap N|TEXT, type N TEXT, pick N INDEX (or pick INDEX in an open picker list), answer TEXT,
+// back, swipe left|right, wait SECONDS, screen, quit; and the phone's and truck's state: gps LAT,LON
+// (the phone moves), drive KM (the truck covers KM), key off|on (the truck's ignition), adapter
+// off|on (out of range and back). TEXT picks the first tappable line showing it (an image button shows its file name,
 // e.g. [trip48.png]). Touches go through the activity (the app may block them) and an open alert
 // takes them until it is answered; Back closes an open alert first.
 // Screen: the page title, one numbered line per visible control in tree order, then open alerts
@@ -95,8 +97,7 @@ namespace Launcher
 					case "--storage": global::Android.OS.Environment.ExternalStoragePath = value; i++; break;
 					case "--vehicle": vehicle = value; i++; break;
 					case "--gps":
-						string[] position = value.Split(',');
-						global::Xamarin.Geolocation.Geolocator.SetDevicePosition(double.Parse(position[0], CultureInfo.InvariantCulture), double.Parse(position[1], CultureInfo.InvariantCulture));
+						if (!SetPosition(value)) throw new ArgumentException("--gps wants LAT,LON: " + value);
 						i++;
 						break;
 					case "--places": global::Xamarin.Forms.Maps.Geocoder.LoadAddressTable(value); i++; break;
@@ -135,6 +136,17 @@ namespace Launcher
 				Activity.PerformResume();
 			});
 			Settle();
+		}
+
+		// Puts the phone at LAT,LON, as a GPS fix arriving; false if the text is not a position.
+		private static bool SetPosition(string value)
+		{
+			string[] position = value.Split(',');
+			double latitude, longitude;
+			if (position.Length != 2 || !double.TryParse(position[0], NumberStyles.Float, CultureInfo.InvariantCulture, out latitude)
+				|| !double.TryParse(position[1], NumberStyles.Float, CultureInfo.InvariantCulture, out longitude)) return false;
+			global::Xamarin.Geolocation.Geolocator.SetDevicePosition(latitude, longitude);
+			return true;
 		}
 
 		// Writes --set values into the app's storage (Storage.xml in the app's folder) before it starts.
@@ -235,8 +247,10 @@ namespace Launcher
 				return "(the app has ended)\n";
 			}
 
-			// An open alert takes the touches until it is answered, as a dialog does on the phone.
-			if ((verb == "tap" || verb == "type" || verb == "pick" || verb == "swipe") && Platform != null && Platform.OpenDialogs.Count > 0)
+			// An open alert takes the touches until it is answered, as a dialog does on the phone; an
+			// open picker list takes a pick of one of its items.
+			OpenDialog top = Platform != null ? Platform.OpenDialogs.LastOrDefault() : null;
+			if ((verb == "tap" || verb == "type" || verb == "pick" || verb == "swipe") && top != null && !(verb == "pick" && top.Items != null))
 			{
 				return "? answer the alert first\n" + Screen();
 			}
@@ -270,7 +284,15 @@ namespace Launcher
 				case "pick":
 				{
 					string[] parts = rest.Split(' ');
-					error = parts.Length < 2 ? "pick wants N INDEX" : Pick(parts[0], parts[1]);
+					OpenDialog list = Platform != null ? Platform.OpenDialogs.LastOrDefault(d => d.Items != null) : null;
+					if (list != null)
+					{
+						int item;
+						bool chosen = false;
+						if (parts.Length == 1 && int.TryParse(parts[0], out item)) Run(() => chosen = Platform.Choose(item));
+						if (!chosen) error = "pick wants INDEX of the open list";
+					}
+					else error = parts.Length < 2 ? "pick wants N INDEX" : Pick(parts[0], parts[1]);
 					break;
 				}
 				case "answer":
@@ -290,6 +312,22 @@ namespace Launcher
 					break;
 				}
 				case "quit": Quit(); break;
+				case "gps":
+					if (!SetPosition(rest)) error = "gps wants LAT,LON";
+					break;
+				case "drive":
+				{
+					double km;
+					if (!double.TryParse(rest, NumberStyles.Float, CultureInfo.InvariantCulture, out km) || km < 0) error = "drive wants KM";
+					else global::Stubs.Adapter.SimulatedAdapter.Drive(km);
+					break;
+				}
+				case "key":
+				case "adapter":
+					if (rest != "on" && rest != "off") { error = verb + " wants on or off"; break; }
+					if (verb == "key") global::Stubs.Adapter.SimulatedAdapter.SetKey(rest == "on");
+					else global::Stubs.Adapter.SimulatedAdapter.SetInRange(rest == "on");
+					break;
 				default: error = "unknown command: " + verb; break;
 			}
 			return error;
@@ -523,6 +561,12 @@ namespace Launcher
 			}
 			foreach (OpenDialog dialog in Platform.OpenDialogs)
 			{
+				if (dialog.Items != null)
+				{
+					text.Append("! Picker: " + (dialog.Title ?? "") + "  [" + string.Join("] [", dialog.Buttons) + "]\n");
+					for (int i = 0; i < dialog.Items.Count; i++) text.Append("    " + i + " " + OneLine(dialog.Items[i]) + "\n");
+					continue;
+				}
 				text.Append("! Alert: " + (string.IsNullOrEmpty(dialog.Title) ? "" : dialog.Title + ": ") + (dialog.Message ?? "").Replace("\r", "").Replace("\n", " ") + "  [" + string.Join("] [", dialog.Buttons) + "]\n");
 			}
 			foreach (string toast in Platform.TakeToasts())
