@@ -44,6 +44,41 @@ namespace FennoVan
 		const double QuickDuration = 2;
 		const double LongDuration = 4;
 
+		public void ShowQuickSuccessMessage(string Message, bool IsQuick, bool IsLongDelay)
+			{
+			if (IsQuick && !IsLongDelay)
+				ShowQuickSuccessMessage(Message);
+			else
+				ShowSuccessMessage(Message);
+			}
+
+		public void ShowInfoMessage(string Message, bool IsQuick, bool IsLongDelay)
+			{
+			ShowQuickInfoMessage(Message, IsQuick, IsLongDelay);
+			}
+
+		/// <summary>
+		/// As ShowConfirmAlertYesNo; while it shows, AlertFile (a file of Audio.AlertFilePath; the
+		/// default ringtone when it and AlertTTS are empty) and the spoken AlertTTS play as
+		/// Audio.Play takes them. A negative volume or pitch is the default.
+		/// </summary>
+		public Task<bool> ShowConfirmAlertYesNo(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile, float AlertVolume, string AlertTTS, float AlertPitch, float TTSVolume)
+			{
+			return PlayAlert(ShowConfirmAlertYesNo(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
+			}
+
+		public Task<bool> ShowConfirmAlertGotIt(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile, float AlertVolume, string AlertTTS, float AlertPitch, float TTSVolume)
+			{
+			return PlayAlert(ShowConfirmAlertGotIt(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
+			}
+
+		Task<bool> PlayAlert(Task<bool> Closed, int AlertCount, int AlertTimeout, string AlertFile, float AlertVolume, string AlertTTS, float AlertPitch, float TTSVolume)
+			{
+			string FilePath = AlertFile == "" ? "" : System.IO.Path.Combine(Audio.AlertFilePath, AlertFile);
+			PlayAlert(AlertCount, AlertTimeout, Closed, FilePath, AlertVolume, AlertTTS, AlertPitch < 0 ? Audio.PitchDefault : AlertPitch, TTSVolume);
+			return Closed;
+			}
+
 		public bool IsBaseAlert
 			{
 			get
@@ -299,7 +334,7 @@ namespace FennoVan
 
 		Audio AlertAudio;
 
-		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed)
+		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed, string AlertFile = "", float AlertVolume = -1, string AlertTTS = "", float AlertPitch = Audio.PitchDefault, float TTSVolume = -1)
 			{
 			for (int Count = 0; Count < AlertCount && !Closed.IsCompleted; Count++)
 				{
@@ -307,7 +342,7 @@ namespace FennoVan
 					await Task.Delay(AlertTimeout * 1000);
 
 				AlertAudio ??= new Audio();
-				await AlertAudio.Play(1);
+				await AlertAudio.Play(AlertFile, 1, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
 				}
 			}
 

@@ -9,6 +9,22 @@ namespace FennoVan
 {
 	public class GPS : GPSBase
 	{
+		/// <summary>
+		/// A position is there when neither coordinate is 0, as GPSData.Exists tells for the phone's.
+		/// </summary>
+		public bool IsValidLocation(double Latitude, double Longitude)
+		{
+			return Latitude != 0 && Longitude != 0;
+		}
+
+		/// <summary>
+		/// A coordinate as GPSData writes it, rounded to Decimals places (all of them when negative).
+		/// </summary>
+		public string ToString(double Coordinate, int Decimals)
+		{
+			return GPSData.ToString(Decimals < 0 ? Coordinate : Math.Round(Coordinate, Decimals));
+		}
+
 		public GPS()
 		{
 		}

@@ -30,6 +30,19 @@ namespace FennoVan
         public const string AboutIcon = "about32.png";
 
         /// <summary>
+        /// As ShowMap; IsRoute opens the route from the phone's position to there, as Dealer's map
+        /// link does.
+        /// </summary>
+        public static Task ShowMap(string Title, double Latitude, double Longitude, bool IsRoute)
+        {
+            if (!IsRoute)
+                return ShowMap(Title, Latitude, Longitude);
+
+            DalleLor.DeviceHelper.NavigateURL("http://maps.google.com/maps?saddr=" + GPSData.LatitudeString + "," + GPSData.LongitudeString + "&daddr=" + GPSData.ToString(Latitude) + "," + GPSData.ToString(Longitude));
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
         /// Fault, FaultSave, Dealers and Dealer have their own entries but share the Faults title
         /// and icon in Controls.GetTitleName.
         /// </summary>

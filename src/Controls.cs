@@ -8,6 +8,50 @@ namespace FennoVan
     /// </summary>
     public class Controls : ControlsBase
     {
+        public static void SetRowHeader(Label Control, string Text)
+        {
+            SetRowHeader(Control, Text, TextSizes.TextBody);
+        }
+
+        /// <summary>
+        /// A row's label: its text in the row-text style.
+        /// </summary>
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize = TextSizes.TextBody)
+        {
+            SetRowText(Control, TextSize);
+            Control.Text = Text;
+        }
+
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize, Color TextColor)
+        {
+            SetRowLabel(Control, Text, TextSize);
+            Control.TextColor = TextColor;
+        }
+
+        public static void SetRowText(Label Control, string Text, TextSizes TextSize, int RowTextWidthPercent, double LineHeight)
+        {
+            SetRowText(Control, TextSize, RowTextWidthPercent, LineHeight);
+            Control.Text = Text;
+        }
+
+        /// <summary>
+        /// An entry's text in grey when not available, in the entry colour otherwise.
+        /// </summary>
+        public static void SetTextColorNA(Entry Control)
+        {
+            Control.TextColor = IsTextNA(Control.Text) ? DataColor.NA : AppColor.EditForeground;
+        }
+
+        static bool IsTextNA(string Text)
+        {
+            return Text == "NA" || Text == App.Settings.Data.NotAvailable;
+        }
+
+        public static Task ScrollToY(ScrollView ScrollView, double Y, bool IsAnimated)
+        {
+            return ScrollView.ScrollToAsync(ScrollView.ScrollX, Y, IsAnimated);
+        }
+
         /// <summary>
         /// Fills the title text and icon file for a page. Splash, and any value not listed, leaves
         /// both ref arguments exactly as the caller passed them, so callers should set defaults
@@ -93,9 +137,10 @@ namespace FennoVan
         /// <summary>
         /// As SetRowText, and the line height.
         /// </summary>
-        public static void SetRowText(Label Control, TextSizes TextSize, int RowTextWidthPercent, double LineHeight)
+        public static void SetRowText(Label Control, TextSizes TextSize, double RowTextWidthPercent, double LineHeight)
         {
-            SetRowText(Control, TextSize, RowTextWidthPercent);
+            Control.WidthRequest = (int)(AppBase.ScreenSize.Width * (RowTextWidthPercent / 100.0));
+            SetRowText(Control, TextSize);
             Control.LineHeight = LineHeight;
         }
 
@@ -104,8 +149,7 @@ namespace FennoVan
         /// </summary>
         public static void SetTextColorNA(Label Control)
         {
-            bool IsNA = Control.Text == "NA" || Control.Text == App.Settings.Data.NotAvailable;
-            Control.TextColor = IsNA ? DataColor.NA : DataColor.Ok;
+            Control.TextColor = IsTextNA(Control.Text) ? DataColor.NA : DataColor.Ok;
         }
 
         public static Task ScrollToTop(ScrollView ScrollView, bool IsAnimated)

@@ -12,38 +12,92 @@ namespace FennoVan
 {
 	public class Helper
 	{
+		/// <summary>
+		/// The other version's units follow App.Settings.Data.Metric, as App.Vehicle's values do.
+		/// IsLongName spells the distance unit out (" mile"), for texts that add the plural s.
+		/// </summary>
+		public static string GetUM(UnitOfMeasures UM, bool IsLongName)
+		{
+			return GetUM(UM, App.Settings.Data.Metric, IsLongName);
+		}
+
+		/// <summary>
+		/// As FormatDuration(Duration); IsGrouped puts thousands separators in the hours.
+		/// </summary>
+		public static string FormatDuration(long Duration, bool IsGrouped)
+		{
+			if (!IsGrouped || Duration < 0)
+			{
+				return FormatDuration(Duration);
+			}
+			long Minutes = Duration / TimeSpan.TicksPerMinute;
+			return (Minutes / 60).ToString("N0") + ":" + (Minutes % 60).ToString("00");
+		}
+
+		/// <summary>
+		/// A text, or the not-available text when there is none ("" or "NA").
+		/// </summary>
+		public static string FormatStringNA(string Text)
+		{
+			return string.IsNullOrEmpty(Text) || Text == Const.NA ? App.Settings.Data.NotAvailable : Text;
+		}
+
+		/// <summary>
+		/// Text from the web or the keyboard in plain English letters: HTML entities decoded and
+		/// accents dropped ("Montr&amp;eacute;al" and "Montréal" give "Montreal").
+		/// </summary>
+		public static string WebToEnglish(string Text)
+		{
+			StringBuilder English = new StringBuilder();
+			foreach (char Letter in System.Net.WebUtility.HtmlDecode(Text).Normalize(NormalizationForm.FormD))
+			{
+				if (System.Globalization.CharUnicodeInfo.GetUnicodeCategory(Letter) != System.Globalization.UnicodeCategory.NonSpacingMark)
+				{
+					English.Append(Letter);
+				}
+			}
+			return English.ToString().Normalize(NormalizationForm.FormC);
+		}
+
 		#region Private
 
 		public static string GetUM(UnitOfMeasures UM)
 		{
+			return GetUM(UM, Truck.IsMetric, false);
+		}
+
+		private static string GetUM(UnitOfMeasures UM, bool IsMetric, bool IsLongName)
+		{
 			switch (UM)
 			{
 				case UnitOfMeasures.Speed:
-					// Units follow Truck.IsMetric at call time and carry a leading space, except
-					// Percent.
-					return Truck.IsMetric ? " kph" : " mph";
+					// Units follow IsMetric (Truck.IsMetric in main) at call time and carry a
+					// leading space, except Percent.
+					return IsMetric ? " kph" : " mph";
 				case UnitOfMeasures.Distance:
-					return Truck.IsMetric ? " km" : " mi";
+					if (IsLongName)
+						return IsMetric ? " kilometer" : " mile";
+					return IsMetric ? " km" : " mi";
 				case UnitOfMeasures.FuelEcon:
-					return Truck.IsMetric ? " kpl" : " mpg";
+					return IsMetric ? " kpl" : " mpg";
 				case UnitOfMeasures.Weight:
-					return Truck.IsMetric ? " kg" : " lbs";
+					return IsMetric ? " kg" : " lbs";
 				case UnitOfMeasures.Percent:
 					return "%";
 				case UnitOfMeasures.Volume:
-					return Truck.IsMetric ? " ltr" : " gal";
+					return IsMetric ? " ltr" : " gal";
 				case UnitOfMeasures.FuelRate:
-					return Truck.IsMetric ? " lph" : " gph";
+					return IsMetric ? " lph" : " gph";
 				case UnitOfMeasures.Temp:
-					return Truck.IsMetric ? " C" : " F";
+					return IsMetric ? " C" : " F";
 				case UnitOfMeasures.Pressure:
-					return Truck.IsMetric ? " kPa" : " psi";
+					return IsMetric ? " kPa" : " psi";
 				case UnitOfMeasures.Torque:
-					return Truck.IsMetric ? "" : "";
+					return IsMetric ? "" : "";
 				case UnitOfMeasures.Volts:
 					return " v";
 				case UnitOfMeasures.Inches:
-					return Truck.IsMetric ? " mm" : " in";
+					return IsMetric ? " mm" : " in";
 				case UnitOfMeasures.Hours:
 					return " hr";
 				case UnitOfMeasures.Time:
