@@ -2,9 +2,9 @@
 // FormsApplicationActivity and the renderers behind it): the Android platform assemblies are not
 // available off the phone. LoadApplication sets the app going; the platform then does what the
 // renderers do apart from drawing: it lays the shown page out on the screen, sends Appearing and
-// Disappearing as pages come and go, passes Back to the pages, keeps the open alerts, action
-// sheets and picker lists until they are answered, and keeps the toasts shown since the screen was
-// last read.
+// Disappearing as pages come and go, passes Back to the pages, scrolls scroll views when asked,
+// keeps the open alerts, action sheets and picker lists until they are answered, and keeps the
+// toasts shown since the screen was last read.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -292,6 +292,17 @@ namespace Xamarin.Forms.Platform.Android
 			lock (Dialogs) Dialogs.Add(dialog);
 		}
 
+		// Android's scroll view renderer scrolls to the position or element asked for, within the
+		// content, and then reports the scroll finished (the task of ScrollToAsync ends).
+		private void OnScrollTo(object sender, ScrollToRequestedEventArgs e)
+		{
+			ScrollView scroll = (ScrollView)sender;
+			IScrollViewController controller = scroll;
+			Point position = e.Mode == ScrollToMode.Element ? controller.GetScrollPositionForElement((VisualElement)e.Element, e.Position) : new Point(e.ScrollX, e.ScrollY);
+			controller.SetScrolledPosition(Math.Max(0, Math.Min(position.X, scroll.ContentSize.Width - scroll.Width)), Math.Max(0, Math.Min(position.Y, scroll.ContentSize.Height - scroll.Height)));
+			controller.SendScrollFinished();
+		}
+
 		private void OnToast(object sender, string text)
 		{
 			lock (Toasts) Toasts.Add(text);
@@ -365,6 +376,7 @@ namespace Xamarin.Forms.Platform.Android
 		{
 			if (element is VisualElement visual) visual.IsPlatformEnabled = true;
 			if (element is Picker picker && Rendered.Add(picker)) ((IVisualElementController)picker).FocusChangeRequested += OnPickerFocus;
+			if (element is ScrollView scroll && Rendered.Add(scroll)) ((IScrollViewController)scroll).ScrollToRequested += OnScrollTo;
 			if (element is Page && Rendered.Add(element))
 			{
 				element.DescendantAdded += (sender, e) => Render(e.Element);
