@@ -8,6 +8,20 @@ namespace FennoVan
 {
 	public partial class TripLog : AsyncBasePage
 	{
+		/// <summary>
+		/// As the other pages start: the page is shown, then resumed (its trip and values). The
+		/// previous trips' list is filled first, since a new trip deselects in it.
+		/// </summary>
+		public override async Task<bool> OnStart()
+		{
+			if (!await base.OnStart())
+				return false;
+
+			ShowPreviousTrips();
+			await OnResume();
+			return true;
+		}
+
 		public override async Task ShowPage(ContentPage ContentPage)
 		{
 			await base.ShowPage(this);
@@ -116,7 +130,7 @@ namespace FennoVan
 			SideTripButton.SetProperties(Language.Base.Trip_SideTripButton, ButtonSize);
 			FillUpButton.SetProperties(Language.Base.Trip_FillUpButton, ButtonSize);
 
-			if (App.FennoVanApp != FennoVanApps.Truck)
+			if (App.FennoVanApp != Apps.Trucks)
 				TruckNoEntryLayout.IsVisible = false;
 
 			// The VIN row is hidden only when vehicle data is ignored and the vehicle has no VIN,
