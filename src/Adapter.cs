@@ -400,5 +400,10 @@ namespace FennoVan
 
       IsSimulating = false;
     }
+
+    /// <summary>
+    /// The adapter gives J1708 data and no CAN data.
+    /// </summary>
+    public static bool IsJ1708Only { get { return IsJ1708Available && !IsCANAvailable; } }
   }
 }

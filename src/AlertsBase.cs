@@ -299,7 +299,7 @@ namespace FennoVan
 
 		Audio AlertAudio;
 
-		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed)
+		async void PlayAlert(int AlertCount, int AlertTimeout, Task Closed, string AlertFile = "", float AlertVolume = -1, string AlertTTS = "", float AlertPitch = Audio.PitchDefault, float TTSVolume = -1)
 			{
 			for (int Count = 0; Count < AlertCount && !Closed.IsCompleted; Count++)
 				{
@@ -307,7 +307,7 @@ namespace FennoVan
 					await Task.Delay(AlertTimeout * 1000);
 
 				AlertAudio ??= new Audio();
-				await AlertAudio.Play(1);
+				await AlertAudio.Play(AlertFile, 1, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
 				}
 			}
 
@@ -386,6 +386,49 @@ namespace FennoVan
 
 		public void Dispose()
 			{
+			}
+
+		//-------------------------------------------------------------
+		//  The other version's alerts
+		//-------------------------------------------------------------
+
+		/// <summary>
+		/// An alert under the app's title, as ShowAlert(Message) shows it, with its sound.
+		/// </summary>
+		public Task ShowAlert(string Message, int AlertCount, int AlertTimeout, bool IsWaiting)
+			{
+			return ShowAlert(AppData.Title, Message, AlertCount, AlertTimeout, IsWaiting);
+			}
+
+		/// <summary>
+		/// With IgnoreError an alert that cannot be shown (no page is up yet) is passed over.
+		/// </summary>
+		public async Task ShowAlert(string Title, string Message, int AlertCount = 0, int AlertTimeout = 0, bool IsWaiting = true, bool IgnoreError = false)
+			{
+			try
+				{
+				await ShowAlert(Title, Message, AlertCount, AlertTimeout, IsWaiting);
+				}
+			catch (Exception) when (IgnoreError)
+				{
+				}
+			}
+
+		public void ShowInfoMessage(string Message, bool IsQuick, bool IsLongDelay = false)
+			{
+			ShowQuickInfoMessage(Message, IsQuick, IsLongDelay);
+			}
+
+		/// <summary>
+		/// As ShowConfirmAlertYesNo; while it shows, AlertFile (a file of Audio.AlertFilePath; the
+		/// default sound when it and AlertTTS are empty) and the spoken AlertTTS play AlertCount
+		/// times, AlertTimeout seconds apart. A negative volume or pitch is the default.
+		/// </summary>
+		public Task<bool> ShowConfirmAlertYesNo(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile = "", float AlertVolume = -1, string AlertTTS = "", float AlertPitch = -1, float TTSVolume = -1)
+			{
+			Task<bool> Closed = ShowConfirmAlertYesNo(Title, Message);
+			PlayAlert(AlertCount, AlertTimeout, Closed, AlertFile == "" ? "" : System.IO.Path.Combine(Audio.AlertFilePath, AlertFile), AlertVolume, AlertTTS, AlertPitch < 0 ? Audio.PitchDefault : AlertPitch, TTSVolume);
+			return Closed;
 			}
 		}
 	}

@@ -884,7 +884,30 @@ namespace FennoVan
 				// This signal only wakes WaitForDescriptorUpdate; the write status is not checked.
 				BLEComm.DescriptorUpdated = true;
 			}
+
+			public override void OnReadRemoteRssi(BluetoothGatt Gatt, int Rssi, GattStatus Status)
+			{
+				BLEComm.RssiRead?.TrySetResult(Status == GattStatus.Success ? Rssi : App.SignalStrengthError);
+			}
 		}	
 		#endregion
+
+		private System.Threading.Tasks.TaskCompletionSource<int> RssiRead;
+
+		/// <summary>
+		/// The signal of the connected adapter as the GATT reads it, waiting a second at most.
+		/// </summary>
+		public override async System.Threading.Tasks.Task<int> GetSignalStrength()
+		{
+			if (BLEGatt == null || !IsConnected)
+				return App.SignalStrengthNA;
+
+			RssiRead = new System.Threading.Tasks.TaskCompletionSource<int>();
+			if (!BLEGatt.ReadRemoteRssi())
+				return App.SignalStrengthError;
+
+			System.Threading.Tasks.Task Read = await System.Threading.Tasks.Task.WhenAny(RssiRead.Task, System.Threading.Tasks.Task.Delay(1000));
+			return Read == RssiRead.Task ? RssiRead.Task.Result : App.SignalStrengthError;
+		}
 	}
 }

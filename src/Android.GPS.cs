@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Android.Content;
 using Android.Locations;
 using Android.Provider;
@@ -11,6 +12,7 @@ namespace FennoVan
 	{
 		public GPS()
 		{
+			GeoLocator.PositionChanged += OnFixChanged;
 		}
 
 		/// <summary>
@@ -67,5 +69,55 @@ namespace FennoVan
 			// DistanceBetween writes the distance in the first slot and bearings in the others.
 			return Results[0];	//meters
 		}
+
+		#region The other version's GPS
+
+		/// <summary>
+		/// The course (degrees from north) from the fix before to the last one, which moved; and the
+		/// last fix's altitude (metres).
+		/// </summary>
+		public int Heading;
+		public double Elevation;
+		private Xamarin.Forms.Maps.Position? LastFix;
+
+		private void OnFixChanged(object sender, Xamarin.Geolocation.PositionEventArgs e)
+		{
+			Elevation = e.Position.Altitude;
+			if (LastFix.HasValue)
+			{
+				float[] Results = new float[2];
+				Location.DistanceBetween(LastFix.Value.Latitude, LastFix.Value.Longitude, e.Position.Latitude, e.Position.Longitude, Results);
+				if (Results[0] > 0)
+					Heading = ((int)Math.Round(Results[1]) + 360) % 360;
+			}
+			LastFix = e.Position;
+		}
+
+		/// <summary>
+		/// The phone has a GPS receiver.
+		/// </summary>
+		public bool HasGPSProvider { get { return GeoLocator.IsGeolocationAvailable; } }
+
+		public bool IsLocationAvailable { get { return IsAvailable; } }
+
+		/// <summary>
+		/// A position is there when neither coordinate is 0, as GPSData.Exists tells for the phone's.
+		/// </summary>
+		public bool IsValidLocation(double Latitude, double Longitude)
+		{
+			return Latitude != 0 && Longitude != 0;
+		}
+
+		/// <summary>
+		/// Listens to the GPS anew, for a fresh fix.
+		/// </summary>
+		public Task RestartGPS()
+		{
+			StopListening();
+			StartListening();
+			return Task.CompletedTask;
+		}
+
+		#endregion
 	}
 }

@@ -93,7 +93,7 @@ namespace FennoVan
         public static CommData CommData { get { return HomeBase.CommMessaging; } set { HomeBase.CommMessaging = value; } }
         public static GPS GPS { get { return AppData.GPS; } set { AppData.GPS = value; } }
         public static Network Network { get { return AppData.Network; } set { AppData.Network = value; } }
-        public static string Title { get { return AppData.Title; } }
+        public static string Title { get { return AppData.Title; } set { AppData.Title = value; } }
         public static string Version { get { return AppData.Version; } }
         public static int[] SWVersion { get { return Array.ConvertAll(AppData.SWVersion, v => (int)v); } }
         public static string AppPath { get { return AppData.AppPath; } }
@@ -445,6 +445,298 @@ namespace FennoVan
 
             DalleLor.DeviceHelper.NavigateURL("http://maps.google.com/maps?q=" + GPSData.ToString(Latitude) + "," + GPSData.ToString(Longitude) + "(" + Uri.EscapeDataString(Title) + ")");
             return Task.CompletedTask;
+        }
+
+        #endregion
+
+        #region Other version's dash
+
+        public static BfVehicleDash VehicleDash;
+
+        /// <summary>
+        /// Night by the settings: always, between NightBegin and NightEnd (over midnight when
+        /// NightBegin is the later), or with auto night mode while the phone's light sensor reads
+        /// less than AutoNightModeLevel lux.
+        /// </summary>
+        public static bool IsNightTime
+        {
+            get
+            {
+                if (Settings.Data.IsAlwaysNightMode)
+                    return true;
+
+                if (Settings.Data.IsTimeNightMode)
+                {
+                    TimeSpan Now = DateTime.Now.TimeOfDay, Begin = Settings.Data.NightBeginTime, End = Settings.Data.NightEndTime;
+                    if (Begin <= End ? (Now >= Begin && Now < End) : (Now >= Begin || Now < End))
+                        return true;
+                }
+
+                if (!Settings.Data.IsAutoNightMode)
+                    return false;
+
+                LightSensor.Start();
+                return LightSensor.HasValue && LightSensor.Value < Settings.Data.AutoNightModeLevel;
+            }
+        }
+
+        /// <summary>
+        /// The dash's own time of day: the night mode it took from IsNightTime when it was loaded,
+        /// which its night mode button turns over; IsNightTime while no dash is loaded.
+        /// </summary>
+        public static bool IsDashNightTime { get { return VehicleDash?.Data != null ? VehicleDash.Data.IsNightMode : IsNightTime; } }
+        public static bool IsDashDayTime { get { return !IsDashNightTime; } }
+
+        public static DalleLor.DeviceHelper.PhoneSensor Compass = new DalleLor.DeviceHelper.PhoneSensor(Android.Hardware.SensorType.Orientation);
+        public static DalleLor.DeviceHelper.PhoneSensor LightSensor = new DalleLor.DeviceHelper.PhoneSensor(Android.Hardware.SensorType.Light);
+
+        /// <summary>
+        /// Where the top-left of the screen lies in a full-screen dash, which is drawn under the
+        /// phone's status bar: DeviceHelper.RemoveTitleBar and RestoreTitleBar set them. Gauges
+        /// keep below and right of it, and their positions are kept from it.
+        /// </summary>
+        public static double FullScreenOffsetX, FullScreenOffsetY;
+
+        public static bool IsLandscape { get { return ScreenSize.Width > ScreenSize.Height; } }
+
+        /// <summary>
+        /// The swipes between pages (main's gesture detector).
+        /// </summary>
+        public static bool IsSwipeEnabled
+        {
+            get { return GestureDetector != null && AllowGestures; }
+            set { if (GestureDetector != null) AllowGestures = value; }
+        }
+
+        public static bool IsTakingScreenshot, ShowDemoDataOnce;
+        public static Color TitleBarColor;
+        public const string SplashImage = "logo.png";
+        public static bool IsBetaVersion { get { return AppData.Version.Contains(" Beta "); } }
+
+        // A page that appears while the app is still marked in the background is coming back from it.
+        public static bool IsWasBackground { get { return IsBackground; } }
+        public static bool ResetApp { get { return IsResettingFactorySettings; } }
+
+        private static Audio _AudioPlayer;
+        /// <summary>
+        /// The player of alert sounds and spoken alerts, made when first needed.
+        /// </summary>
+        public static Audio AudioPlayer { get { return _AudioPlayer ??= new Audio(); } }
+
+        private static readonly string[] CompassPoints = { "N", "NE", "E", "SE", "S", "SW", "W", "NW" };
+
+        /// <summary>
+        /// The compass point of a heading (degrees from north); without ShowDirection, with the
+        /// heading after it ("E 112°").
+        /// </summary>
+        public static string Direction(double Heading, bool ShowDirection)
+        {
+            int Degrees = ((int)Math.Round(Heading) % 360 + 360) % 360;
+            string Point = CompassPoints[(int)Math.Round(Degrees / 45.0) % CompassPoints.Length];
+            return ShowDirection ? Point : Point + " " + Degrees + "°";
+        }
+
+        /// <summary>
+        /// Shows the page shown again in a new instance (a dash in its other day or night mode).
+        /// IsReloadingPage stays set until the new page has loaded.
+        /// </summary>
+        public static async Task ReloadPage()
+        {
+            ContentPage OldPage = CurrentPage;
+            INavigation Navigation = OldPage.Navigation;
+            IsReloadingPage = true;
+            try
+            {
+                Page NewPage = CreatePage(OldPage.GetType());
+                await Navigation.PushAsync(NewPage, false);
+                Navigation.RemovePage(OldPage);
+                for (int Wait = 0; NewPage is AsyncBasePage Loading && !Loading.IsPageLoaded && Wait < 100; Wait++)
+                    await Task.Delay(100);
+            }
+            finally
+            {
+                IsReloadingPage = false;
+            }
+        }
+
+        /// <summary>
+        /// The page shown shows the data again, as when new data comes.
+        /// </summary>
+        public static Task UpdateGUI()
+        {
+            return Xamarin.Forms.Device.InvokeOnMainThreadAsync(() => (CurrentPage as BasePage)?.UpdateGUI());
+        }
+
+        /// <summary>
+        /// The window's brightness can be set when the phone's brightness mode could be read.
+        /// </summary>
+        public static bool IsBrightnessSupported { get { return AppData.BrightnessMode >= 0; } }
+
+        /// <summary>
+        /// The window's brightness, 0 to 1; full while the phone's setting decides.
+        /// </summary>
+        public static float CurrentBrightness
+        {
+            get
+            {
+                float Brightness = DalleLor.DeviceHelper.Activity.Window.Attributes.ScreenBrightness;
+                return Brightness < 0 ? 1 : Brightness;
+            }
+        }
+
+        /// <summary>
+        /// The text sizes of the font size setting; Default takes them from the screen, as main's
+        /// theme does. The page is laid out again in them.
+        /// </summary>
+        public static void SetFontSize(ContentPage Page)
+        {
+            ControlsBase.SetTheme();
+            if (Settings.Data.FontSize != FontSizes.Default)
+                ControlsBase.AppTheme = (ControlsBase.Themes)Settings.Data.FontSize;
+            Page.ForceLayout();
+        }
+
+        /// <summary>
+        /// Location takes no run-time permission on the Android the app runs on: it is there when
+        /// the phone has a GPS receiver, which then starts as main's start makes it. Otherwise a
+        /// notice titled Title tells so, except on the first start.
+        /// </summary>
+        public static async Task<bool> CheckLocationPermissions(string Title, bool IsAppInstalled)
+        {
+            GPS ??= new GPS();
+            if (GPS.HasGPSProvider)
+                return true;
+
+            if (Title != "" && IsAppInstalled)
+                await Alert.ShowAlert(Title, PermissionLocationDeniedMessage);
+            return false;
+        }
+
+        public static string PermissionLocationDeniedMessage { get { return Language.Base.Setup_PermissionLocationDenied.Replace("#App#", Name); } }
+
+        /// <summary>
+        /// True when the phone has Bluetooth (its permission is the app's manifest one).
+        /// </summary>
+        public static Task<bool> RequestBluetoothPermission()
+        {
+            return Task.FromResult(Android.Bluetooth.BluetoothAdapter.DefaultAdapter != null);
+        }
+
+        /// <summary>
+        /// True when the phone's brightness setting can be read and so written (main's app
+        /// brightness).
+        /// </summary>
+        public static Task<bool> RequestWriteSettingsPermissions()
+        {
+            DalleLor.DeviceHelper.GetBrightnessMode();
+            return Task.FromResult(IsBrightnessSupported);
+        }
+
+        /// <summary>
+        /// A file the user picked (Helper.Browse): its name, its extension in lower case and its
+        /// bytes; Status tells when none was picked or it could not be read.
+        /// </summary>
+        public class FileDataContents
+        {
+            public FileDataStatus Status = FileDataStatus.Cancel;
+            public string FileName = "";
+            public string FileExt = "";
+            public byte[] DataArray = new byte[0];
+        }
+
+        public enum FileDataStatus { Read, Cancel, Error };
+
+        #endregion
+
+        #region Other version's signal strength
+
+        // Readings of the adapter's signal in dBm; these two mark no reading and a failed one.
+        public const int SignalStrengthNA = -127, SignalStrengthError = -128;
+
+        public static int SignalStrength = SignalStrengthNA;
+        public static int SignalStrengthClosest, SignalStrengthFurthest;
+        public static bool IsCalibrating;
+        public static System.Threading.Timer SignalTimer;
+
+        /// <summary>
+        /// The reading as the radio gives it (RSSI).
+        /// </summary>
+        public static int RawSignalStrength { get { return SignalStrength; } }
+
+        /// <summary>
+        /// A reading (the last one for SignalStrengthNA) as a percent of the calibrated range in
+        /// the settings, from the furthest (0) to the closest (100).
+        /// </summary>
+        public static int SignalStrengthPercent(int Signal)
+        {
+            if (Signal == SignalStrengthNA)
+                Signal = SignalStrength;
+            return SignalPercent(Signal, Settings.Data.SignalStrengthFurthest, Settings.Data.SignalStrengthClosest);
+        }
+
+        /// <summary>
+        /// A reading as a percent of the range the calibration running has found.
+        /// </summary>
+        public static int PercentSignalStrength(int Signal)
+        {
+            return SignalPercent(Signal, SignalStrengthFurthest, SignalStrengthClosest);
+        }
+
+        private static int SignalPercent(int Signal, int Furthest, int Closest)
+        {
+            if (Closest <= Furthest)
+                return 0;
+            return Math.Max(0, Math.Min(100, (Signal - Furthest) * 100 / (Closest - Furthest)));
+        }
+
+        /// <summary>
+        /// The last reading in words, by the bands the signal page colours (25, 50 and 80 percent).
+        /// </summary>
+        public static string SignalStrengthText
+        {
+            get
+            {
+                int Percent = SignalStrengthPercent(SignalStrengthNA);
+                if (Percent < 25)
+                    return Language.Base.Settings_SignalPoor;
+                if (Percent < 50)
+                    return Language.Base.Settings_SignalFair;
+                if (Percent < 80)
+                    return Language.Base.Settings_SignalGood;
+                return Language.Base.Settings_SignalExcellent;
+            }
+        }
+
+        public static void StopSignalTimer()
+        {
+            Helper.StopTimer(ref SignalTimer);
+        }
+
+        public static void StopCalibration()
+        {
+            IsCalibrating = false;
+            StopSignalTimer();
+        }
+
+        /// <summary>
+        /// Ends the calibration with the range it found, which the settings keep; with no range
+        /// found the calibration is not done.
+        /// </summary>
+        public static async Task CalibrationDone()
+        {
+            IsCalibrating = false;
+            if (SignalStrengthClosest > SignalStrengthFurthest)
+            {
+                Settings.Data.SignalStrengthClosest = SignalStrengthClosest;
+                Settings.Data.SignalStrengthFurthest = SignalStrengthFurthest;
+                Settings.Data.IsCalibrationDone = true;
+                Settings.IsUpdated = true;
+            }
+            else
+            {
+                await Alert.ShowAlert(Language.Base.Settings_CalibrateAdapter, Language.Base.Settings_CalibrateError);
+            }
+            await UpdateGUI();
         }
 
         #endregion

@@ -293,6 +293,8 @@ namespace FennoVan
     /// </summary>
     public virtual async Task<bool> OnDisappearingAsync()
     {
+      await AutoSaveDash();
+
       if (App.Settings.IsUpdated)
       {
         return await App.Settings.Save(false);
@@ -402,6 +404,57 @@ namespace FennoVan
     public Task EndApplicationUI()
     {
       return App.KillApplication();
+    }
+
+    #endregion
+
+    #region Dash
+
+    /// <summary>
+    /// Set by a page that changed the dash; as the page goes, the dash is also kept as the
+    /// "Auto Saved" dash when the dash says so.
+    /// </summary>
+    public bool UpdateAutoSaveDash;
+
+    private async Task AutoSaveDash()
+    {
+      if (!UpdateAutoSaveDash)
+      {
+        return;
+      }
+
+      UpdateAutoSaveDash = false;
+      if (App.VehicleDash?.Data != null && App.VehicleDash.Data.AutoSaveDash)
+      {
+        await App.VehicleDash.Save(System.IO.Path.Combine(BfVehicleDash.DashesFolder, BfVehicleDash.AutoSaveName));
+        await App.VehicleDash.Save("Dash");
+      }
+    }
+
+    /// <summary>
+    /// The dash is loaded and this app can show it; otherwise why not is shown.
+    /// </summary>
+    public async Task<bool> CheckDash()
+    {
+      string Message = "";
+      if (App.VehicleDash?.Data == null || App.VehicleDash.Dash.IsCorrupted)
+      {
+        Message = Language.Base.Dash_Customize_DashCorrupted;
+      }
+      else if (App.VehicleDash.Dash.NotCompatible)
+      {
+        Message = Language.Base.Dash_Common_NotCompatibleThis + Language.Base.Dash_Common_NotCompatible;
+      }
+      else if (!App.VehicleDash.IsAppCompatible)
+      {
+        Message = Language.Base.Dash_Common_NotAppCompatible.Replace("#AppVersion#", string.Join(".", App.VehicleDash.Data.MinimumVersion));
+      }
+
+      if (Message != "")
+      {
+        await App.Alert.ShowAlert(Language.Base.Dash_View_Title, Message);
+      }
+      return Message == "";
     }
 
     #endregion

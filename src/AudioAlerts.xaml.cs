@@ -64,8 +64,8 @@ namespace FennoVan
 			// alone when the app returns from the background, so the mode chosen on first entry
 			// stays in place.
 			if (!App.IsWasBackground)
-				if (App.CurrentPage.ClassId == App.ClassId(App.Pages.Settings1)) IsAppAlerts = true;
-				else if (App.CurrentPage.ClassId == App.ClassId(App.Pages.DashCustomize)) IsDashAlerts = true;
+				if (App.PreviousPageId == App.ClassId(App.Pages.Settings1)) IsAppAlerts = true;
+				else if (App.PreviousPageId == App.ClassId(App.Pages.DashCustomize)) IsDashAlerts = true;
 				else IsGaugeAlerts = true;
 			if (!await base.OnAppearingAsync(true, false)) return false;
 			return true;
@@ -496,7 +496,7 @@ namespace FennoVan
 
 			AudioAlert.Range.Alert.Reset();
 
-			List<string> FileNames = Helper.GetFileNames(Audio.AlertFilePath);
+			List<string> FileNames = new List<string>(Helper.GetFileNames(Audio.AlertFilePath));
 			foreach (string FileName in FileNames)
 				{
 				// Ringtone.mp3 is kept because it is the one reserved file; Browse refuses to

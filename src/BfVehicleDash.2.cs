@@ -2,6 +2,7 @@ using static FennoVan.DashXml;
 using System;
 using System.Drawing;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Windows;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -252,6 +253,30 @@ namespace FennoVan
 				return false;
 
 			return true;
+		}
+
+		/// <summary>
+		/// Scales the gauges of a group (0: every gauge) by ResizeFactor. With IsCheckingSize nothing
+		/// changes unless every scaled gauge stays within its limits, and false tells that one would
+		/// not. IgnoreBackDrop leaves a backdrop as it is; otherwise it is fitted to the screen.
+		/// </summary>
+		public Task<bool> ResizeGauges(int ResizeGroupNo, double ResizeFactor, bool IgnoreBackDrop, bool IsCheckingSize = false)
+		{
+			if (IsCheckingSize)
+			{
+				for (int Index = 0; Index < TextCount; Index++)
+					if (!ResizeTextGauge(Index, ResizeGroupNo, ResizeFactor, true, true))
+						return Task.FromResult(false);
+				for (int Index = 0; Index < GaugeCount; Index++)
+					if (!ResizeGraphicGauge(Index, ResizeGroupNo, ResizeFactor, true))
+						return Task.FromResult(false);
+			}
+
+			for (int Index = 0; Index < TextCount; Index++)
+				ResizeTextGauge(Index, ResizeGroupNo, ResizeFactor, IgnoreBackDrop, false);
+			for (int Index = 0; Index < GaugeCount; Index++)
+				ResizeGraphicGauge(Index, ResizeGroupNo, ResizeFactor, false);
+			return Task.FromResult(true);
 		}
 
 		#endregion

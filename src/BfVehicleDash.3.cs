@@ -7,11 +7,8 @@ using Syncfusion.SfGauge.XForms;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using static FennoVan.DashHistoryPage;
 using static FennoVan.DashXml;
 using static FennoVan.App;
-using static FennoVan.ConversionFunctions;
-using static Fennovan.ShapeGauge;
 
 namespace FennoVan {
     public partial class BfVehicleDash {

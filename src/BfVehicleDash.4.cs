@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Xamarin.Forms;
-using Plugin.CurrentActivity;
-using Plugin.Sensors;
 using static FennoVan.DashXml;
 
 namespace FennoVan

@@ -204,6 +204,15 @@ namespace FennoVan
         /// This applies nine colours for one mode to a linear gauge. Warning and ValueWarning are
         /// set separately, and there is no rim, knob, needle, border or background.
         /// </summary>
+        /// <summary>
+        /// The dash's colours on a bar gauge of no dash gauge (the signal page's): it has no
+        /// parameter to reset, so it is tried once.
+        /// </summary>
+        public Task SetLinearColors(bool IsDayColors, BfLinearGauge LinearGauge)
+        {
+            return SetLinearColors(IsDayColors, LinearGauge, null, false);
+        }
+
         public async Task SetLinearColors(bool IsDayColors, BfLinearGauge LinearGauge, GaugeParameter GaugeParameter, bool TryOnce = true)
         {
             try

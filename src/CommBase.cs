@@ -549,5 +549,54 @@ namespace FennoVan
 				DisconnectedTimer = null;
 			}
 		}
+
+		#region The other version's queues and signal
+
+		/// <summary>
+		/// The packets waiting to go to the adapter.
+		/// </summary>
+		public IReadOnlyCollection<byte[]> PacketQueue
+		{
+			get
+			{
+				lock (SendBuffer)
+					return SendBuffer.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// The payloads of the whole frames received and waiting to be read.
+		/// </summary>
+		public IReadOnlyCollection<byte[]> MessageQueue
+		{
+			get
+			{
+				List<byte[]> Messages = new List<byte[]>();
+				lock (InputBuffer)
+				{
+					int Start = 0;
+					while (Start + NofLengthBytes <= InputBuffer.Count)
+					{
+						int DataLength = GetDataLength(InputBuffer.GetRange(Start, NofLengthBytes).ToArray());
+						if (DataLength < 0 || Start + NofLengthBytes + DataLength + 1 > InputBuffer.Count)
+							break;
+						Messages.Add(InputBuffer.GetRange(Start + NofLengthBytes, DataLength).ToArray());
+						Start += NofLengthBytes + DataLength + 1;
+					}
+				}
+				return Messages;
+			}
+		}
+
+		/// <summary>
+		/// The link's signal in dBm: App.SignalStrengthNA on a link that gives none (a classic
+		/// Bluetooth socket), App.SignalStrengthError when the reading fails.
+		/// </summary>
+		public virtual Task<int> GetSignalStrength()
+		{
+			return Task.FromResult(App.SignalStrengthNA);
+		}
+
+		#endregion
 	}
 }

@@ -130,5 +130,51 @@ namespace FennoVan
         {
             RemovePID(PID.VIN);
         }
+
+        /// <summary>
+        /// The other version makes the one CommData before any page: the pages give their handlers
+        /// as they come (HomeBase).
+        /// </summary>
+        public CommData() : this(null, null)
+        {
+        }
+
+        /// <summary>
+        /// Makes the link the storage settings ask for (BLE first, as ConnectComm tries them) and
+        /// sets it up, without connecting.
+        /// </summary>
+        public Task InitializeComm()
+        {
+            if (Comm == null)
+            {
+                if (AppData.Storage.Data.UseBT21)
+                {
+                    AppBase.IsUsingBT21 = true;
+                    Comm = new CommBT2(CommHandlerEvent);
+                }
+                else
+                {
+                    AppBase.IsUsingBLE = true;
+                    Comm = new CommBLE(CommHandlerEvent);
+                }
+            }
+            Comm.InitializeComm();
+            return Task.CompletedTask;
+        }
+
+        /// <summary>
+        /// Requests the BFPIDs at once, as SendPIDs does; those main cannot request are left out.
+        /// </summary>
+        public Task<bool> SendPids(BFPIDs[] Pids)
+        {
+            List<PID> MainPids = new List<PID>();
+            foreach (BFPIDs Pid in Pids)
+            {
+                if (GetPID(Pid, out PID MainPid) && !MainPids.Contains(MainPid))
+                    MainPids.Add(MainPid);
+            }
+            SendPIDs(MainPids.ToArray());
+            return Task.FromResult(MainPids.Count == Pids.Length);
+        }
     }
 }

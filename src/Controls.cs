@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -131,6 +132,80 @@ namespace FennoVan
             string Title = "", IconFile = "";
             GetTitleName(AppPage, ref Title, ref IconFile);
             return IconFile;
+        }
+
+        // The height of a label on the phone, as ButtonHeight is a button's.
+        public static int LabelHeight;
+
+        public static PageLink GetPageLink(StackLayout Layout, string Title, string Text)
+        {
+            return GetPageLink(Layout, Title, Text, TextSizes.TextSettings);
+        }
+
+        /// <summary>
+        /// The other version's further layout options of a link have no counterpart in main's
+        /// PageLink.
+        /// </summary>
+        public static PageLink GetPageLink(StackLayout Layout, string Title, string Text, TextSizes TextSize, params bool[] Options)
+        {
+            return GetPageLink(Layout, Title, Text, TextSize);
+        }
+
+        /// <summary>
+        /// As GetCheckBoxLeft; IgnoreText leaves the text line out, and a title width (percent of
+        /// the row) of 0 or more sets the title's width.
+        /// </summary>
+        public static CheckBox GetCheckBoxLeft(StackLayout Layout, bool IsChecked, string Title, string Text, TextSizes TextSize, bool IgnoreText, int TitleWidthPercent = -1)
+        {
+            CheckBox Check = GetCheckBoxLeft(Layout, IsChecked, Title, IgnoreText ? "" : Text, TextSize);
+            if (TitleWidthPercent >= 0)
+                Check.CheckTitle.WidthRequest = RowWidth * TitleWidthPercent / 100;
+            return Check;
+        }
+
+        public static CheckBox GetCheckBoxRight(StackLayout Layout, bool IsChecked, string Title, string Text, TextSizes TextSize, bool IgnoreText)
+        {
+            CheckBox Check = GetCheckBoxRight(Layout, Title, IgnoreText ? "" : Text, TextSize);
+            Check.IsChecked = IsChecked;
+            return Check;
+        }
+
+        /// <summary>
+        /// A row's label: its text in the row-text style.
+        /// </summary>
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize = TextSizes.TextBody)
+        {
+            SetRowText(Control, TextSize);
+            Control.Text = Text;
+        }
+
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize, Color TextColor)
+        {
+            SetRowLabel(Control, Text, TextSize);
+            Control.TextColor = TextColor;
+        }
+
+        public static void SetRowText(Label Control, string Text, TextSizes TextSize)
+        {
+            SetRowText(Control, TextSize);
+            Control.Text = Text;
+        }
+
+        /// <summary>
+        /// Scrolls one view's height (Vertical) or width on.
+        /// </summary>
+        public static Task ScrollNextPage(ScrollView ScrollView, bool Vertical, bool IsAnimated)
+        {
+            if (Vertical)
+                return ScrollView.ScrollToAsync(ScrollView.ScrollX, ScrollView.ScrollY + ScrollView.Height, IsAnimated);
+            return ScrollView.ScrollToAsync(ScrollView.ScrollX + ScrollView.Width, ScrollView.ScrollY, IsAnimated);
+        }
+
+        public static Task ScrollPrevPage(ScrollView ScrollView, bool Vertical, bool IsAnimated)
+        {
+            if (Vertical)
+                return ScrollView.ScrollToAsync(ScrollView.ScrollX, Math.Max(0, ScrollView.ScrollY - ScrollView.Height), IsAnimated);
+            return ScrollView.ScrollToAsync(Math.Max(0, ScrollView.ScrollX - ScrollView.Width), ScrollView.ScrollY, IsAnimated);
         }
     }
 }

@@ -237,12 +237,12 @@ namespace FennoVan
                     if (TextGauge.IsMilesCounter)
                     {
                         TextGauge.Value = TextParameter.MilesCounter;
-                        TextGauge.MilesCounterOdometer = TextParameter.MilesCounterOdometer;
+                        TextGauge.MilesCounterOdometer = (float)TextParameter.MilesCounterOdometer;
                     }
                     else
                     {
                         TextGauge.Value = TextParameter.HoursCounter;
-                        TextGauge.HoursCounterTotalHours = TextParameter.HoursCounterTotalHours;
+                        TextGauge.HoursCounterTotalHours = (float)TextParameter.HoursCounterTotalHours;
                     }
                 }
             }
@@ -607,12 +607,12 @@ namespace FennoVan
                     if (LinearGauge.IsMilesCounter)
                     {
                         LinearGauge.Value = GaugeParameter.MilesCounter;
-                        LinearGauge.MilesCounterOdometer = GaugeParameter.MilesCounterOdometer;
+                        LinearGauge.MilesCounterOdometer = (float)GaugeParameter.MilesCounterOdometer;
                     }
                     else
                     {
                         LinearGauge.Value = GaugeParameter.HoursCounter;
-                        LinearGauge.HoursCounterTotalHours = GaugeParameter.HoursCounterTotalHours;
+                        LinearGauge.HoursCounterTotalHours = (float)GaugeParameter.HoursCounterTotalHours;
                     }
                 }
             }

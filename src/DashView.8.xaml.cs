@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Essentials;
-using Plugin.Permissions.Abstractions;
 
 using DalleLor;
 
@@ -573,7 +572,7 @@ namespace FennoVan
             if (App.VehicleDash.Data.ScrollNone)
             {
                 // Cannot scroll.
-                await App.Alert.ShowAlert(Language.Base.Dash_View_ScrollOff);
+                App.Alert.ShowAlert(Language.Base.Dash_View_ScrollOff);
                 return;
             }
 
@@ -707,7 +706,7 @@ namespace FennoVan
             if (App.VehicleDash.Data.ScrollNone)
             {
                 // Cannot scroll.
-                await App.Alert.ShowAlert(Language.Base.Dash_View_ScrollOff);
+                App.Alert.ShowAlert(Language.Base.Dash_View_ScrollOff);
                 return;
             }
 

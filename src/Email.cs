@@ -184,5 +184,13 @@ namespace FennoVan
 				return false;
 			}
 		}
+
+		/// <summary>
+		/// As SendNotification(Message, ex, Options), for a notice with no exception.
+		/// </summary>
+		public static Task SendNotification(String Message, params object[] Options)
+		{
+			return Task.Run(() => Helper.SendNotification(Message));
+		}
 	}
 }

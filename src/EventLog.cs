@@ -197,5 +197,13 @@ namespace FennoVan
         
       }
     }
+
+    /// <summary>
+    /// The age check of the start: the log is mailed or made anew when it is old (Open).
+    /// </summary>
+    public static System.Threading.Tasks.Task CheckAutoSend()
+    {
+      return System.Threading.Tasks.Task.Run(() => Open());
+    }
   }
 }

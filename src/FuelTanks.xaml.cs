@@ -272,13 +272,13 @@ namespace FennoVan
             if (PrimaryFuelCapacity == App.Settings.Data.PrimaryFuelCapacity)
                 return true;
             
-            App.Settings.Data.PrimaryFuelCapacity = PrimaryFuelCapacity;
+            App.Settings.Data.PrimaryFuelCapacity = (short)PrimaryFuelCapacity;
 
             // Dual tanks mirror the primary capacity into the secondary, so the two always stay
             // equal for this layout.
             if (App.Settings.Data.FuelTankType == FuelTankTypes.Dual)
             {
-                App.Settings.Data.SecondaryFuelCapacity = PrimaryFuelCapacity;
+                App.Settings.Data.SecondaryFuelCapacity = (short)PrimaryFuelCapacity;
                 SecondaryFuelCapacityEntry.Text = App.Settings.Data.SecondaryFuelCapacity.ToString();
             }
 
@@ -306,7 +306,7 @@ namespace FennoVan
             if (SecondaryFuelCapacity == App.Settings.Data.SecondaryFuelCapacity)
                 return true;
             
-            App.Settings.Data.SecondaryFuelCapacity = SecondaryFuelCapacity;
+            App.Settings.Data.SecondaryFuelCapacity = (short)SecondaryFuelCapacity;
             await ResetLastFuelData();
             SecondaryFuelCapacityEntry.Text = SecondaryFuelCapacity.ToString();
             return true;

@@ -3,7 +3,6 @@ using System.IO;
 using Acr.UserDialogs;
 using Android.App;
 using Android.Graphics;
-using FennoVan.ViewModel;
 using Java.Lang;
 using Syncfusion.SfGauge.XForms;
 using Xamarin.Essentials;

@@ -16,40 +16,56 @@ namespace FennoVan
 
 		public static string GetUM(UnitOfMeasures UM)
 		{
+			return GetUM(UM, Truck.IsMetric, false);
+		}
+
+		private static string GetUM(UnitOfMeasures UM, bool IsMetric, bool IsLongName)
+		{
 			switch (UM)
 			{
 				case UnitOfMeasures.Speed:
-					// Units follow Truck.IsMetric at call time and carry a leading space, except
-					// Percent.
-					return Truck.IsMetric ? " kph" : " mph";
+					// Units follow IsMetric (Truck.IsMetric in main) at call time and carry a
+					// leading space, except Percent.
+					return IsMetric ? " kph" : " mph";
 				case UnitOfMeasures.Distance:
-					return Truck.IsMetric ? " km" : " mi";
+					if (IsLongName)
+						return IsMetric ? " kilometer" : " mile";
+					return IsMetric ? " km" : " mi";
 				case UnitOfMeasures.FuelEcon:
-					return Truck.IsMetric ? " kpl" : " mpg";
+					return IsMetric ? " kpl" : " mpg";
 				case UnitOfMeasures.Weight:
-					return Truck.IsMetric ? " kg" : " lbs";
+					return IsMetric ? " kg" : " lbs";
 				case UnitOfMeasures.Percent:
 					return "%";
 				case UnitOfMeasures.Volume:
-					return Truck.IsMetric ? " ltr" : " gal";
+					return IsMetric ? " ltr" : " gal";
 				case UnitOfMeasures.FuelRate:
-					return Truck.IsMetric ? " lph" : " gph";
+					return IsMetric ? " lph" : " gph";
 				case UnitOfMeasures.Temp:
-					return Truck.IsMetric ? " C" : " F";
+					return IsMetric ? " C" : " F";
 				case UnitOfMeasures.Pressure:
-					return Truck.IsMetric ? " kPa" : " psi";
+					return IsMetric ? " kPa" : " psi";
 				case UnitOfMeasures.Torque:
-					return Truck.IsMetric ? "" : "";
+					return IsMetric ? "" : "";
 				case UnitOfMeasures.Volts:
 					return " v";
 				case UnitOfMeasures.Inches:
-					return Truck.IsMetric ? " mm" : " in";
+					return IsMetric ? " mm" : " in";
 				case UnitOfMeasures.Hours:
 					return " hr";
 				case UnitOfMeasures.Time:
 				// Durations of a day or more are still hours and minutes (FormatDuration).
 				case UnitOfMeasures.DayTime:
 					return " (h:mm)";
+
+				case UnitOfMeasures.RPM:
+					return " rpm";
+				case UnitOfMeasures.Barometer:
+					return IsMetric ? " kPa" : " inHg";
+				case UnitOfMeasures.PerMinute:
+					return "/min";
+				case UnitOfMeasures.Elevation:
+					return IsMetric ? " m" : " ft";
 				default:
 					return "";
 			}
@@ -72,6 +88,10 @@ namespace FennoVan
 			Inches,
 			Time,
 			DayTime,
+			RPM,
+			Barometer,
+			PerMinute,
+			Elevation,
 		}
 
 		#endregion Private
@@ -1387,5 +1407,137 @@ namespace FennoVan
 		}
 
 		#endregion Web Functions
+
+		#region Other version's helpers
+
+		/// <summary>
+		/// The other version's units follow App.Settings.Data.Metric, as App.Vehicle's values do.
+		/// IsLongName spells the distance unit out (" mile"), for texts that add the plural s.
+		/// </summary>
+		public static string GetUM(UnitOfMeasures UM, bool IsLongName)
+		{
+			return GetUM(UM, App.Settings.Data.Metric, IsLongName);
+		}
+
+		/// <summary>
+		/// A whole number, as FormatNumber(Number, 0, IsGrouped).
+		/// </summary>
+		public static string FormatNumber(double Number, bool IsGrouped)
+		{
+			return FormatNumber((float)Number, 0, IsGrouped);
+		}
+
+		/// <summary>
+		/// A number as an entry shows it: up to Decimals decimals, no separators.
+		/// </summary>
+		public static string NumericToString(double Number, int Decimals)
+		{
+			return Math.Round(Number, Decimals).ToString("0." + new string('#', Decimals));
+		}
+
+		public static double RoundUp(double Number)
+		{
+			return Math.Ceiling(Number);
+		}
+
+		/// <summary>
+		/// A size of a view that sizes itself (-1) kept as 0, the gauges' own mark for it.
+		/// </summary>
+		public static double AutoSizeToZero(double Size)
+		{
+			return Size < 0 ? 0 : Size;
+		}
+
+		public static double Remainder(double Number, double Divisor)
+		{
+			return Number % Divisor;
+		}
+
+		/// <summary>
+		/// The other version's further options (what to add to the message) have no counterpart
+		/// here.
+		/// </summary>
+		public static string GetExceptionMessage(string Message, Exception ex, params bool[] Options)
+		{
+			return GetExceptionMessage(Message, ex);
+		}
+
+		public static bool FileExists(string FilePath)
+		{
+			return FileExists(Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath));
+		}
+
+		public static byte[] ReadFileBytes(string FilePath)
+		{
+			return ReadFileBytes(Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath));
+		}
+
+		/// <summary>
+		/// Writes the bytes as the file of the folder, which is made if missing; DeleteFile replaces
+		/// a file of that name, otherwise the bytes are added to it.
+		/// </summary>
+		public static void WriteFileBytes(string DirectoryPath, string FileName, byte[] FileBytes, bool DeleteFile)
+		{
+			using (FileStream Stream = new FileStream(GetOutputFilePath(DirectoryPath, FileName, DeleteFile), FileMode.Append))
+			{
+				Stream.Write(FileBytes, 0, FileBytes.Length);
+			}
+		}
+
+		public static byte[] GetEmbeddedResourceBytes(string ResourceFileName)
+		{
+			using (Stream Resource = GetEmbeddedResourceStream(ResourceFileName))
+			using (MemoryStream Bytes = new MemoryStream())
+			{
+				Resource.CopyTo(Bytes);
+				return Bytes.ToArray();
+			}
+		}
+
+		/// <summary>
+		/// An image file of the app's folders, or of the app's own images by its name.
+		/// </summary>
+		public static Xamarin.Forms.ImageSource GetImageSource(string FilePath)
+		{
+			return Xamarin.Forms.ImageSource.FromFile(FilePath);
+		}
+
+		/// <summary>
+		/// The file the user picks with the phone's file picker, read in: Cancel when none is
+		/// picked, Error when it cannot be read. App.IsBrowsing is set while the picker is open.
+		/// </summary>
+		public static async System.Threading.Tasks.Task<App.FileDataContents> Browse()
+		{
+			App.FileDataContents FileData = new App.FileDataContents();
+			App.IsBrowsing = true;
+			try
+			{
+				Xamarin.Essentials.FileResult File = await Xamarin.Essentials.FilePicker.PickAsync();
+				if (File != null)
+				{
+					using (Stream Input = await File.OpenReadAsync())
+					using (MemoryStream Bytes = new MemoryStream())
+					{
+						await Input.CopyToAsync(Bytes);
+						FileData.DataArray = Bytes.ToArray();
+					}
+					FileData.FileName = File.FileName;
+					FileData.FileExt = Path.GetExtension(File.FileName).ToLower();
+					FileData.Status = App.FileDataStatus.Read;
+				}
+			}
+			catch (Exception ex)
+			{
+				LogMessage("Helper Browse", ex);
+				FileData.Status = App.FileDataStatus.Error;
+			}
+			finally
+			{
+				App.IsBrowsing = false;
+			}
+			return FileData;
+		}
+
+		#endregion Other version's helpers
 	}
 }

@@ -1732,5 +1732,11 @@ namespace FennoVan
         public string Gauges_Customize_LockGauge = "Lock Gauge";
         public string Gauges_Customize_LockGaugeText = "Lock the gauge so that it cannot be moved or resized on the dash.";
         public string Gauges_Customize_SnapToGridNote = " The gauge is moved when it is next shown.";
+
+        public string Setup_PermissionLocationDenied = "#App# cannot find your location. Trip locations, IFTA states and the GPS gauges need it; allow the app to use your location in the phone's settings.";
+        public string Settings_SignalPoor = "Poor";
+        public string Settings_SignalFair = "Fair";
+        public string Settings_SignalGood = "Good";
+        public string Settings_SignalExcellent = "Excellent";
     }
 }

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 
 using Xamarin.Essentials;
 using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
 
 using DalleLor;
 
@@ -208,12 +209,12 @@ namespace FennoVan
                 DeviceHelper.SetAppBrightness(true, false);
 
                 // Check for new SW Version
-                if( !Helper.ArrayEquals(App.SWVersion, App.Settings.Data.CurrentSWVersion) )
+                if( !Helper.ArrayEquals(AppData.SWVersion, App.Settings.Data.CurrentSWVersion) )
                 {
                     App.Settings.Data.ShowWhatsNew = true;
 
                     // Save Current Version
-                    Array.Copy(App.SWVersion, App.Settings.Data.CurrentSWVersion, App.Settings.Data.CurrentSWVersion.Length);
+                    Array.Copy(AppData.SWVersion, App.Settings.Data.CurrentSWVersion, App.Settings.Data.CurrentSWVersion.Length);
 
                     SaveData = true;
                 }

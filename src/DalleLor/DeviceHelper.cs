@@ -288,5 +288,194 @@ namespace DalleLor
                 Player.Release();
             }
         }
+
+        #region Other version's device functions
+
+        /// <summary>
+        /// Locks the screen in the orientation it has (Locked), as LockRotation(false, false) does.
+        /// </summary>
+        public static void LockRotation(bool Locked)
+        {
+            LockRotation(false, !Locked);
+        }
+
+        /// <summary>
+        /// The screen turns with the phone again, unless the settings keep it in portrait.
+        /// </summary>
+        public static void UnlockRotation()
+        {
+            AllowRotation(App.Settings.Data.ForcePortrait);
+        }
+
+        /// <summary>
+        /// The page shown has no title bar; a full-screen dash also hides the phone's status bar and
+        /// is drawn under it, so its gauges start below it (App.FullScreenOffsetY).
+        /// </summary>
+        public static void RemoveTitleBar()
+        {
+            NavigationPage.SetHasNavigationBar(AppBase.CurrentPage, false);
+            if (App.VehicleDash?.Data == null || !App.VehicleDash.Data.FullScreen)
+                return;
+
+            Activity.Window.AddFlags(android.Views.WindowManagerFlags.Fullscreen);
+            int StatusBarId = Activity.Resources.GetIdentifier("status_bar_height", "dimen", "android");
+            App.FullScreenOffsetY = StatusBarId > 0 ? Activity.Resources.GetDimensionPixelSize(StatusBarId) / Activity.Resources.DisplayMetrics.Density : 0;
+        }
+
+        public static void RestoreTitleBar()
+        {
+            NavigationPage.SetHasNavigationBar(AppBase.CurrentPage, true);
+            Activity.Window.ClearFlags(android.Views.WindowManagerFlags.Fullscreen);
+            App.FullScreenOffsetX = 0;
+            App.FullScreenOffsetY = 0;
+        }
+
+        /// <summary>
+        /// The screen's size in units, from the display as MainActivity takes it.
+        /// </summary>
+        public static void GetScreenSize()
+        {
+            var Metrics = Activity.Resources.DisplayMetrics;
+            AppBase.ScreenSize.WidthPixels = Metrics.WidthPixels;
+            AppBase.ScreenSize.HeightPixels = Metrics.HeightPixels;
+            AppBase.ScreenSize.Width = Metrics.WidthPixels / Metrics.Density;
+            AppBase.ScreenSize.Height = Metrics.HeightPixels / Metrics.Density;
+        }
+
+        /// <summary>
+        /// The app's brightness setting as main's Home applies it: at the start the phone's mode is
+        /// taken first; at the end the phone's mode is given back.
+        /// </summary>
+        public static void SetAppBrightness(bool IsStarting, bool IsEnding)
+        {
+            if (IsStarting)
+                GetBrightnessMode();
+
+            if (!IsEnding)
+                SetBrightnessMode(App.Settings.Data.AppBrightness);
+            else if (App.Settings.Data.AppBrightness)
+                RestoreBrightnessMode();
+        }
+
+        public static void SetBrightness(float ScreenBrightness)
+        {
+            SetActivityBrightness(ScreenBrightness);
+        }
+
+        /// <summary>
+        /// A notice outside the app (the toast service's), shown also while the app is in the
+        /// background.
+        /// </summary>
+        public static void ShowNotification(string Title, string Text)
+        {
+            DependencyService.Get<Plugin.Toasts.IToastNotificator>()?.Notify(Plugin.Toasts.ToastNotificationType.Warning, Title, Text, TimeSpan.FromSeconds(10));
+        }
+
+        public static void ShowNotification(string Text)
+        {
+            ShowNotification(AppData.Title, Text);
+        }
+
+        public static void ClearNotifications()
+        {
+            DependencyService.Get<Plugin.Toasts.IToastNotificator>()?.HideAll();
+        }
+
+        /// <summary>
+        /// The screen as a JPEG image.
+        /// </summary>
+        public static async Task<byte[]> CaptureScreen()
+        {
+            Xamarin.Essentials.ScreenshotResult Screen = await Xamarin.Essentials.Screenshot.CaptureAsync();
+            using (System.IO.Stream Image = await Screen.OpenReadAsync(Xamarin.Essentials.ScreenshotFormat.Jpeg))
+            using (System.IO.MemoryStream Bytes = new System.IO.MemoryStream())
+            {
+                await Image.CopyToAsync(Bytes);
+                return Bytes.ToArray();
+            }
+        }
+
+        /// <summary>
+        /// The image scaled to Width by Height units, as a PNG; an image the phone cannot read is
+        /// kept as it is.
+        /// </summary>
+        public static Task<byte[]> ResizeImage(byte[] ImageBytes, double Width, double Height)
+        {
+            return Task.Run(() =>
+            {
+                using (android.Graphics.Bitmap Image = android.Graphics.BitmapFactory.DecodeByteArray(ImageBytes, 0, ImageBytes.Length))
+                {
+                    if (Image == null)
+                        return ImageBytes;
+
+                    float Density = Activity.Resources.DisplayMetrics.Density;
+                    using (android.Graphics.Bitmap Scaled = android.Graphics.Bitmap.CreateScaledBitmap(Image, (int)(Width * Density), (int)(Height * Density), true))
+                    using (System.IO.MemoryStream Bytes = new System.IO.MemoryStream())
+                    {
+                        Scaled.Compress(android.Graphics.Bitmap.CompressFormat.Png, 100, Bytes);
+                        return Bytes.ToArray();
+                    }
+                }
+            });
+        }
+
+        /// <summary>
+        /// One of the phone's sensors (its compass, its light sensor) and its last reading, which
+        /// comes once it is started; IsAvailable when the phone has it.
+        /// </summary>
+        public class PhoneSensor : Java.Lang.Object, android.Hardware.ISensorEventListener
+        {
+            private readonly android.Hardware.SensorType Type;
+            private bool IsListening;
+
+            public float Value;
+            public bool HasValue;
+
+            public PhoneSensor(android.Hardware.SensorType Type)
+            {
+                this.Type = Type;
+            }
+
+            private static android.Hardware.SensorManager Manager
+            {
+                get { return Context?.GetSystemService(android.Content.Context.SensorService) as android.Hardware.SensorManager; }
+            }
+
+            public bool IsAvailable { get { return Manager?.GetDefaultSensor(Type) != null; } }
+
+            // A compass's reading: degrees from north.
+            public int Heading { get { return ((int)Math.Round(Value) % 360 + 360) % 360; } }
+
+            public void Start()
+            {
+                if (!IsListening && IsAvailable)
+                    IsListening = Manager.RegisterListener(this, Manager.GetDefaultSensor(Type), android.Hardware.SensorDelay.Ui);
+            }
+
+            /// <summary>
+            /// Starts again with no reading, so the next one is fresh.
+            /// </summary>
+            public void Initialize()
+            {
+                if (IsListening)
+                    Manager.UnregisterListener(this);
+                IsListening = false;
+                HasValue = false;
+                Start();
+            }
+
+            public void OnSensorChanged(android.Hardware.SensorEvent Event)
+            {
+                Value = Event.Values[0];
+                HasValue = true;
+            }
+
+            public void OnAccuracyChanged(android.Hardware.Sensor Sensor, android.Hardware.SensorStatus Accuracy)
+            {
+                // The readings are taken as they come.
+            }
+        }
+
+        #endregion
     }
 }

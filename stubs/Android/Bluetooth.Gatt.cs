@@ -100,6 +100,19 @@ namespace Android.Bluetooth
 			return true;
 		}
 
+		/// <summary>
+		/// Reads the link's signal strength: the -60 dBm the scan reports for the adapter.
+		/// </summary>
+		public bool ReadRemoteRssi()
+		{
+			Post(() =>
+			{
+				bool open = Link != null && !Link.IsClosed;
+				Callback.OnReadRemoteRssi(this, open ? -60 : 0, open ? GattStatus.Success : GattStatus.Failure);
+			}, RadioDelay);
+			return true;
+		}
+
 		public void Disconnect()
 		{
 			IsDisconnected = true;
@@ -146,6 +159,8 @@ namespace Android.Bluetooth
 		public virtual void OnConnectionStateChange(BluetoothGatt gatt, GattStatus status, ProfileState newState) { }
 
 		public virtual void OnServicesDiscovered(BluetoothGatt gatt, GattStatus status) { }
+
+		public virtual void OnReadRemoteRssi(BluetoothGatt gatt, int rssi, GattStatus status) { }
 
 		public virtual void OnCharacteristicChanged(BluetoothGatt gatt, BluetoothGattCharacteristic characteristic) { }
 

@@ -12,6 +12,7 @@ namespace Android.Content
 	{
 		public const string ConnectivityService = "connectivity";
 		public const string InputMethodService = "input_method";
+		public const string SensorService = "sensor";
 
 		private static readonly object BroadcastLock = new object();
 		private static readonly List<KeyValuePair<BroadcastReceiver, IntentFilter>> Receivers = new List<KeyValuePair<BroadcastReceiver, IntentFilter>>();
@@ -24,6 +25,7 @@ namespace Android.Content
 		{
 			{ ConnectivityService, context => new Android.Net.ConnectivityManager() },
 			{ InputMethodService, context => new Android.Views.InputMethods.InputMethodManager() },
+			{ SensorService, context => new Android.Hardware.SensorManager() },
 		};
 
 		/// <summary>Raised for every activity the app starts (dialer, browser, another app).</summary>

@@ -176,9 +176,22 @@ namespace Android.Views
 		public float ScreenBrightness { get; set; } = -1f;
 	}
 
+	[System.Flags]
+	public enum WindowManagerFlags
+	{
+		Fullscreen = 0x400
+	}
+
 	public partial class Window : Java.Lang.Object
 	{
 		private WindowManagerLayoutParams Params = new WindowManagerLayoutParams();
+
+		/// <summary>The window's flags (full screen: drawn over where the status bar was).</summary>
+		public WindowManagerFlags Flags { get; private set; }
+
+		public void AddFlags(WindowManagerFlags flags) { Flags |= flags; }
+
+		public void ClearFlags(WindowManagerFlags flags) { Flags &= ~flags; }
 
 		/// <summary>A copy of the window's attributes: assigning it back applies changes.</summary>
 		public WindowManagerLayoutParams Attributes

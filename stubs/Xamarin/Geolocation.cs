@@ -73,6 +73,9 @@ namespace Xamarin.Geolocation
 
 		public bool IsListening { get; private set; }
 
+		/// <summary>The phone has a GPS receiver.</summary>
+		public bool IsGeolocationAvailable { get { return true; } }
+
 		public event EventHandler<PositionEventArgs> PositionChanged;
 		public event EventHandler<PositionErrorEventArgs> PositionError;
 

@@ -15,15 +15,19 @@ namespace Xamarin.Forms.Maps
 {
 	public partial struct Position
 	{
-		public Position(double latitude, double longitude)
+		public Position(double latitude, double longitude, double altitude = 0)
 		{
 			Latitude = latitude;
 			Longitude = longitude;
+			Altitude = altitude;
 		}
 
 		public double Latitude { get; }
 
 		public double Longitude { get; }
+
+		/// <summary>Metres above sea level, as a GPS fix (Xamarin.Geolocation's Position) gives it.</summary>
+		public double Altitude { get; }
 	}
 
 	public partial class Geocoder

@@ -102,6 +102,7 @@ namespace Xamarin.Forms.Platform.Android
 			MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, OnAlert);
 			MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, OnActionSheet);
 			MessagingCenter.Subscribe<object, string>(this, "Toast", OnToast);
+			MessagingCenter.Subscribe<object>(this, "ToastsHidden", sender => { lock (Toasts) Toasts.Clear(); });
 
 			Application.PropertyChanged += OnApplicationPropertyChanged;
 			Application.ModalPushed += OnModalChanged;
