@@ -313,7 +313,8 @@ namespace DalleLor
         /// </summary>
         public static void RemoveTitleBar()
         {
-            NavigationPage.SetHasNavigationBar(AppBase.CurrentPage, false);
+            TitleBarPage = AppBase.CurrentPage;
+            NavigationPage.SetHasNavigationBar(TitleBarPage, false);
             if (App.VehicleDash?.Data == null || !App.VehicleDash.Data.FullScreen)
                 return;
 
@@ -322,9 +323,16 @@ namespace DalleLor
             App.FullScreenOffsetY = StatusBarId > 0 ? Activity.Resources.GetDimensionPixelSize(StatusBarId) / Activity.Resources.DisplayMetrics.Density : 0;
         }
 
+        private static Page TitleBarPage;
+
+        /// <summary>
+        /// The page whose title bar RemoveTitleBar took has it again.
+        /// </summary>
         public static void RestoreTitleBar()
         {
-            NavigationPage.SetHasNavigationBar(AppBase.CurrentPage, true);
+            if (TitleBarPage != null)
+                NavigationPage.SetHasNavigationBar(TitleBarPage, true);
+            TitleBarPage = null;
             Activity.Window.ClearFlags(android.Views.WindowManagerFlags.Fullscreen);
             App.FullScreenOffsetX = 0;
             App.FullScreenOffsetY = 0;
