@@ -52,21 +52,6 @@ namespace FennoVan
 				ShowSuccessMessage(Message);
 			}
 
-		public void ShowInfoMessage(string Message, bool IsQuick, bool IsLongDelay)
-			{
-			ShowQuickInfoMessage(Message, IsQuick, IsLongDelay);
-			}
-
-		/// <summary>
-		/// As ShowConfirmAlertYesNo; while it shows, AlertFile (a file of Audio.AlertFilePath; the
-		/// default ringtone when it and AlertTTS are empty) and the spoken AlertTTS play as
-		/// Audio.Play takes them. A negative volume or pitch is the default.
-		/// </summary>
-		public Task<bool> ShowConfirmAlertYesNo(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile, float AlertVolume, string AlertTTS, float AlertPitch, float TTSVolume)
-			{
-			return PlayAlert(ShowConfirmAlertYesNo(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
-			}
-
 		public Task<bool> ShowConfirmAlertGotIt(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile, float AlertVolume, string AlertTTS, float AlertPitch, float TTSVolume)
 			{
 			return PlayAlert(ShowConfirmAlertGotIt(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
@@ -421,6 +406,47 @@ namespace FennoVan
 
 		public void Dispose()
 			{
+			}
+
+		//-------------------------------------------------------------
+		//  The other version's alerts
+		//-------------------------------------------------------------
+
+		/// <summary>
+		/// An alert under the app's title, as ShowAlert(Message) shows it, with its sound.
+		/// </summary>
+		public Task ShowAlert(string Message, int AlertCount, int AlertTimeout, bool IsWaiting)
+			{
+			return ShowAlert(AppData.Title, Message, AlertCount, AlertTimeout, IsWaiting);
+			}
+
+		/// <summary>
+		/// With IgnoreError an alert that cannot be shown (no page is up yet) is passed over.
+		/// </summary>
+		public async Task ShowAlert(string Title, string Message, int AlertCount = 0, int AlertTimeout = 0, bool IsWaiting = true, bool IgnoreError = false)
+			{
+			try
+				{
+				await ShowAlert(Title, Message, AlertCount, AlertTimeout, IsWaiting);
+				}
+			catch (Exception) when (IgnoreError)
+				{
+				}
+			}
+
+		public void ShowInfoMessage(string Message, bool IsQuick, bool IsLongDelay = false)
+			{
+			ShowQuickInfoMessage(Message, IsQuick, IsLongDelay);
+			}
+
+		/// <summary>
+		/// As ShowConfirmAlertYesNo; while it shows, AlertFile (a file of Audio.AlertFilePath; the
+		/// default sound when it and AlertTTS are empty) and the spoken AlertTTS play AlertCount
+		/// times, AlertTimeout seconds apart. A negative volume or pitch is the default.
+		/// </summary>
+		public Task<bool> ShowConfirmAlertYesNo(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile = "", float AlertVolume = -1, string AlertTTS = "", float AlertPitch = -1, float TTSVolume = -1)
+			{
+			return PlayAlert(ShowConfirmAlertYesNo(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
 			}
 		}
 	}
