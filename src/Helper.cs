@@ -636,15 +636,16 @@ namespace FennoVan
 		}
 
 		/// <summary>
-		/// As FormatNumber(Number, Decimals); IsGrouped false leaves out the thousands separators.
+		/// As FormatNumber(Number, Decimals); AllowNegative shows a negative number (a signal in
+		/// dBm, a temperature below zero) instead of NA.
 		/// </summary>
-		public static string FormatNumber(float Number, int Decimals, bool IsGrouped)
+		public static string FormatNumber(float Number, int Decimals, bool AllowNegative)
 		{
-			if (IsGrouped || Number < 0)
+			if (AllowNegative && Number < 0)
 			{
-				return FormatNumber(Number, Decimals);
+				return Round(Number, Decimals).ToString("N" + Decimals);
 			}
-			return Round(Number, Decimals).ToString("F" + Decimals);
+			return FormatNumber(Number, Decimals);
 		}
 
 		public static string FormatDuration(long Duration)
@@ -1458,11 +1459,11 @@ namespace FennoVan
 		#region Other version's helpers
 
 		/// <summary>
-		/// A whole number, as FormatNumber(Number, 0, IsGrouped).
+		/// A whole number, as FormatNumber(Number, 0, AllowNegative).
 		/// </summary>
-		public static string FormatNumber(double Number, bool IsGrouped)
+		public static string FormatNumber(double Number, bool AllowNegative)
 		{
-			return FormatNumber((float)Number, 0, IsGrouped);
+			return FormatNumber((float)Number, 0, AllowNegative);
 		}
 
 		/// <summary>
