@@ -448,5 +448,10 @@ namespace FennoVan
 			{
 			return PlayAlert(ShowConfirmAlertYesNo(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
 			}
+
+		public Task<bool> ShowConfirmAlert(string Title, string Message, int AlertCount, int AlertTimeout, string AlertFile = "", float AlertVolume = -1, string AlertTTS = "", float AlertPitch = -1, float TTSVolume = -1)
+			{
+			return PlayAlert(ShowConfirmAlert(Title, Message), AlertCount, AlertTimeout, AlertFile, AlertVolume, AlertTTS, AlertPitch, TTSVolume);
+			}
 		}
 	}

@@ -126,7 +126,7 @@ namespace FennoVan
 			
 			// Horizontal swipes are checked first, so a diagonal fling that passes both tests
 			// counts as left or right.
-			if (VelocityX > Swipe_Min_VelocityX  && DistanceX > Swipe_Min_DistanceX)
+			if (IsSwipeHorizontal && VelocityX > Swipe_Min_VelocityX  && DistanceX > Swipe_Min_DistanceX)
 			{
 				if (e1.GetX() > e2.GetX())
 				{
@@ -192,6 +192,16 @@ namespace FennoVan
 			set
 			{
 				IsSwipeVertical = value;
+			}
+		}
+
+		private bool IsSwipeHorizontal = true;
+
+		public virtual bool SwipeHorizontal
+		{
+			set
+			{
+				IsSwipeHorizontal = value;
 			}
 		}
 	}

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 
@@ -655,6 +656,7 @@ namespace FennoVan
             public string FileName = "";
             public string FileExt = "";
             public byte[] DataArray = new byte[0];
+            public string FileShortName { get { return System.IO.Path.GetFileNameWithoutExtension(FileName); } }
         }
 
         public enum FileDataStatus { Read, Cancel, Error };
@@ -750,6 +752,54 @@ namespace FennoVan
                 await Alert.ShowAlert(Language.Base.Settings_CalibrateAdapter, Language.Base.Settings_CalibrateError);
             }
             await UpdateGUI();
+        }
+
+        #endregion
+
+        #region Other version's dash customizing
+
+        // What the customizing pages hand to the dash utilities page: what to do (DashUtility),
+        // the gauge in edit and its kind, the id of the gauge a restore replaces and the name of
+        // a backup.
+        public static DashUtility DashUtility;
+        public static BfVehicleDash.TextParameter TextParameter;
+        public static BfVehicleDash.GaugeParameter GaugeParameter;
+        public static bool IsTextGauge, IsGraphicGauge;
+        public static long GaugeRestoreId;
+        public static string BackupGaugeName = "";
+
+        /// <summary>
+        /// Set while the page shown is resumed for the screen turning (main turns a page in place).
+        /// </summary>
+        public static bool IsRotatingPage;
+
+        public static string UserEmailAddress { get { return AppData.Storage.Data.EmailAddress; } }
+
+        /// <summary>
+        /// The height of the screen above the page shown: its title bar and the phone's status bar.
+        /// </summary>
+        public static double TitleBarHeight
+        {
+            get { return CurrentPage != null && CurrentPage.Height > 0 ? Math.Max(0, ScreenSize.Height - CurrentPage.Height) : 0; }
+        }
+
+        /// <summary>
+        /// Left and right swipes between pages; off while a view in the page scrolls sideways.
+        /// </summary>
+        public static bool SwipeHorizontal
+        {
+            set { if (GestureDetector != null) GestureDetector.SwipeHorizontal = value; }
+        }
+
+        public static ImageSource NoImageSource { get { return ImageSource.FromFile(BfVehicleDash.NoImage); } }
+
+        /// <summary>
+        /// Takes the page shown before, when it has that id, out from under the page shown.
+        /// </summary>
+        public static void RemovePreviousPage(string PageId)
+        {
+            if (PreviousPage != null && PreviousPage != CurrentPage && PreviousPageId == PageId && CurrentPage.Navigation.NavigationStack.Contains(PreviousPage))
+                CurrentPage.Navigation.RemovePage(PreviousPage);
         }
 
         #endregion

@@ -802,7 +802,10 @@ namespace FennoVan
 		PageButton = 12,
 		TextSettings = 14,
 		TextPicker = 12,
-		TextAlertButton = 18
+		TextAlertButton = 18,
+
+		// The other version's name for a picker's items
+		TextPickerItem = TextPicker
 	}
 
 	public enum TorqueModes

@@ -317,10 +317,24 @@ namespace FennoVan
 
     #region Bridge
 
-    protected override Task OnResumeBridge()
+    protected override async Task OnResumeBridge()
     {
-      // Main's OnResume call while the page appears is taken over by OnAppearingAsync.
-      return IsAppearing ? Task.CompletedTask : OnResume();
+      // Main's OnResume call while the page appears is taken over by OnAppearingAsync; any other
+      // comes after the screen turned.
+      if (IsAppearing)
+      {
+        return;
+      }
+
+      App.IsRotatingPage = true;
+      try
+      {
+        await OnResume();
+      }
+      finally
+      {
+        App.IsRotatingPage = false;
+      }
     }
 
     protected override Task ShowDemoBridge() { return ShowDemo(); }

@@ -1219,5 +1219,18 @@ namespace FennoVan
             Dash.Data = Data;
             return await Dash.Save();
         }
+
+        /// <summary>
+        /// Takes every gauge off the dash, which is saved so; as when such a dash is loaded, its
+        /// dates are cleared.
+        /// </summary>
+        public async Task Clear()
+        {
+            Data.TextParametersArray.Clear();
+            Data.GaugeParametersArray.Clear();
+            Data.CreateDate = "";
+            Data.UpdateDate = "";
+            await Save(DashFilePathName);
+        }
     }
 }

@@ -208,5 +208,16 @@ namespace FennoVan
 			// The control adds itself to the given layout, so callers must not add it again.
 			CheckBoxLayout.Children.Add(this);
 			}
+
+		/// <summary>
+		/// The text under the title, as the other version names it.
+		/// </summary>
+		public Label CheckDesc
+			{
+			get
+				{
+				return CheckText;
+				}
+			}
 		}
 	}

@@ -236,5 +236,82 @@ namespace FennoVan
                 return ScrollView.ScrollToAsync(ScrollView.ScrollX, Math.Max(0, ScrollView.ScrollY - ScrollView.Height), IsAnimated);
             return ScrollView.ScrollToAsync(Math.Max(0, ScrollView.ScrollX - ScrollView.Width), ScrollView.ScrollY, IsAnimated);
         }
+
+        /// <summary>
+        /// Row titles take half the screen again, as the theme sets them.
+        /// </summary>
+        public static void ResetRowTitleWidth()
+        {
+            RowTitleWidth = (int)(AppBase.ScreenSize.Width / 2);
+        }
+
+        public static CheckBox GetCheckBoxLeft(StackLayout Layout, string Title, string Text)
+        {
+            return GetCheckBoxLeft(Layout, Title, Text, TextSizes.TextSettings);
+        }
+
+        /// <summary>
+        /// As GetCheckBoxRow; the further options, as GetPageLink's, have no counterpart in main's
+        /// check box.
+        /// </summary>
+        public static CheckBox GetCheckBoxRow(StackLayout Layout, bool IsChecked, string Title, TextSizes TextSize, params bool[] Options)
+        {
+            return GetCheckBoxRow(Layout, Title, TextSize, IsChecked);
+        }
+
+        /// <summary>
+        /// As SetRowPicker in TextSize: the title RowTitleWidthPercent of the row wide, the
+        /// picker's text aligned so.
+        /// </summary>
+        public static void SetRowPicker(Picker Picker, Label Title, string Text, TextSizes TextSize, int RowTitleWidthPercent, TextAlignment Alignment)
+        {
+            SetRowTitle(Title, Text, TextSize, RowTitleWidthPercent);
+            Picker.Title = Text;
+            Picker.FontSize = GetTextSize(TextSize);
+            Picker.HorizontalTextAlignment = Alignment;
+        }
+
+        public static void SetRowPicker(Picker Picker, Label Title, string Text, int RowTitleWidthPercent, TextAlignment Alignment)
+        {
+            SetRowPicker(Picker, Title, Text, TextSizes.TextSettings, RowTitleWidthPercent, Alignment);
+        }
+
+        /// <summary>
+        /// A picker width (percent of the row) of 0 or more sets the picker's width.
+        /// </summary>
+        public static void SetRowPicker(Picker Picker, Label Title, string Text, int RowTitleWidthPercent, int PickerWidthPercent)
+        {
+            SetRowPicker(Picker, Title, Text, TextSizes.TextSettings, RowTitleWidthPercent, TextAlignment.Start);
+            if (PickerWidthPercent >= 0)
+                Picker.WidthRequest = RowWidth * PickerWidthPercent / 100;
+        }
+
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize, double LineHeight)
+        {
+            SetRowLabel(Control, Text, TextSize);
+            Control.LineHeight = LineHeight;
+        }
+
+        public static void SetRowLabel(Label Control, string Text, TextSizes TextSize, Color TextColor, double LineHeight)
+        {
+            SetRowLabel(Control, Text, TextSize, TextColor);
+            Control.LineHeight = LineHeight;
+        }
+
+        public static void SetRowText(Label Control, string Text, TextSizes TextSize, int RowTextWidthPercent)
+        {
+            SetRowText(Control, TextSize, RowTextWidthPercent);
+            Control.Text = Text;
+        }
+
+        public static Task ScrollToView(ScrollView ScrollView, Element View, bool IsAnimated)
+        {
+            return ScrollView.ScrollToAsync(View, ScrollToPosition.Start, IsAnimated);
+        }
+
+        public static Task ScrollToTop(ScrollView ScrollView)
+        {
+            return ScrollToTop(ScrollView, false);
+        }
     }
 }

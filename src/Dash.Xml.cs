@@ -334,4 +334,19 @@ public class DashXml : SettingsBaseAsync
 		}
 
 //===================================================================================
+	/// <summary>
+	/// The dash loaded from this file shows the data restored.
+	/// </summary>
+	public async override Task<bool> Restore()
+		{
+		bool Restored = await base.Restore();
+		if (App.VehicleDash != null && App.VehicleDash.Dash == this)
+			{
+			App.VehicleDash.Data = Data;
+			App.VehicleDash.LoadColors();
+			}
+		return Restored;
+		}
+
+//===================================================================================
 	}

@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 using static FennoVan.Database;
 
 using static DalleLor.DeviceHelper;
-using static DalleLor.DeviceDrawableImages;
 
 using static FennoVan.Language;
 
@@ -510,7 +509,7 @@ namespace FennoVan
             string Body = Helper.GetUserMessage("Removing Custom Dash '" + App.VehicleDash.Data.DashName + "'.\r\n\r\n" + App.VehicleDash.Data.Notes);
             ArrayList AttachList = new ArrayList();
 
-            string Path = System.IO.Path.Combine(BfVehicleDash.DashesAppPath, App.VehicleDash.Data.DashName + App.VehicleDash.Dash.FileExt);
+            string Path = System.IO.Path.Combine(BfVehicleDash.DashesAppPath, App.VehicleDash.Data.DashName + DashXml.FileExt);
             if (System.IO.File.Exists(Path))
             {
                 AttachList.Add(Path);

@@ -397,12 +397,12 @@ namespace FennoVan
 				if (await App.VehicleDash.Save("Dash") == false) return false;
 				// DashFilePath now points at the saved copy. UploadDashDatabase reads this path
 				// and attaches it, so it must be set before TakeScreenShot runs.
-				DashFilePath = Path.Combine(BfVehicleDash.DashesAppPath, DashName + App.VehicleDash.Dash.FileExt);
+				DashFilePath = Path.Combine(BfVehicleDash.DashesAppPath, DashName + DashXml.FileExt);
 
 				// The working "Dash" file is saved first and then copied under the chosen name
 				// into the dashes folder. Copying before the save would store stale data.
 				bool IsSaved = Helper.CopyFile(App.VehicleDash.Dash.FolderPath, App.VehicleDash.Dash.FileFullName,
-					BfVehicleDash.DashesAppPath, DashName + App.VehicleDash.Dash.FileExt);
+					BfVehicleDash.DashesAppPath, DashName + DashXml.FileExt);
 				if (DashName == "Auto Saved") App.VehicleDash.Data.DashName = CurrentDashName;
 
 				return IsSaved;
@@ -544,7 +544,7 @@ namespace FennoVan
 					{
 						// A single file that is neither a dash nor a known image type rejects the
 						// whole selection before anything is written.
-						if (Data.FileExt != App.VehicleDash.Dash.FileExt && App.VehicleDash.ImageExtensions.Contains(Data.FileExt) == false) return Language.Base.Dash_Customize_ImportFileError;
+						if (Data.FileExt != DashXml.FileExt && App.VehicleDash.ImageExtensions.Contains(Data.FileExt) == false) return Language.Base.Dash_Customize_ImportFileError;
 					}
 				}
 				return "";
@@ -725,7 +725,7 @@ namespace FennoVan
 				}
 
 				// Populate the load gauges list
-				string[] GaugeNames = Helper.GetFileNames(BackupGaugeAppPath, App.VehicleDash.Dash.FileExt, true, Helper.GetFilesOrderBy.Name);
+				string[] GaugeNames = Helper.GetFileNames(BackupGaugeAppPath, DashXml.FileExt, true, Helper.GetFilesOrderBy.Name);
 
 				// Get notes for each gauge
 				GaugeNotes = new string[GaugeNames.Length];
@@ -883,7 +883,7 @@ namespace FennoVan
 			}
 
 			// Delete the designated file
-			string DeleteFilePath = Path.Combine(BackupGaugeAppPath, RestoreGaugeName + App.VehicleDash.Dash.FileExt);
+			string DeleteFilePath = Path.Combine(BackupGaugeAppPath, RestoreGaugeName + DashXml.FileExt);
 			if (Helper.DeleteFile(DeleteFilePath, true) == false)
 			{
 				EventLog.LogMessage("DashUtilities RemoveGauge - Failed to Delete Gauge from ." + DeleteFilePath);
@@ -898,7 +898,7 @@ namespace FennoVan
 			{
 				DashesList.Children.Clear();
 				// The newest dashes come first, so the most recent save is at the top.
-				DashNames = new ArrayList(Helper.GetFileNames(BfVehicleDash.DashesAppPath, App.VehicleDash.Dash.FileExt, true, Helper.GetFilesOrderBy.DateDescending));
+				DashNames = new ArrayList(Helper.GetFileNames(BfVehicleDash.DashesAppPath, DashXml.FileExt, true, Helper.GetFilesOrderBy.DateDescending));
 
 				// The auto-save file is listed for loading only, never for sharing.
 				if (ShowAutoSave == false) DashNames.Remove("Auto Saved");
@@ -958,7 +958,7 @@ namespace FennoVan
 				// DashFilePath is the full path with extension, used by DeleteDash and as the
 				// share attachment. The serializer is given the relative path without extension
 				// instead.
-				DashFilePath = Path.Combine(App.VehicleDash.Dash.FolderPath, Path.Combine("Dashes", DashFileName + App.VehicleDash.Dash.FileExt));
+				DashFilePath = Path.Combine(App.VehicleDash.Dash.FolderPath, Path.Combine("Dashes", DashFileName + DashXml.FileExt));
 
 				DashData = (DashXml.DashDataClass)Helper.GetSerializedData(new DashXml.DashDataClass(), Path.Combine("Dashes", DashFileName), false);
 				// A file that cannot be read as dash data counts as corrupted. The caller then
@@ -1292,7 +1292,7 @@ namespace FennoVan
 				// already written stay in place.
 				foreach (App.FileDataContents FileData in DashFileData)
 				{
-					if (FileData.FileExt == App.VehicleDash.Dash.FileExt)
+					if (FileData.FileExt == DashXml.FileExt)
 					{
 						if (await ImportDash(FileData) == false)
 						{

@@ -108,6 +108,11 @@ namespace FennoVan
 		/// </summary>
 		public static void SendMail(String To, String Cc, String Bcc, String From, String Subject, String Body, String AttachmentPath)
 		{
+			SendMail(To, Cc, Bcc, From, Subject, Body, AttachmentPath == "" ? new String[0] : new String[] { AttachmentPath });
+		}
+
+		private static void SendMail(String To, String Cc, String Bcc, String From, String Subject, String Body, String[] AttachmentPaths)
+		{
 			IsSent = false;
 			IsTimedOut = false;
 			IsBusy = false;
@@ -136,7 +141,7 @@ namespace FennoVan
 			lock (SendingLock)
 			{
 				IsBusy = !Sending.IsCompleted;
-				Send = Sending.ContinueWith(t => Send_Mail(To, Cc, Bcc, From, Subject, Body, AttachmentPath, Timeout)).Unwrap();
+				Send = Sending.ContinueWith(t => Send_Mail(To, Cc, Bcc, From, Subject, Body, AttachmentPaths, Timeout)).Unwrap();
 				Sending = Send;
 			}
 
@@ -150,7 +155,7 @@ namespace FennoVan
 				IsSent = Send.Result;
 		}
 
-		private static async Task<Boolean> Send_Mail(String To, String Cc, String Bcc, String From, String Subject, String Body, String AttachmentPath, Int32 Timeout)
+		private static async Task<Boolean> Send_Mail(String To, String Cc, String Bcc, String From, String Subject, String Body, String[] AttachmentPaths, Int32 Timeout)
 		{
 			try
 			{
@@ -167,7 +172,7 @@ namespace FennoVan
 						Message.ReplyToList.Add(From);
 					Message.Subject = Subject;
 					Message.Body = Body;
-					if (AttachmentPath != "")
+					foreach (String AttachmentPath in AttachmentPaths)
 						Message.Attachments.Add(new Attachment(AttachmentPath));
 
 					Client.EnableSsl = AppData.Storage.Data.EmailSsl;
@@ -191,6 +196,17 @@ namespace FennoVan
 		public static Task SendNotification(String Message, params object[] Options)
 		{
 			return Task.Run(() => Helper.SendNotification(Message));
+		}
+
+		/// <summary>
+		/// As SendMail, with the files Attachments names. ShowUI marks a mail the user sends, which
+		/// is tried even after a failed send, as the pages' own sends are.
+		/// </summary>
+		public static Task SendMail(String To, String From, String Subject, String Body, System.Collections.ArrayList Attachments, Boolean ShowUI)
+		{
+			if (ShowUI)
+				IsAvailable = true;
+			return Task.Run(() => SendMail(To, "", "", From, Subject, Body, (String[])Attachments.ToArray(typeof(String))));
 		}
 	}
 }

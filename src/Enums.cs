@@ -74,4 +74,9 @@ namespace FennoVan
 		BrakesComponentId, EngineSoftwareId, VehicleSoftwareId, BrakesSoftwareId, TransSoftwareId, CabBodySoftwareId,
 		SPNS_Tire1, SPNS_Tire7
 	}
+
+	/// <summary>
+	/// What the dash utilities page does when the dash or gauge customizing page opens it.
+	/// </summary>
+	public enum DashUtility { Load, Save, Share, Import, Upload, Backup, Restore }
 }

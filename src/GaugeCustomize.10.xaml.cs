@@ -1,11 +1,7 @@
 using Android.Content;
-using Android.Text;
 
 using System;
 using System.Threading.Tasks;
-
-using MimeKit;
-using MailKit.Net.Smtp;
 
 using Syncfusion.SfGauge.XForms;
 
@@ -13,10 +9,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using DalleLor;
-
-using static FennoVan.FileCommon;
-using static FennoVan.DeviceCommon;
-using static FennoVan.LanguageCommon;
 
 using Font = Xamarin.Forms.Font;
 using Entry = Xamarin.Forms.Entry;

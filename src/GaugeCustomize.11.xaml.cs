@@ -9,7 +9,6 @@ using Xamarin.Forms.Xaml;
 using Syncfusion.SfGauge.XForms;
 using Syncfusion.SfGauge.XForms.Effects;
 
-using static Library.FormsUtility;
 
 namespace FennoVan
 {

@@ -1,7 +1,6 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using FennoVan.Data;
 
 using Syncfusion.SfGauge.XForms;
 

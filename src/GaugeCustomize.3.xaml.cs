@@ -1,7 +1,6 @@
 using System;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using FennoVan.ViewModels;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 
@@ -227,10 +226,10 @@ namespace FennoVan
                 GaugeBarRimWidthLink.Text.Text = BarWidthText;
 
                 // For a circular gauge, ScaleOnLeftTitle and ScaleOnLeftText stay empty here.
-                ScaleOnTopCheckBox.CheckText.Text = ScaleOnLeftTitle;
+                ScaleOnTopCheckBox.CheckTitle.Text = ScaleOnLeftTitle;
                 ScaleOnTopCheckBox.CheckDesc.Text = ScaleOnLeftText;
 
-                CounterClockwiseCheckBox.CheckText.Text = ReverseOrderTitle;
+                CounterClockwiseCheckBox.CheckTitle.Text = ReverseOrderTitle;
                 CounterClockwiseCheckBox.CheckDesc.Text = ReverseOrderText;
             }
 

@@ -1,5 +1,3 @@
-using FennoVanAdvanced.Controls;
-using Plugin.Sensors;
 using Syncfusion.SfMaps.XForms;
 using System;
 using System.Linq;
@@ -174,7 +172,7 @@ namespace FennoVan
                         TextGauge.UpdateTripMeter(App.Vehicle.OdometerDistance, App.Vehicle.TotalFuelUsed, App.Vehicle.AvgFuelEcon, Decimals);
                         break;
                     case BfVehicleDash.TextTypes.CruiseControl:
-                        TextGauge.UpdateCruiseControl();
+                        TextGauge.UpdateCruiseControl(true);
                         break;
                     case BfVehicleDash.TextTypes.CruiseState:
                         TextGauge.UpdateCruiseControl(true, App.VehicleDash.GetTextStringData(TextGauge));
@@ -205,7 +203,7 @@ namespace FennoVan
                             var SavedAlert = TextGauge.ShowVisibleAlert;
                             TextGauge.IsLocked = true;
                             TextGauge.ShowVisibleAlert = false;
-                            TextGauge.UpdateAlertIcon(true);
+                            TextGauge.UpdateAlertIcon(true, false, false, true);
                             TextGauge.IsLocked = SavedLock;
                             TextGauge.ShowVisibleAlert = SavedAlert;
                         }

@@ -1554,15 +1554,7 @@ namespace FennoVan
 				Xamarin.Essentials.FileResult File = await Xamarin.Essentials.FilePicker.PickAsync();
 				if (File != null)
 				{
-					using (Stream Input = await File.OpenReadAsync())
-					using (MemoryStream Bytes = new MemoryStream())
-					{
-						await Input.CopyToAsync(Bytes);
-						FileData.DataArray = Bytes.ToArray();
-					}
-					FileData.FileName = File.FileName;
-					FileData.FileExt = Path.GetExtension(File.FileName).ToLower();
-					FileData.Status = App.FileDataStatus.Read;
+					FileData = await ReadFileData(File);
 				}
 			}
 			catch (Exception ex)
@@ -1575,6 +1567,151 @@ namespace FennoVan
 				App.IsBrowsing = false;
 			}
 			return FileData;
+		}
+
+		private static async System.Threading.Tasks.Task<App.FileDataContents> ReadFileData(Xamarin.Essentials.FileResult File)
+		{
+			App.FileDataContents FileData = new App.FileDataContents();
+			using (Stream Input = await File.OpenReadAsync())
+			using (MemoryStream Bytes = new MemoryStream())
+			{
+				await Input.CopyToAsync(Bytes);
+				FileData.DataArray = Bytes.ToArray();
+			}
+			FileData.FileName = File.FileName;
+			FileData.FileExt = Path.GetExtension(File.FileName).ToLower();
+			FileData.Status = App.FileDataStatus.Read;
+			return FileData;
+		}
+
+		/// <summary>
+		/// As Browse, for the files the user picks; the first entry says Cancel or Error when none
+		/// was read.
+		/// </summary>
+		public static async System.Threading.Tasks.Task<App.FileDataContents[]> BrowseMultiple()
+		{
+			App.FileDataContents[] FilesData = { new App.FileDataContents() };
+			App.IsBrowsing = true;
+			try
+			{
+				var Files = await Xamarin.Essentials.FilePicker.PickMultipleAsync();
+				if (Files != null && Files.Any())
+				{
+					FilesData = await System.Threading.Tasks.Task.WhenAll(Files.Select(ReadFileData));
+				}
+			}
+			catch (Exception ex)
+			{
+				LogMessage("Helper BrowseMultiple", ex);
+				FilesData = new App.FileDataContents[] { new App.FileDataContents { Status = App.FileDataStatus.Error } };
+			}
+			finally
+			{
+				App.IsBrowsing = false;
+			}
+			return FilesData;
+		}
+
+		/// <summary>
+		/// As DeleteFile(DirectoryPath, FileName, LogError), for the file's full path.
+		/// </summary>
+		public static bool DeleteFile(string FilePath, bool LogError)
+		{
+			return DeleteFile(Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath), LogError);
+		}
+
+		public static string ReadFile(string FilePath)
+		{
+			return ReadFile(Path.GetDirectoryName(FilePath), Path.GetFileName(FilePath));
+		}
+
+		/// <summary>
+		/// As NumericToString(Number, Decimals); a negative number, an unset value unless
+		/// AllowNegative, leaves the entry empty.
+		/// </summary>
+		public static string NumericToString(double Number, int Decimals, bool AllowNegative)
+		{
+			return (AllowNegative || Number >= 0) ? NumericToString(Number, Decimals) : "";
+		}
+
+		public static string NumericToString(double Number, bool AllowNegative = false)
+		{
+			return NumericToString(Number, 2, AllowNegative);
+		}
+
+		public static void Sleep(int Milliseconds)
+		{
+			System.Threading.Thread.Sleep(Milliseconds);
+		}
+
+		/// <summary>
+		/// A version as its parts joined by dots ("9.7.0").
+		/// </summary>
+		public static string GetVersion(int[] Version)
+		{
+			return string.Join(".", Version);
+		}
+
+		public static string GetPath(string DirectoryPath, string FileName)
+		{
+			return Path.Combine(DirectoryPath, FileName);
+		}
+
+		public enum GetFilesOrderBy { Name, DateDescending }
+
+		/// <summary>
+		/// The names of the folder's files with that extension, in that order; RemoveExt leaves
+		/// the extension off.
+		/// </summary>
+		public static string[] GetFileNames(string DirectoryPath, string FileExt, bool RemoveExt, GetFilesOrderBy OrderBy)
+		{
+			if (!Directory.Exists(DirectoryPath))
+			{
+				return new string[0];
+			}
+
+			var Files = new DirectoryInfo(DirectoryPath).GetFiles().Where(File => File.Extension.Equals(FileExt, StringComparison.OrdinalIgnoreCase));
+			Files = OrderBy == GetFilesOrderBy.DateDescending ? Files.OrderByDescending(File => File.LastWriteTimeUtc) : Files.OrderBy(File => File.Name, StringComparer.OrdinalIgnoreCase);
+			return Files.Select(File => RemoveExt ? Path.GetFileNameWithoutExtension(File.Name) : File.Name).ToArray();
+		}
+
+		/// <summary>
+		/// The settings file Name (under the app folder, without its extension) read as Data's
+		/// type; null when it cannot be read, which LogError writes to the event log.
+		/// </summary>
+		public static object GetSerializedData(object Data, string Name, bool LogError)
+		{
+			try
+			{
+				using (Stream Input = File.OpenRead(Path.Combine(AppData.AppPath, Name + SettingsBaseAsync.FileExt)))
+				{
+					return new System.Xml.Serialization.XmlSerializer(Data.GetType()).Deserialize(Input);
+				}
+			}
+			catch (Exception ex)
+			{
+				if (LogError)
+					LogMessage("GetSerializedData " + Name, ex);
+				return null;
+			}
+		}
+
+		public static string GetUserMessage(string Message)
+		{
+			return GetUserMessage(Message, "");
+		}
+
+		/// <summary>
+		/// As CopyFile, into another folder (made if missing).
+		/// </summary>
+		public static bool CopyFile(string DirectoryPath, string FileName, string NewDirectoryPath, string NewFileName)
+		{
+			if (!FileExists(DirectoryPath, FileName))
+			{
+				return false;
+			}
+			File.Copy(Path.Combine(DirectoryPath, FileName), GetOutputFilePath(NewDirectoryPath, NewFileName), true);
+			return true;
 		}
 
 		#endregion Other version's helpers

@@ -58,4 +58,14 @@ namespace FennoVan
 			return (Page != null && Page.Height > 0) ? Page.Height : Size.Height;
 			}
 		}
+
+	/// <summary>
+	/// A phone screen the app can be resized to (DashCustomize), in units, landscape.
+	/// </summary>
+	public class AppDevices
+		{
+		public string Name { get; set; }
+		public double Width { get; set; }
+		public double Height { get; set; }
+		}
 	}

@@ -41,6 +41,8 @@ namespace FennoVan
 		public async Task Initialize(Type DataType, string Name)
 		{
 			DataSerializer = new XmlSerializer(DataType);
+			LoadedType = DataType;
+			LoadedName = Name;
 			FilePath = Path.Combine(AppData.AppPath, Name + FileExt);
 			IsCorrupted = false;
 			IsConverted = false;
@@ -156,6 +158,36 @@ namespace FennoVan
 			{
 				return false;
 			}
+		}
+
+		private Type LoadedType;
+		private string LoadedName;
+
+		// The file's folder, its name with and without the extension.
+		public string FolderPath { get { return Path.GetDirectoryName(FilePath); } }
+		public string FileFullName { get { return Path.GetFileName(FilePath); } }
+		public string FileName { get { return Path.GetFileNameWithoutExtension(FilePath); } }
+
+		/// <summary>
+		/// Puts back the file Backup() copied and loads it; false when there is none or it cannot
+		/// be loaded.
+		/// </summary>
+		public virtual async Task<bool> Restore()
+		{
+			try
+			{
+				if (!File.Exists(FilePath + BackupExt))
+					return false;
+				File.Copy(FilePath + BackupExt, FilePath, true);
+			}
+			catch (Exception)
+			{
+				return false;
+			}
+
+			CheckedCompatibility = false;
+			await Initialize(LoadedType, LoadedName);
+			return !IsCorrupted && !NotCompatible;
 		}
 	}
 }

@@ -484,6 +484,25 @@ namespace DalleLor
             }
         }
 
+        /// <summary>
+        /// The app's window made Width by Height units, as on a phone of that screen; false when
+        /// the window cannot take it.
+        /// </summary>
+        public static bool ResizeApp(double Width, double Height)
+        {
+            try
+            {
+                float Density = Activity.Resources.DisplayMetrics.Density;
+                Activity.Window.SetLayout((int)(Width * Density), (int)(Height * Density));
+                return true;
+            }
+            catch (Exception ex)
+            {
+                Helper.LogMessage("DeviceHelper ResizeApp", ex);
+                return false;
+            }
+        }
+
         #endregion
     }
 }

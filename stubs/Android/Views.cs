@@ -174,6 +174,10 @@ namespace Android.Views
 	{
 		/// <summary>-1 lets the system setting decide; 0 to 1 overrides it for this window.</summary>
 		public float ScreenBrightness { get; set; } = -1f;
+
+		/// <summary>The window's size in pixels; -1 (match parent) fills the screen.</summary>
+		public int Width { get; set; } = -1;
+		public int Height { get; set; } = -1;
 	}
 
 	[System.Flags]
@@ -196,8 +200,14 @@ namespace Android.Views
 		/// <summary>A copy of the window's attributes: assigning it back applies changes.</summary>
 		public WindowManagerLayoutParams Attributes
 		{
-			get { return new WindowManagerLayoutParams { ScreenBrightness = Params.ScreenBrightness }; }
-			set { Params = new WindowManagerLayoutParams { ScreenBrightness = value.ScreenBrightness }; }
+			get { return new WindowManagerLayoutParams { ScreenBrightness = Params.ScreenBrightness, Width = Params.Width, Height = Params.Height }; }
+			set { Params = new WindowManagerLayoutParams { ScreenBrightness = value.ScreenBrightness, Width = value.Width, Height = value.Height }; }
+		}
+
+		public void SetLayout(int width, int height)
+		{
+			Params.Width = width;
+			Params.Height = height;
 		}
 	}
 }
