@@ -192,7 +192,7 @@ namespace FennoVan
         /// </summary>
         public static PageLink GetPageLink(StackLayout Layout, string Title, string Text, TextSizes TextSize, params bool[] Options)
         {
-            return GetPageLink(Layout, Title, Text, TextSize);
+            return ControlsBase.GetPageLink(Layout, Title, Text, TextSize);
         }
 
         /// <summary>

@@ -1,7 +1,7 @@
-// Stands in for Android.Views (MotionEvent, GestureDetector and its listener, View, Window and its
-// brightness) and Android.Views.InputMethods (the soft keyboard): Mono.Android is not available off
-// the phone. The launcher turns its swipe command into touch events; GestureDetector works out taps,
-// double taps and flings from them as Android's detector does.
+// Stands in for Android.Views (MotionEvent, GestureDetector and its listener, View, Window: its
+// brightness, full screen and size) and Android.Views.InputMethods (the soft keyboard): Mono.Android
+// is not available off the phone. The launcher turns its swipe command into touch events;
+// GestureDetector works out taps, double taps and flings from them as Android's detector does.
 using System;
 
 namespace Android.OS
