@@ -1,4 +1,3 @@
-using Syncfusion.Licensing;
 using System;
 using System.Resources;
 using System.Threading.Tasks;

@@ -7,7 +7,6 @@ using static FennoVan.Language;
 using Xamarin.Forms.Platform.Android;
 using Xamarin.Forms.Xaml;
 using Syncfusion.SfGauge.XForms;
-using Syncfusion.SfGauge.XForms.Effects;
 
 
 namespace FennoVan

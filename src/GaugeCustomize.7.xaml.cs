@@ -1,4 +1,3 @@
-using Syncfusion.Licensing;
 using Syncfusion.SfGauge.XForms;
 using System;
 using System.Threading;

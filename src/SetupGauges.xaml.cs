@@ -1,6 +1,5 @@
 using System;
 
-using Syncfusion.Licensing;
 using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Essentials;

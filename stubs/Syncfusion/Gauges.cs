@@ -221,12 +221,3 @@ namespace Syncfusion.SfGauge.XForms
 		public View View { get; set; }
 	}
 }
-
-namespace Syncfusion.SfGauge.XForms.Effects
-{
-	/// <summary>GaugeCustomize.11 imports this namespace and uses nothing in it; a namespace needs a type
-	/// to exist.</summary>
-	public static partial class GaugeEffects
-	{
-	}
-}
