@@ -217,8 +217,8 @@ namespace FennoVan
 			{
 			try
 				{
-				// A null return is awaited by ShowAlertUI, and awaiting null throws, so callers
-				// get no result while the app is ending or an alert is up.
+				// A null return means no dialog was shown, while the app is ending or an alert is
+				// up; callers check for it before they await.
 				if (AppBase.IsEnding)
 					return null;
 
@@ -246,7 +246,9 @@ namespace FennoVan
 			
 			// The flags are read only after the dialog closes, so the handler sees the reason for
 			// the alert that was just dismissed.
-			await ShowAlertWait(Message);
+			Task AlertTask = ShowAlertWait(Message);
+			if (AlertTask == null) return;
+			await AlertTask;
 
 			// A system error wins over a missing adapter when both flags are set; each flag is
 			// cleared before the handler runs so it fires once.

@@ -71,7 +71,9 @@ namespace FennoVan
 			}
 			else
 			{
-				await ShowAlertWait(Message);
+				var AlertTask = ShowAlertWait(Message);
+				if (AlertTask == null) return;
+				await AlertTask;
 
 				// The dialog is awaited first, so a follow-up event fires only after the user
 				// closes it; each flag is cleared so it fires once.

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using Xamarin.Forms;
 using DalleLor;
 
@@ -1188,7 +1189,9 @@ namespace FennoVan
 			// The testing flag is set before the prompt, so it is already set when the test
 			// command and the disconnect follow.
 			AppBase.IsTestingAdapter = true;
-			await AppBase.Alert.ShowAlertWait(Language.Base.Alert_TestAdapter);
+			Task AlertTask = AppBase.Alert.ShowAlertWait(Language.Base.Alert_TestAdapter);
+			if (AlertTask == null) return;
+			await AlertTask;
 			HomeBase.CommMessaging.SendPID(CommData.PIDExt.Test);
 			// The 200 ms pause gives the test command a head start before the link is closed. It
 			// blocks whichever thread resumes after the await.
