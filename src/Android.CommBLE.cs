@@ -204,6 +204,7 @@ namespace FennoVan
 			try
 			{
 				this.BLEGatt.Disconnect();
+				this.BLEGatt.Close();
 			}
 			catch
 			{
@@ -559,6 +560,7 @@ namespace FennoVan
 				byte[] EnableNotification = new System.Collections.Generic.List<byte>(Android.Bluetooth.BluetoothGattDescriptor.EnableNotificationValue).ToArray();
 
 				BluetoothGattDescriptor Descriptor = ServiceCharacteristic.GetDescriptor(Java.Util.UUID.FromString(ClientCharacteristicConfigUUID));
+				if (Descriptor == null) return;
 				Descriptor.SetValue(EnableNotification);
 
 				BLEGatt.WriteDescriptor(Descriptor);
@@ -803,6 +805,7 @@ namespace FennoVan
 				try
 				{
 					base.OnConnectionStateChange(Gatt, Status, NewState);
+					BLEComm.ConnectionState = NewState;
 
 					//Check status
 					if(Status != GattStatus.Success)
