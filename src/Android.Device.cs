@@ -59,13 +59,14 @@ namespace FennoVan
 		{
 			try
 			{
-				// The receiver is unregistered only when ResultCode is not Canceled; any error
+				// The receiver is unregistered only while it is still held; any error
 				// during unregistering is ignored.
-				if (PowerReceiver.ResultCode != Android.App.Result.Canceled)
+				if (PowerReceiver != null)
 				{
 					Context Context = DalleLor.DeviceHelper.Context;
 
 					Context.UnregisterReceiver(PowerReceiver);
+					PowerReceiver = null;
 				}
 			}
 			catch

@@ -10,9 +10,6 @@ namespace Android.Content
 {
 	public abstract partial class BroadcastReceiver : Java.Lang.Object
 	{
-		/// <summary>The result code of the broadcast being delivered.</summary>
-		public Android.App.Result ResultCode { get; set; } = Android.App.Result.Ok;
-
 		public abstract void OnReceive(Context context, Intent intent);
 	}
 
@@ -108,15 +105,5 @@ namespace Android.Content
 		{
 			return Actions.Contains(action);
 		}
-	}
-}
-
-namespace Android.App
-{
-	public enum Result
-	{
-		Canceled = 0,
-		Ok = -1,
-		FirstUser = 1
 	}
 }
