@@ -144,17 +144,16 @@ public class Audio
 
 		try
 			{
-			PlayerCount = PlayCount;
 			// If an alert is already playing, this call waits in steps of AudioDuration and uses
 			// up its PlayCount while it waits. If the alert is still playing afterwards, the call
 			// counts as done. Otherwise it plays its own alert.
 			if (IsPlayingAlert)
 				{
-				while (PlayerCount > 0 && IsPlayingAlert)
+				while (PlayCount > 0 && IsPlayingAlert)
 					{
 					await Helper.SleepAsync(AudioDuration);
 					if (IsPlayingAlert)
-						PlayerCount--;
+						PlayCount--;
 					}
 
 				if (IsPlayingAlert)
@@ -164,6 +163,7 @@ public class Audio
 					}
 				}
 
+			PlayerCount = PlayCount;
 			IsPlayingAlert = true;
 
 			// A negative volume means use the setting. Speech volume defaults to the audio volume.
@@ -171,7 +171,7 @@ public class Audio
 				AudioVolume = AlertVolume;
 
 			if (TTSVolume < 0)
-				TTSVolume = AudioVolume;
+				TTSVolume = AudioVolume / VolumeMax * VolumeDefault;
 
 			// With neither a file nor any text, the default ringtone in AlertFilePath is played.
 			if (FilePath == "" && TTSText == "")
