@@ -318,10 +318,10 @@ namespace FennoVan
 
 		async Task<bool> Edit_AlertAudioFile()
 			{
-			// An empty name goes through the same existence check as any other name.
+			// An empty name skips the existence check, since spoken text alone can make an alert.
 			AlertFileName = AlertFileEntry.Text.Trim();
 
-			if (!Helper.FileExists(Audio.AlertFilePath, AlertFileName))
+			if (AlertFileName != "" && !Helper.FileExists(Audio.AlertFilePath, AlertFileName))
 				{
 				await App.Alert.ShowAlert(Language.Base.AudioAlert_File, Language.Base.AudioAlert_FileMissing, 0, 0, true);
 				return false;
