@@ -281,16 +281,18 @@ namespace FennoVan
             //If the scale radius is greater than the gauge radius then the radius factor value can go beyond 1.
             CircularScale.RadiusFactor = 1;    //What circular real estate it's stylized in
 
-            if (CounterClockwise) CircularScale.Direction = ScaleDirection.CounterClockwise; //0=Clockwise 1=CounterClockwise
+            CircularScale.Direction = CounterClockwise ? ScaleDirection.CounterClockwise : ScaleDirection.Clockwise; //0=Clockwise 1=CounterClockwise
 
             // Range bands narrower than the 20-point default push the scale end and labels
             // outward. Example: RangeWidth 10 gives factor 0.5, so ScaleEndOffset becomes 0.865 +
             // 0.135 * 0.5 = 0.9325. RangeWidth 20 gives factor 0 and changes nothing.
             double szWidthFactor = 1 - (RangeWidth / DefaultWidth);
+            ScaleEndOffset = EndOffset;
+            ScaleLabelOffset = LabelOffset;
             if (szWidthFactor != 1)
             {
-                // These fields are updated in place, so every Create call adds the shift again on
-                // top of the previous one.
+                // These fields are reset to their base values above, so every Create call applies
+                // the shift once.
                 ScaleEndOffset = ScaleEndOffset + (ScaleWidth * szWidthFactor);
                 ScaleLabelOffset = ScaleLabelOffset + (ScaleWidth * szWidthFactor);
             }
