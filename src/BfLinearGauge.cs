@@ -400,7 +400,7 @@ namespace FennoVan
 				}
 
 				// Low is from Green out to Danger first then Warning
-				if (GoodRange > WarningLowGauge || GoodRange > DangerLowGauge)
+				if (GaugeGoodRange > WarningLowGauge || GaugeGoodRange > DangerLowGauge)
 				{
 					if (DangerStopLow != null) { GradientStops.Add(DangerStopLow); }
 					if (WarningStopLow != null) { GradientStops.Add(WarningStopLow); }
@@ -412,7 +412,7 @@ namespace FennoVan
 				}
 
 				// High is from Green back out opposite way to Warning then Danger
-				if (GoodRange < WarningHighGauge || GoodRange < DangerHighGauge)
+				if (GaugeGoodRange < WarningHighGauge || GaugeGoodRange < DangerHighGauge)
 				{
 					if (GoodStop != null) { GradientStops.Add(GoodStop); }
 					if (WarningStopHigh != null) { GradientStops.Add(WarningStopHigh); }
