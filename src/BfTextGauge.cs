@@ -516,7 +516,7 @@ namespace FennoVan
 							// size.
 							if ((IsResizeAR == true) || (IsResizeBackDrop == true))
 							{
-								if ((GaugeWidth != 0) && (GaugeHeight != 0))
+								if ((GaugeWidth > 0) && (GaugeHeight > 0))
 								{
 									ImageBytes = await DalleLor.DeviceHelper.ResizeImage(ImageBytes, GaugeWidth, GaugeHeight);
 								}
