@@ -428,8 +428,8 @@ namespace FennoVan
 		}
 
 		/// <summary>
-		/// Below 40 the base name comes from the placed gauge; above that it comes from the type
-		/// table. In both cases the gauge is looked up again by index for the suffix and template
+		/// Below 40 the base name comes from the placed gauge's type; above that it comes from the type
+		/// passed in. In both cases the gauge is looked up again by index for the suffix and template
 		/// flag.
 		/// </summary>
 		public string GetGraphicGaugeName(int Index, GaugeTypes GaugeType)
@@ -437,7 +437,7 @@ namespace FennoVan
 			string Name;
 
 			if (Index < 40)
-				Name = GaugeParameters[Index].Name;
+				Name = GaugeNames[(int)GetGaugeParameter(Index).GaugeType];
 			else
 				Name = GaugeNames[(int)GaugeType];
 
