@@ -580,7 +580,7 @@ namespace FennoVan
                     case TextTypes.FuelTank1:
                         return App.Vehicle.PrimaryFuelLevel;
                     case TextTypes.FuelTank2:
-                        return App.Vehicle.SecondaryFuelCapacity;
+                        return App.Vehicle.SecondaryFuelLevel;
                     case TextTypes.DefLevel:
                         return App.Vehicle.DefLevel;
                     case TextTypes.Battery:
