@@ -868,23 +868,22 @@ namespace FennoVan
                     ConvertDash_9_5_4();
                 }
                 // From here on, each step returns whether it changed anything, and that result
-                // replaces IsConverted instead of adding to it. A later step that returns false
-                // clears a true left by an earlier step, so the final value reflects the last step
-                // that ran.
+                // is added to IsConverted. A later step that returns false leaves a true from an
+                // earlier step in place.
                 if (!Data.Convert_Version_9_5_6)
                 {
                     Data.Convert_Version_9_5_6 = true;
-                    Dash.IsConverted = ConvertDash_9_5_6();
+                    Dash.IsConverted |= ConvertDash_9_5_6();
                 }
                 if (!Data.Convert_Version_9_6_5)
                 {
                     Data.Convert_Version_9_6_5 = true;
-                    Dash.IsConverted = ConvertDash_9_6_5();
+                    Dash.IsConverted |= ConvertDash_9_6_5();
                 }
                 if (!Data.Convert_Version_9_7_0)
                 {
                     Data.Convert_Version_9_7_0 = true;
-                    Dash.IsConverted = ConvertDash_9_7_0();
+                    Dash.IsConverted |= ConvertDash_9_7_0();
                     // Set only when the 9.7.0 step runs, no matter what the conversion returned.
                     IsVersion9Updated = true;
                 }
