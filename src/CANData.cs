@@ -277,8 +277,9 @@ namespace FennoVan
 			OldPGNs[UserPGNs.Length] = new UserPGN(Source, PGN);
 			// Publishes a fresh array instead of OldPGNs itself; readers see either the old or the
 			// complete new array.
-			UserPGNs = new UserPGN[Idx];
-			Array.Copy(OldPGNs, UserPGNs, Idx);
+			UserPGN[] NewPGNs = new UserPGN[Idx];
+			Array.Copy(OldPGNs, NewPGNs, Idx);
+			UserPGNs = NewPGNs;
 			AddingUserPGN = false;
 		}
 		/// <summary>
@@ -330,8 +331,9 @@ namespace FennoVan
 				Array.Copy(UserPGNs, 0, OldPGNs, 0, Idx);
 				Array.Copy(UserPGNs, Idx + 1, OldPGNs, Idx, NewLength - Idx);
 			}
-			UserPGNs = new UserPGN[NewLength];
-			Array.Copy(OldPGNs, UserPGNs, NewLength);
+			UserPGN[] NewPGNs = new UserPGN[NewLength];
+			Array.Copy(OldPGNs, NewPGNs, NewLength);
+			UserPGNs = NewPGNs;
 			RemovingingUserPGN = false;
 		}
 		/// <summary>
