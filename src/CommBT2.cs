@@ -650,7 +650,10 @@ namespace FennoVan
                                 {
                                     DiscoverPair(BTDevice);
                                 }
-                                ConnectDevice(BTDevice);
+                                if (!ConnectDevice(BTDevice) && State == CommStates.Discovering)
+                                {
+                                    State = CommStates.NotConnected;
+                                }
                             }
                             FoundDevice = false;
 						}
