@@ -108,16 +108,25 @@ namespace FennoVan
 
             IsRetrievingPacketData = true;
 
-            // Retrieve data from socket. This will prevent unexpected overruns.
-            //
-            // Platforms may extend this method to retrieve data from the device
-            byte[] DataRetrieved = await GetDataBytes();
+            try
+            {
+                // Retrieve data from socket. This will prevent unexpected overruns.
+                //
+                // Platforms may extend this method to retrieve data from the device
+                byte[] DataRetrieved = await GetDataBytes();
 
-            // Empty reads are dropped, so nothing is queued on idle ticks.
-            if (DataRetrieved.Length > 0)
-                await QueuePacketData(DataRetrieved);
-
-            IsRetrievingPacketData = false;
+                // Empty reads are dropped, so nothing is queued on idle ticks.
+                if (DataRetrieved.Length > 0)
+                    await QueuePacketData(DataRetrieved);
+            }
+            catch (Exception)
+            {
+                // A failed tick is dropped; the next tick polls again.
+            }
+            finally
+            {
+                IsRetrievingPacketData = false;
+            }
         }
 
         public override void StartReceivingData()
