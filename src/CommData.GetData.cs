@@ -569,17 +569,19 @@ namespace FennoVan
             {
                 if ((int)Mid > 0)
                 {
+                    bool ActiveFaultsToClear = false;
                     foreach (FaultItems Fault in J1587.Data.ActiveFaults.Items)
                     {
                         if (J1587.GetSource(Mid) == Fault.Source)
                         {
                             FaultsToClear = true;                            
+                            ActiveFaultsToClear = true;
                             ClearJ1587Faults((byte)Mid);
                             break;
                         }
                     }
 
-                    if (! FaultsToClear)
+                    if (! ActiveFaultsToClear)
                         foreach (FaultItems Fault in J1587.Data.InActiveFaults.Items)
                         {
                             if (J1587.GetSource(Mid) == Fault.Source)
