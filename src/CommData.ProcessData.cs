@@ -38,7 +38,7 @@ namespace FennoVan
         private byte[] GetSecurityPids(string UserName, string Password)
         {
             int Idx = 0;
-            byte[] Pids = new byte[UserName.Length + Password.Length + 3];
+            byte[] Pids = new byte[Encoding.UTF8.GetByteCount(UserName) + Encoding.UTF8.GetByteCount(Password) + 3];
 
             byte[] StringBytes = Encoding.UTF8.GetBytes(UserName);
             Idx++;
@@ -82,7 +82,7 @@ namespace FennoVan
 
         private byte[] GetStringBuffer(string StringData)
         {
-            int Len = StringData.Length + 1;
+            int Len = Encoding.UTF8.GetByteCount(StringData) + 1;
             byte[] StringBuffer = new byte[Len];
             StringBuffer[0] = (byte)(Len - 1);
             Array.Copy(Encoding.UTF8.GetBytes(StringData), 0, StringBuffer, 1, Len - 1);
