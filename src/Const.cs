@@ -168,9 +168,9 @@ namespace FennoVan
 					fi.SPN = spn;
 					// The low 5 bits of byte 2 are the FMI, 0-31.
 					fi.FMI = faultData[2] & 0x1f;
-					// Bit 0 of byte 3 is read as the conversion flag while Occurrence takes the
-					// low 7 bits, so both share that bit.
-					fi.Conversion = Helper.CAN2Bool((byte)(faultData[3] & 1));
+					// The top bit of byte 3 is the conversion flag and Occurrence takes the
+					// low 7 bits.
+					fi.Conversion = (faultData[3] & 0x80) != 0;
 					fi.Occurrence = faultData[3] & 0x7f;
 					fi.Code = Convert.ToString(fi.SPN) + "-" + Convert.ToString(fi.FMI);
 					fi.SourceDescription = GetSourceDescription(Source);
@@ -256,11 +256,11 @@ namespace FennoVan
 			fi.Occurrence = Occurrence;
 			fi.Code = Convert.ToString(fi.SPN) + "-" + Convert.ToString(fi.FMI);
 			fi.SourceDescription = GetSourceDescription(Source);
-			// Duplicates are matched on Source and Code text, so the SID and PID with the same
-			// number and FMI count as one.
+			// Duplicates are matched on Source, Code text and SID/PID kind, so a SID and a PID
+			// with the same number and FMI stay distinct.
 			foreach (FaultItems fic in Items)
 			{
-				if (fi.Source == fic.Source && fi.Code == fic.Code)
+				if (fi.Source == fic.Source && fi.Code == fic.Code && fi.IsSID == fic.IsSID)
 				{
 					return;
 				}

@@ -101,7 +101,7 @@ namespace FennoVan.Tests
         }
 
         [Fact]
-        public void Dm1PayloadGivesFaultsWithSpnFmiLampAndOccurrence()
+        public void Dm1PayloadAndJ1587DiagnosticsGiveFaultsWithSpnFmiLampAndOccurrence()
         {
             FaultCodes faults = new FaultCodes();
             // Lamps: amber on (bits 3-2). Record 1: SPN 110 FMI 0, 3 occurrences. Record 2: SPN
@@ -123,6 +123,10 @@ namespace FennoVan.Tests
             // A new DM1 from the same source replaces its faults.
             faults.Update(0, new byte[] { 0x00, 0xFF, 0x00, 0x00, 0x00, 0x00 });
             Assert.Equal(0, faults.Count);
+
+            // J1587 diagnostics: PID 100 FMI 3 and SID 100 FMI 3 from the engine are two faults.
+            Assert.True(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.Diagnostics, 4, new byte[] { 100, 0x23, 100, 0x33 }));
+            Assert.Equal(2, J1587.Data.ActiveFaults.Count);
         }
     }
 }
