@@ -260,9 +260,9 @@ namespace FennoVan
 
 		public static void SetRowData(Label Control, string Text, TextSizes TextSize)
 			{
-			// RowTitleWidth is a width in units, but here it is passed as a percentage, so a title
-			// width of 180 makes DataWidth 1.8 times the screen width.
-			SetRowData(Control, Text, TextSize, RowTitleWidth);
+			// RowTitleWidth is a width in units, so it is turned into a percentage of the screen
+			// width before it is passed on.
+			SetRowData(Control, Text, TextSize, (int)(RowTitleWidth * 100.0 / AppBase.ScreenSize.Width));
 			}
 
 		public static void SetRowData(Label Control, string Text, TextSizes TextSize, int RowDataWidthPercent)
