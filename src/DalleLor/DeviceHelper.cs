@@ -37,9 +37,11 @@ namespace DalleLor
             }
             else if (!AllowRotation)
             {
-                // Casts the current configuration orientation straight to a requested orientation,
+                // Maps the current configuration orientation to a requested orientation,
                 // fixing the screen in whichever way it is held now.
-                Activity.RequestedOrientation = (ScreenOrientation)Activity.Resources.Configuration.Orientation;
+                Activity.RequestedOrientation = Activity.Resources.Configuration.Orientation == android.Content.Res.Orientation.Landscape
+                                                ? ScreenOrientation.Landscape
+                                                : ScreenOrientation.Portrait;
             }
         }
 
@@ -167,8 +169,10 @@ namespace DalleLor
         public static void HideKeyboard()
         {
             var imm = (android.Views.InputMethods.InputMethodManager)Context.GetSystemService(android.Content.Context.InputMethodService);
-            // CurrentFocus is null when no view has focus, and this line does not check for that.
-            imm.HideSoftInputFromWindow(Activity.CurrentFocus.WindowToken, android.Views.InputMethods.HideSoftInputFlags.None);
+            // CurrentFocus is null when no view has focus, and then there is nothing to hide.
+            var FocusedView = Activity.CurrentFocus;
+            if (FocusedView == null) return;
+            imm.HideSoftInputFromWindow(FocusedView.WindowToken, android.Views.InputMethods.HideSoftInputFlags.None);
         }
 
         public static void PlayRingtone()
