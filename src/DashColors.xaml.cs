@@ -531,10 +531,11 @@ namespace FennoVan
             // No prompt appears without a pending change.
             if (ColorsChanged)
             {
-                // A "No" answer clears the flag and returns false without calling ApplyColors. A
-                // "Yes" answer applies the colors and returns true.
+                // A "No" answer reloads the stored colors, clears the flag and returns false without
+                // calling ApplyColors. A "Yes" answer applies the colors and returns true.
                 if (!await App.Alert.ShowConfirmAlertYesNo(Language.Base.CustomColors_ColorsTitle, Language.Base.CustomColors_SaveChanges))
                 {
+                    App.VehicleDash.LoadColors();
                     ColorsChanged = false;
                     return false;
                 }
