@@ -184,7 +184,7 @@ namespace FennoVan
 			// and its second child is the value label, which exists only when the name is not
 			// empty.
 			StackLayout Row1 = (StackLayout)DashLayout.Children[0];
-			Label NameLabel = (Label)Row1.Children[1];
+			Label NameLabel = Row1.Children.Count > 1 ? (Label)Row1.Children[1] : new Label { Text = "" };
 
 			await App.DisablePage();
 
