@@ -1421,17 +1421,18 @@ namespace FennoVan
       ClearTextZOrderList();
       ClearButtonZOrderList();
       ClearGraphicZOrderList();
+      PreviousGaugeIndex = -1;
       ClearButtons();
     }
 
     /// <summary>
-    /// The home state of the page: all three add links showing with their default captions, no
-    /// lists, and only the Save button.
+    /// The home state of the page: the add links for this dash showing with their default captions,
+    /// no lists, and only the Save button.
     /// </summary>
     private void ShowGaugeSelection()
     {
-      AddTextGaugesLayout.IsVisible = true;
-      AddButtonGaugesLayout.IsVisible = true;
+      AddTextGaugesLayout.IsVisible = !App.VehicleDash.Data.IsSimpleDash;
+      AddButtonGaugesLayout.IsVisible = !App.VehicleDash.Data.IsSimpleDash;
       AddGraphicGaugesLayout.IsVisible = true;
       TextGaugesListView.IsVisible = false;
       ButtonGaugesListView.IsVisible = false;
@@ -1666,6 +1667,8 @@ namespace FennoVan
       if (App.CurrentPage.ClassId != ClassId) return;
 
       DoneButton.IsEnabled = false;
+      bool IsZOrder = (TextPickerListView.IsVisible && IsTextZOrder) || (ButtonPickerListView.IsVisible && IsButtonZOrder)
+        || (GraphicPickerListView.IsVisible && IsGraphicZOrder);
       // Done leads from the picker to the order view when there is something to order. From
       // anywhere else it returns to the add links.
       if (TextPickerListView.IsVisible)
@@ -1689,7 +1692,7 @@ namespace FennoVan
         return;
       }
 
-      if (IsTextZOrder) SetButtons(false, true, false, true, false);
+      if (IsZOrder) SetButtons(false, true, false, true, false);
     }
 
     private async void SaveButton_Clicked(object sender, EventArgs e)
