@@ -236,7 +236,7 @@ namespace FennoVan
                     if (Stacks.Children[Child] is BfLinearGauge LinearGauge)
                     {
                         // Adds the stack's X offset to the gauge's X before saving.
-                        LinearGauge.AbsoluteX += Stacks.X;
+                        LinearGauge.AbsoluteX = Stacks.X + LinearGauge.X;
                         // Y comes from the stack index times the gauge height plus a 0.5 gap. For
                         // example, stack 2 with a height of 100 gives 2 * 100.5 = 201.
                         LinearGauge.AbsoluteY = Stack * (LinearGauge.Height + 0.5);
@@ -244,7 +244,7 @@ namespace FennoVan
                     }
                     else if (Stacks.Children[Child] is BfCircularGauge CircularGauge)
                     {
-                        CircularGauge.AbsoluteX += Stacks.X;
+                        CircularGauge.AbsoluteX = Stacks.X + CircularGauge.X;
                         CircularGauge.AbsoluteY = Stack * (CircularGauge.Height + 0.5);
                         SaveGauge(CircularGauge);
                     }
