@@ -766,18 +766,27 @@ namespace FennoVan
             // Fix Adjoining Pages for 3 page style
             if (IsScrollVertical)
             {
-                // PrevGauge is used here without the null check that NextPage applies.
+                // PrevGauge can be null here, as in NextPage.
                 NextGauge.AbsoluteY -= PageWidthHeight;
-                PrevGauge.AbsoluteY -= PageWidthHeight;
+                if (PrevGauge != null)
+                {
+                    PrevGauge.AbsoluteY -= PageWidthHeight;
+                }
             }
             else
             {
                 NextGauge.AbsoluteX -= PageWidthHeight;
-                PrevGauge.AbsoluteX -= PageWidthHeight;
+                if (PrevGauge != null)
+                {
+                    PrevGauge.AbsoluteX -= PageWidthHeight;
+                }
             }
 
             ForceLayout(NextGauge, -1, -1);
-            ForceLayout(PrevGauge, -1, -1);
+            if (PrevGauge != null)
+            {
+                ForceLayout(PrevGauge, -1, -1);
+            }
         }
 
         /// <summary>
@@ -790,16 +799,25 @@ namespace FennoVan
             if (ScrollVertical)
             {
                 NextGauge.AbsoluteY = NextAbsoluteY;
-                PrevGauge.AbsoluteY = PrevAbsoluteY;
+                if (PrevGauge != null)
+                {
+                    PrevGauge.AbsoluteY = PrevAbsoluteY;
+                }
             }
             else
             {
                 NextGauge.AbsoluteX = NextAbsoluteX;
-                PrevGauge.AbsoluteX = PrevAbsoluteX;
+                if (PrevGauge != null)
+                {
+                    PrevGauge.AbsoluteX = PrevAbsoluteX;
+                }
             }
 
             ForceLayout(NextGauge, -1, -1);
-            ForceLayout(PrevGauge, -1, -1);
+            if (PrevGauge != null)
+            {
+                ForceLayout(PrevGauge, -1, -1);
+            }
         }
 
         /// <summary>
