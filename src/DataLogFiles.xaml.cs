@@ -90,8 +90,9 @@ namespace FennoVan
 
                 //Select top file
                 LogFilesList.SelectedItem = LogFileNames[0];
-                // If the top file is already the selected one, this call clears the selection
-                // instead of keeping it.
+                // The previous name is cleared first so that this call always selects the top
+                // file, even if it was already the selected one.
+                SelectedLogFileName = "";
                 SelectLogFile();
                 
                 
