@@ -28,9 +28,8 @@ namespace FennoVan
 				this.IsPid = true;
 				this.IsGPS = false;
 				this.CommPid = CommPid;
-				// IsAlways is always set to false here, so the argument has no effect on this
-				// field.
-				this.IsAlways = false;
+				// IsAlways takes the argument, so flagged PIDs go to the always-sent list.
+				this.IsAlways = IsAlways;
 
 				// The lookup throws if CommPid has no entry in PidPGNs, so every PID passed to
 				// this constructor needs a mapped PGN.
