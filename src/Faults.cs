@@ -238,6 +238,8 @@ namespace FennoVan
             if (NofFaults == 0)
             {
                 ClearScreen();
+                FaultCodesList = new ArrayList(0);
+                FaultItemsList = new SortedList(0);
                 // With no inactive faults and CAN ignored, the reset or clear button stays
                 // available instead of the report button.
                 if (ShowInActiveFaults && CANData.IgnoreCAN)
