@@ -364,11 +364,11 @@ namespace FennoVan
         {
             float FuelUsedOffset = 0;
 
-            // An empty entry means no offset and stores 0. Only a leading sign and an exponent are
+            // An empty entry means no offset and stores 0. Only a leading sign, a decimal point and an exponent are
             // permitted as number styles, and the null provider means the current culture is used.
             if (FuelUsedOffsetEntry.Text.Trim() != "")
             {
-                if (!float.TryParse(FuelUsedOffsetEntry.Text.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowExponent, null, out FuelUsedOffset))
+                if (!float.TryParse(FuelUsedOffsetEntry.Text.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, null, out FuelUsedOffset))
                 {
                     await App.Alert.ShowAlert(Language.Base.Settings_FuelUsedOffset + " " + Language.Base.Settings_FuelUsedOffsetTitle, Language.Base.Settings_NumericError);
                     return false;
@@ -387,7 +387,7 @@ namespace FennoVan
 
             if (FuelUsedOffsetPctEntry.Text.Trim() != "")
             {
-                if (!float.TryParse(FuelUsedOffsetPctEntry.Text.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowExponent, null, out FuelUsedOffsetPct))
+                if (!float.TryParse(FuelUsedOffsetPctEntry.Text.Trim(), NumberStyles.AllowLeadingSign | NumberStyles.AllowDecimalPoint | NumberStyles.AllowExponent, null, out FuelUsedOffsetPct))
                 {
                     await App.Alert.ShowAlert(Language.Base.Settings_FuelUsedOffset + " " + Language.Base.Settings_FuelUsedOffsetPctTitle, Language.Base.Settings_NumericError);
                     return false;
