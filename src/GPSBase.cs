@@ -39,7 +39,7 @@ namespace FennoVan
       Canada = "Canada",
       Mexico = "Mexico",
       Australia = "Australia",
-      NewZealand = "NewZealand";
+      NewZealand = "New Zealand";
     /// <summary>
     /// The geocoder puts the country on its own line, so "\nUSA" matches only a line that is
     /// exactly the country.
@@ -116,8 +116,12 @@ namespace FennoVan
     /// </summary>
     public void GetCurrentLocation(int WaitInterval)
     {
-      // CancelAfter works on one shared token source, so once it has been cancelled every later
-      // call finds it still cancelled.
+      // CancelAfter works on one shared token source, so a source that has already been cancelled
+      // is replaced before the timer is set.
+      if (GetCurrentLocationCancel.IsCancellationRequested)
+      {
+        GetCurrentLocationCancel = new CancellationTokenSource();
+      }
       GetCurrentLocationCancel.CancelAfter(WaitInterval);
       
       StartListening();
@@ -137,12 +141,12 @@ namespace FennoVan
     }
 
     /// <summary>
-    /// Busy-waits without sleeping until a position arrives; it ends only when GPSData.Exists is
-    /// true or IsThreadRunning is cleared.
+    /// Busy-waits without sleeping until a position arrives; it ends when GPSData.Exists is
+    /// true, IsThreadRunning is cleared or the cancel token fires.
     /// </summary>
     void ListeningThreading(object obj)
     {
-      while(IsThreadRunning)
+      while(IsThreadRunning && !GetCurrentLocationCancel.IsCancellationRequested)
       {
         if(GPSData.Exists)
         {
