@@ -35,11 +35,11 @@ namespace FennoVan
         public static GaugeCustomize GaugeCustomize = null;
 
         /// <summary>
-        /// Zero means nothing has been selected yet. A tap is compared against this to decide
-        /// whether it is a repeat.
+        /// Zero means no part has been selected yet, and minus one means no colour has been picked
+        /// for the current part yet. A tap is compared against this to decide whether it is a repeat.
         /// </summary>
         AppColor.Colors SelectedColor = 0;
-        AppColor.Colors SelectedPicker = 0;
+        AppColor.Colors SelectedPicker = (AppColor.Colors)(-1);
 
         /// <summary>
         /// These remember the highlighted row in each list so the next tap can clear it.
@@ -628,6 +628,7 @@ namespace FennoVan
 
             ColorText.Text = ColorNameLabel.Text;
             SelectedColor = Colors;
+            SelectedPicker = (AppColor.Colors)(-1);
 
             // Showing and scrolling the picker is posted to the main thread. It therefore runs
             // after this tap handler returns, once the highlight changes are applied.
