@@ -171,8 +171,11 @@ namespace FennoVan
             // from 30 to 50 moves the group by 20.
             AbsoluteXY = AbsoluteX;
             AbsoluteX = await EditLocation(AbsoluteX, GaugeAbsoluteXEntry, Language.Base.Gauges_Customize_Location + " " + Language.Base.Gauges_Customize_AbsoluteX);
-            if (AbsoluteX == -1)  //Cancel Exit
+            if (AbsoluteX == -999)  //Cancel Exit
+            {
+                AbsoluteX = AbsoluteXY;
                 return false;
+            }
 
             // The off-screen warning appears only when the dashboard does not scroll horizontally.
             // Once the user confirms it, the setting suppresses it for good.
@@ -198,8 +201,11 @@ namespace FennoVan
             // The previous Y is kept for the same delta calculation as X.
             AbsoluteXY = AbsoluteY;
             AbsoluteY = await EditLocation(AbsoluteY, GaugeAbsoluteYEntry, Language.Base.Gauges_Customize_Location + " " + Language.Base.Gauges_Customize_AbsoluteY);
-            if (AbsoluteY == -1)  //Cancel Exit
+            if (AbsoluteY == -999)  //Cancel Exit
+            {
+                AbsoluteY = AbsoluteXY;
                 return false;
+            }
 
             // Same one-time warning for vertical positions beyond MaxLocationY when vertical
             // scrolling is off.
