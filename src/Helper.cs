@@ -2,6 +2,7 @@ using Acr.UserDialogs;
 using System;
 using System.Data;
 using System.Data.SqlClient;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -228,7 +229,7 @@ namespace FennoVan
 			byte[] Bytes = new byte[8];
 			// The integer part and the digits after the decimal point are written as two
 			// big-endian UInt32 values, e.g. 12.5 becomes 12 and 5.
-			string[] NumberString = Convert.ToString(Value).Split('.');
+			string[] NumberString = Convert.ToString(Value, CultureInfo.InvariantCulture).Split('.');
 			Array.Copy(UInt32ToBytes((uint)Convert.ToInt32(NumberString[0])), 0, Bytes, 0, 4);
 			if (NumberString.Length == 1) // Integer
 			{
@@ -247,9 +248,10 @@ namespace FennoVan
 		/// </summary>
 		public static byte[] StringToBytes(string StringData)
 		{
-			byte[] Bytes = new byte[StringData.Length + 1];
-			Bytes[0] = (byte)StringData.Length;
-			Array.Copy(Encoding.UTF8.GetBytes(StringData), 0, Bytes, 1, StringData.Length);
+			byte[] Utf8 = Encoding.UTF8.GetBytes(StringData);
+			byte[] Bytes = new byte[Utf8.Length + 1];
+			Bytes[0] = (byte)Utf8.Length;
+			Array.Copy(Utf8, 0, Bytes, 1, Utf8.Length);
 			return Bytes;
 		}
 
@@ -686,7 +688,7 @@ namespace FennoVan
 
 		public static byte CalcChecksum(byte[] Buffer, int Offset)
 		{
-			return CalcChecksum(Buffer, Offset, Buffer.Length);
+			return CalcChecksum(Buffer, Offset, Buffer.Length - Offset);
 		}
 
 		/// <summary>
@@ -701,8 +703,7 @@ namespace FennoVan
 			byte MSCAN = 0;
 
 			// BufferLength counts bytes from Offset, so Offset + BufferLength must not pass the
-			// array end. The two-argument overload passes the full length together with a nonzero
-			// offset.
+			// array end. The two-argument overload passes the length remaining after the offset.
 			for (int Index = Offset; Index < BufferLength + Offset; Index++)
 			{
 				LastCount = (byte)(LastSum + Buffer[Index]);
@@ -901,7 +902,7 @@ namespace FennoVan
 
 			// Files are named by UTC minute, so two saves in the same minute append to one file.
 			// The buffer is cleared only after the write succeeds.
-			WriteFile(Path.Combine(AppData.AppPath, "SniffData"), DateTime.UtcNow.ToString("yyyyMMdd-HHmm") + ".csv", Data);
+			WriteFile(Path.Combine(AppData.AppPath, "SniffData"), DateTime.UtcNow.ToString("yyyyMMdd-HHmm") + ".csv", Data, false);
 			Adapter.SniffData.Clear();
 		}
 
@@ -1442,7 +1443,7 @@ namespace FennoVan
 
 			try
 			{
-				// XmlReader.Create treats the string as a URI to load, not as markup.
+				// The string is the URL of the results, which XmlReader.Create loads.
 				XmlReader Reader = XmlReader.Create(HTMLString.ToString());
 				XMLDoc.Load(Reader);
 			}
