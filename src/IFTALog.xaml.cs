@@ -462,7 +462,8 @@ namespace FennoVan
 
             StateDurationText.Text = Helper.FormatDuration(StateDuration) + DurationUM;
             StateDistanceText.Text = Helper.FormatNumber(StateDistance, 1, true) + Helper.GetUM(UnitOfMeasures.Distance);
-            StateFuelUsedText.Text = Helper.FormatNumber(StateFuelUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Volume);
+            if (App.Settings.Data.UsesGaseousFuel) StateFuelUsedText.Text = Helper.FormatNumber(StateFuelUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Weight);
+            else StateFuelUsedText.Text = Helper.FormatNumber(StateFuelUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Volume);
             StateIdleFuelUsedText.Text = Helper.FormatNumber(StateIdleFuelUsed, 1, true) + Helper.GetUM(UnitOfMeasures.Volume);
             StateTotalHoursText.Text = Helper.FormatNumber(StateTotalHours, 1, true);
             StateIdleHoursText.Text = Helper.FormatNumber(StateIdleHours, 1, true);
