@@ -546,10 +546,11 @@ namespace FennoVan
 						// A single-frame VIN is taken only while none is stored. Once a VIN is
 						// set, later frames do not overwrite it, though multi-section VINs still
 						// do.
-						if (Data.EngineVIN == String.Empty)
+						if (Data.EngineVIN == "NA")
 						{
 							byte[] tdata = new byte[MIDData.Length - 1];
-							Data.EngineVIN = Helper.CAN2String(MIDData).Trim();
+							Array.Copy(MIDData, 1, tdata, 0, tdata.Length);
+							Data.EngineVIN = Helper.CAN2String(tdata).Trim();
 							return true;
 						}
 					    break;
@@ -733,7 +734,9 @@ namespace FennoVan
 			case PIDs.Diagnostics:
 				return UpdateDiagnostics(MID, DataLength, MIDData, 0);
 			case PIDs.ComponentId:
-				return UpdateComponentId(MID, DataLength, MIDData);
+				byte[] cdata = new byte[DataLength + 1];
+				Array.Copy(MIDData, 0, cdata, 1, DataLength);
+				return UpdateComponentId(MID, (byte)(DataLength + 1), cdata);
 			}
 			return false;
 		}

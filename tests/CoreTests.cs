@@ -37,6 +37,11 @@ namespace FennoVan.Tests
             Assert.Equal(100f, Truck.CoolantTemp, 1);
             Truck.IsMetric = false;
             Assert.Equal(212f, Truck.CoolantTemp, 1);
+
+            // A single-frame VIN starts with its byte count and is taken while none is stored.
+            byte[] Vin = System.Text.Encoding.ASCII.GetBytes("\u00111FUJGLDR5CLBP8834");
+            Assert.True(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.VIN, (byte)Vin.Length, Vin));
+            Assert.Equal("1FUJGLDR5CLBP8834", Truck.EngineVIN);
         }
 
         [Fact]
