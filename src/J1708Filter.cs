@@ -1072,10 +1072,10 @@ namespace FennoVan
 				}
 				else {
 					float test = value;
-					// In metric mode the offset is converted with FarenheitToCelcius before it is
-					// added to the test value.
+					// In metric mode the offset is a Celsius difference, so it is scaled to
+					// Fahrenheit degrees before it is added to the test value.
 					if ((App.Settings.Data.Metric)) {
-						test += Helper.FarenheitToCelcius(App.Settings.Data.OutsideTempOffset);
+						test += App.Settings.Data.OutsideTempOffset * 9f / 5f;
 					} else {
 						test += App.Settings.Data.OutsideTempOffset;
 					}
