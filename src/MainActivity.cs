@@ -41,8 +41,10 @@ namespace FennoVan
                 ToastNotificatorImplementation.Init(this);
                 LoadApplication(new Startup());
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                global::Android.Util.Log.Error("FennoVan", ex.ToString());
+                throw;
             }
         }
 
