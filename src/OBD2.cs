@@ -153,8 +153,8 @@ namespace FennoVan
                             break;
 
                         case PIDs.FuelLevel:
-                            // Fuel level is scaled by 0.5 here, so a raw 200 gives 100.
-                            Data.PrimaryFuelLevel = (float)((float)OBDData[Ptr] * 0.5f);
+                            // Scales 0..255 to 0..100 percent, so a raw 255 gives 100.
+                            Data.PrimaryFuelLevel = (float)((float)OBDData[Ptr] * 100f / 255f);
                             break;
 
                         case PIDs.FuelRate:
@@ -218,9 +218,9 @@ namespace FennoVan
                 }
                 else if (Mode == Modes.ActiveFaults)
                 {
-                    // Fault replies have no PID byte, so single-frame data starts one byte earlier
-                    // than other modes.
-                    Ptr = 2;
+                    // Fault replies have no PID byte but carry a fault count byte, so single-frame
+                    // data starts after the count.
+                    Ptr = 3;
                     if (GetExtendedData(OBDData, Ptr))
                     {
                         UpdateDiagnostics(ExtFrame.Data);
@@ -303,7 +303,7 @@ namespace FennoVan
                 ExtFrame.OBDPtr = 1;
                 ExtFrame.ExtCount += 7;
 
-                Length = 8 - ExtFrame.OBDPtr;
+                Length = Math.Min(8 - ExtFrame.OBDPtr, ExtFrame.Data.Length - ExtFrame.ExtPtr);
                 Array.Copy(OBDData, ExtFrame.OBDPtr, ExtFrame.Data, ExtFrame.ExtPtr, Length);
                 ExtFrame.ExtPtr += Length;
 
