@@ -107,6 +107,7 @@ namespace FennoVan
                 DataStorage.Data.CabIdExists = false;
                 DataStorage.Data.EngineIdExists = false;
                 DataStorage.Data.BrakesIdExists = false;
+                DataStorage.Data.TransmissionIdExists = false;
                 IsSettingsDirty = true;
             }
 
