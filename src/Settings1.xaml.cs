@@ -154,11 +154,13 @@ namespace FennoVan
             try
             {
                 // The loop keeps removing the page just below the top while more than two pages
-                // remain, unless that page matches the current page by its string form.
+                // remain, and stops when that page matches the current page by its string form.
                 while (Navigation.NavigationStack.Count > 2)
                 {
                     if (Navigation.NavigationStack[Navigation.NavigationStack.Count - 2].ToString() != AppBase.CurrentPage.ToString())
                         Navigation.RemovePage(Navigation.NavigationStack[Navigation.NavigationStack.Count - 2]);
+                    else
+                        break;
                 }
             }
             catch { ; }
