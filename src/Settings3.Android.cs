@@ -22,8 +22,8 @@ namespace FennoVan
 
 		/// <summary>
 		/// Parsed threshold values kept between calls, so each threshold check can compare against
-		/// the other. TankFuelLevelNotFull stays 0 until TankFuelLevelNotFull_Edit has parsed a
-		/// value.
+		/// the other. Both start from the saved settings values until their edit methods have
+		/// parsed a value.
 		/// </summary>
 		short TankFuelLevelFull;
 		short TankFuelLevelNotFull;
@@ -75,6 +75,9 @@ namespace FennoVan
 			SecondaryFuelCapacityEntry.Text = App.Settings.Data.SecondaryFuelCapacity.ToString();
 			TankFuelLevelFullEntry.Text = App.Settings.Data.TankFuelLevelFull.ToString();
 			TankFuelLevelNotFullEntry.Text = App.Settings.Data.TankFuelLevelNotFull.ToString();
+
+			TankFuelLevelFull = (short)App.Settings.Data.TankFuelLevelFull;
+			TankFuelLevelNotFull = (short)App.Settings.Data.TankFuelLevelNotFull;
 		}
 
 		protected override void OnDisappearing()
@@ -107,7 +110,7 @@ namespace FennoVan
 		bool EditPage()
 		{
 			// Full is checked before NotFull, so the full threshold is compared against the
-			// not-full value from the previous pass (0 on the first pass).
+			// not-full value from the previous pass (the saved value on the first pass).
 			if (!PrimaryFuelCapacity_Edit()) return false;
 			if (!SecondaryFuelCapacity_Edit()) return false;
 			if (!TankFuelLevelFull_Edit()) return false;
