@@ -162,8 +162,11 @@ namespace FennoVan
 					}
 					// SetUseBT21 runs second, so when Bluetooth 2.1 is checked it hides the BLE
 					// row that SetUseBLE may have just shown.
-					SetUseBLE();
-					SetUseBT21();
+					if (AppData.Device.IsBLECompatible)
+					{
+						SetUseBLE();
+						SetUseBT21();
+					}
 				}
 
 				if (!Adapter.IsFWVersion_3_5_Plus && !App.IsDemoMode)
@@ -303,6 +306,11 @@ namespace FennoVan
 			// visibility from their initial state.
 			UseBLECheckBox.IsChecked = AppData.Storage.Data.UseBLE;
 			UseBT21CheckBox.IsChecked = AppData.Storage.Data.UseBT21;
+			if (!Adapter.IsHWVersion_1 && AppData.Device.IsBLECompatible)
+			{
+				SetUseBLE();
+				SetUseBT21();
+			}
 			BTConnectionCheckBox.IsChecked = AppData.Storage.Data.UseInsecureConnection;
 			BTForceUnPairCheckBox.IsChecked = AppData.Storage.Data.ForceUnPair;
 			IgnoreCANCheckBox.IsChecked = CANData.IgnoreCAN;
@@ -319,8 +327,8 @@ namespace FennoVan
 		}
 
 		/// <summary>
-		/// Sets these rows visible or hidden purely from the two ignore flags, whatever visibility
-		/// was set for them earlier.
+		/// Sets these rows visible or hidden from the two ignore flags, keeping rows hidden that
+		/// the hardware or firmware does not support.
 		/// </summary>
 		void SetIgnoreCANJ1708()
 		{
@@ -332,7 +340,7 @@ namespace FennoVan
 			}
 			else
 			{
-				Force500kBusLayout.IsVisible = true;
+				Force500kBusLayout.IsVisible = !Adapter.IsHWVersion_1 && (Adapter.IsFWVersion_3_3_Plus || App.IsDemoMode);
 				IgnorePGNFilteringLayout.IsVisible = true;
 				SniffPGNsLayout.IsVisible = true;
 			}
@@ -344,9 +352,9 @@ namespace FennoVan
 			}
 			else
 			{
-				IgnoreJ1587FilteringLayout.IsVisible = true;
-				MaxJ1708BufferLayout.IsVisible = true;
-				J1708IdleTimeLayout.IsVisible = true;
+				IgnoreJ1587FilteringLayout.IsVisible = !Adapter.IsHWVersion_1;
+				MaxJ1708BufferLayout.IsVisible = !Adapter.IsHWVersion_1;
+				J1708IdleTimeLayout.IsVisible = !Adapter.IsHWVersion_1;
 			}
 		}
 
