@@ -190,10 +190,13 @@ namespace FennoVan
 
       SourceEntry.Text = Source.ToString();
 
-      // UserPGN and UserSource are set only after both fields parse, so a failed edit leaves the
-      // previous monitor target in place.
-      UserPGN = PGN;
-      UserSource = Source;
+      // UserPGN and UserSource are set only after both fields parse and only while not monitoring,
+      // so a failed edit or a send during monitoring leaves the previous monitor target in place.
+      if (!IsMonitoringPGN)
+      {
+        UserPGN = PGN;
+        UserSource = Source;
+      }
 
       return true;
     }
@@ -242,7 +245,7 @@ namespace FennoVan
     void SendPGN()
     {
       // Priority is always 6. DataPage and Interval are never assigned here, so they stay zero.
-      HomeBase.CommMessaging.SendPGN((CANData.Sources)UserSource, (CANData.PGNs)UserPGN, PGNData, Priority, DataPage, Interval);
+      HomeBase.CommMessaging.SendPGN((CANData.Sources)Source, (CANData.PGNs)PGN, PGNData, Priority, DataPage, Interval);
     }
   }
 }
