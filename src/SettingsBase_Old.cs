@@ -83,6 +83,7 @@ namespace FennoVan
             }
             catch (Exception)
             {
+                if (SaveFile != null) { SaveFile.Close(); }
                 return false;   //failed
             }
         }
