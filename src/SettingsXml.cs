@@ -972,10 +972,9 @@ namespace FennoVan
                 s.SpeedometerOffset = 1f;
             if (s.EmailTimeout == 0)
                 s.EmailTimeout = 5;
-            // This fills in 2.5, while the field default and InitializeSettings use 2500, so a
-            // zero read from a file ends up a thousand times smaller than a new install's value.
+            // This fills in 2500, the same value as the field default and InitializeSettings.
             if (s.J1708BusTimeout == 0)
-                s.J1708BusTimeout = 2.5f;
+                s.J1708BusTimeout = 2500;
             if (s.J1708BufferSize == 0)
                 s.J1708BufferSize = 1024;
             if (s.J1708IdleTime == 0)
@@ -1012,7 +1011,13 @@ namespace FennoVan
             // counts 2,4,0,0,0,0 give 2 axles and 6 tires.
             App.TPMSAxles = 0;
             App.TPMSTires = 0;
-            // TPMSAxles must not be null here; a file with no axle list would throw.
+            // A file with no axle list gets the same six empty entries as a new install.
+            if (s.TPMSAxles == null)
+            {
+                s.TPMSAxles = new App.TPMSAxleClass[6];
+                for (int i = 0; i < s.TPMSAxles.Length; i++)
+                    s.TPMSAxles[i] = new App.TPMSAxleClass();
+            }
             for (int i = 0; i < s.TPMSAxles.Length; i++)
             {
                 if (s.TPMSAxles[i].Tires > 0)
