@@ -276,7 +276,7 @@ namespace FennoVan
             }
             else
             {
-               int Value = App.SignalStrengthPercent(-127);
+               int Value = App.SignalStrengthPercent(App.SignalStrength);
 
                string Text = Helper.FormatNumber(Value, true) + " (" + App.SignalStrengthText + ")";
 
@@ -335,7 +335,7 @@ namespace FennoVan
                }
                else
                {
-                  CalibratedSignalText.Text = Helper.FormatNumber(App.SignalStrengthPercent(-127), true);
+                  CalibratedSignalText.Text = Helper.FormatNumber(App.SignalStrengthPercent(App.SignalStrength), true);
                }
             }
          }
