@@ -38,6 +38,8 @@ public class StartApp : FormsApplicationActivity
 			}
 		catch (System.Exception ex)
 			{
+			Android.Util.Log.Error("StartApp", ex.ToString());
+			throw;
 			}
 		}
 
