@@ -86,8 +86,9 @@ namespace FennoVan
 
         MainPage = new NavigationPage(AppBase.NavPage);
       }
-      catch (Exception)
+      catch (Exception ex)
       {
+        Helper.LogMessage("Startup failed: " + ex);
       }
     }
 
