@@ -455,15 +455,18 @@ namespace FennoVan
 			string FilePath = SettingsPath;
 			try
 			{
-				// Any load failure, including an exception from InitializeData, ends in Save
-				// writing the current Data, which replaces an unreadable file.
+				// A load failure, including an exception from InitializeData, ends in Save
+				// writing the current Data only when there is no file; an existing file is kept.
 				Data = (DataStructure)BaseSettings(Data, FilePath);
 				InitializeData();
 			}
 			catch (Exception)
 			{
 				// If for some reason the XML file can't be read/loaded, re-initialize it
-				Save();
+				if (!File.Exists(FilePath))
+				{
+					Save();
+				}
 			}
 		}
 

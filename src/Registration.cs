@@ -376,8 +376,8 @@ namespace FennoVan
             public DataStructure Data = new DataStructure();
 
             /// <summary>
-            /// When the file can't be read, the current defaults are written so that a valid file
-            /// exists from then on.
+            /// When the file is missing and can't be read, the current defaults are written so that
+            /// a valid file exists from then on; an existing file is kept.
             /// </summary>
             public Storage(string RootPath)
             {
@@ -389,7 +389,10 @@ namespace FennoVan
                 }
                 catch (Exception)
                 {
-                    Save();
+                    if (!File.Exists(FilePath))
+                    {
+                        Save();
+                    }
                 }
             }
 

@@ -23,7 +23,10 @@ namespace FennoVan
             }
             catch (Exception)
             {
-                Save();
+                if (!File.Exists(FilePath))
+                {
+                    Save();
+                }
             }
         }
 
