@@ -190,7 +190,7 @@ namespace FennoVan {
       }
       // Axles must be filled front to back: an axle may be empty only if the next one is empty
       // too, e.g. tires 4,0,2 is refused at axle 2.
-      if (i < 5 && NofTires == 0 && int.Parse(this.NofTiresEntry[i + 1].Text) > 0) {
+      if (i < 5 && NofTires == 0 && int.TryParse("0" + this.NofTiresEntry[i + 1].Text.Trim(), out int NextTires) && NextTires > 0) {
         await App.Alert.ShowAlert(AlertMessage, Language.Base.Settings_TPMSAxleEdit);
         return false;
       }
@@ -238,13 +238,13 @@ namespace FennoVan {
         return false;
       }
       for (var z = 0; z < i; z++) {
-        var NofTires = int.Parse(NofTiresEntry[z].Text);
+        int.TryParse("0" + NofTiresEntry[z].Text.Trim(), out int NofTires);
         if (this.IsTrailerCheckBox[z].IsChecked) {
           HasTrailerAxlesBefore = true;
         }
       }
       for (var z = i + 1; z < 6; z++) {
-        var NofTires = int.Parse(NofTiresEntry[z].Text);
+        int.TryParse("0" + NofTiresEntry[z].Text.Trim(), out int NofTires);
         if (NofTires > 0) {
           HasTiresAfter = true;
         }
