@@ -95,15 +95,14 @@ namespace FennoVan
                     }
                 }
                 // Sizes whichever field follows the last separator. The else-if chain means only
-                // the first unsized field gets the remaining bytes. The UnitNo branch subtracts
-                // one separator per earlier field, but the SerialNo branch subtracts only one
-                // separator.
+                // the first unsized field gets the remaining bytes. Each branch subtracts one
+                // separator per earlier field.
                 if (_Model.Length == 0)
                     _Model = new byte[Math.Max(0, ComponentId.Length - _Make.Length - 1)];
                 else if (_SerialNo.Length == 0)
-                    _SerialNo = new byte[Math.Max(0, ComponentId.Length - _Make.Length - _Model.Length - 1)];
+                    _SerialNo = new byte[Math.Max(0, ComponentId.Length - _Make.Length - _Model.Length - 2)];
                 else if (_UnitNo.Length == 0)
-                    _UnitNo = new byte[Math.Max(0, ComponentId.Length - _Make.Length - _Model.Length - 1 - _SerialNo.Length - 1)];
+                    _UnitNo = new byte[Math.Max(0, ComponentId.Length - _Make.Length - _Model.Length - 1 - _SerialNo.Length - 2)];
 
                 // Second pass copies the non-separator bytes into the fields in order, filling
                 // each array before moving to the next. Bytes beyond the total sized length are

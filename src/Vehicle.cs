@@ -5301,9 +5301,9 @@ namespace FennoVan
                 if (ModelBytes.Length == 0)
                     ModelBytes = new byte[ComponentId.Length - MakeBytes.Length - 1];
                 else if (SerialNoBytes.Length == 0)
-                    SerialNoBytes = new byte[ComponentId.Length - MakeBytes.Length - ModelBytes.Length - 1];
+                    SerialNoBytes = new byte[ComponentId.Length - MakeBytes.Length - ModelBytes.Length - 2];
                 else if (UnitNoBytes.Length == 0)
-                    UnitNoBytes = new byte[ComponentId.Length - MakeBytes.Length - ModelBytes.Length - 1 - SerialNoBytes.Length - 1];
+                    UnitNoBytes = new byte[ComponentId.Length - MakeBytes.Length - ModelBytes.Length - 1 - SerialNoBytes.Length - 2];
 
                 short MakeIndex = 0;
                 short ModelIndex = 0;
