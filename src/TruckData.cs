@@ -97,7 +97,7 @@ namespace FennoVan
         /// <summary>
         /// Resets the readings and gives the fault lists and freeze frames new objects.
         /// LoResMaxSpeed, HiResMaxSpeed, HiResFuelUsed, DrvPctTorque, DPFSootPercent and
-        /// DPFAshPercent are not reset here, so they keep their last values after a reset.
+        /// DPFAshPercent are reset here too, so no reading keeps its last value after a reset.
         /// </summary>
         public void Initialize()
         {
@@ -109,6 +109,8 @@ namespace FennoVan
             CabBodyVIN = "NA";
             RPM = -1;
             Speed = -1;
+            LoResMaxSpeed = -1;
+            HiResMaxSpeed = -1;
             LoResDistance = -1;
             HiResDistance = -1;
             HiResOdometer = -1;
@@ -123,6 +125,7 @@ namespace FennoVan
             CruiseState = CruiseControlState.NA;
             IdleFuelUsed = -1;
             NormalFuelUsed = -1;
+            HiResFuelUsed = -1;
             GaseousFuelUsed = -1;
             PrimaryFuelLevel = -1;
             SecondaryFuelLevel = -1;
@@ -151,6 +154,7 @@ namespace FennoVan
             ParkBrakeSwitch = SwitchState.NA;
             PctLoad = -1;
             PctTorque = -1;
+            DrvPctTorque = -1;
             TorqueMode = TorqueModes.NA;
             ThrottlePos = -1;
             AccPedPos = -1;
@@ -159,6 +163,8 @@ namespace FennoVan
             DefTemp = -1;
             DefLevel = -1;
             DefLevelMeasure = -1;
+            DPFSootPercent = -1;
+            DPFAshPercent = -1;
             DPFIntakePressureLoRes = -1;
             DPFIntakePressureHiRes = -1;
             RegenInhibitSwitch = SwitchState.NA;
