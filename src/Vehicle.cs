@@ -3088,7 +3088,7 @@ namespace FennoVan
                 if (FuelRate == -999)
                     return -999;
 
-                return Remaining * FuelRate;
+                return Remaining / FuelRate;
             }
         }
 
@@ -5284,7 +5284,7 @@ namespace FennoVan
                 UnitNoBytes = new byte[0];
                 SerialNoBytes = new byte[0];
 
-                for (byte i = 0; i < ComponentId.Length; i++)
+                for (int i = 0; i < ComponentId.Length; i++)
                 {
                     if (ComponentId[i] == '*')
                     {
