@@ -269,7 +269,7 @@ namespace FennoVan
                             s = wr.GetResponseStream();
 
                             // Read the results
-                            Data = new byte[wr.ContentLength];
+                            Data = new byte[Math.Max(wr.ContentLength, 0)];
                             s.Read(Data, 0, Data.Length);
 
                             // Close everything
