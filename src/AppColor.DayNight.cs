@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 
 /*--------------------------------------------------------------------
 //
-//  AppColor.2.cs
+//  AppColor.DayNight.cs
 //
 //  -- The day and night colour names kept in App.Colors (ColorsXml).
 //

@@ -230,8 +230,8 @@ namespace Syncfusion.ListView.XForms.Control.Helpers
 
 namespace Syncfusion.SfListView.XForms
 {
-	/// <summary>The items the list shows, in its order. (GaugeCustomize.4/.6 and TripLog.3 import this
-	/// namespace and use nothing in it.)</summary>
+	/// <summary>The items the list shows, in its order. (GaugeCustomize.GaugeLoading and
+	/// GaugeCustomize.ShowGauges import this namespace and use nothing in it.)</summary>
 	public partial class DataSource
 	{
 		internal readonly List<object> Items = new List<object>();
