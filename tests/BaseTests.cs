@@ -55,7 +55,7 @@ namespace FennoVan.Tests
         }
 
         [Fact]
-        public void TodaysAppSettingsFileLoadsUnchangedAfterTheJoinAndSavesBack()
+        public void TodaysAppSettingsFileLoadsUnchangedAndSavesBack()
         {
             // A file as today's AppSettingsXml writes it, one field of each kind.
             string Order = string.Concat(Enumerable.Repeat("<int>2</int>", DealerSearch.DealerNames.Length - 1));
@@ -81,7 +81,7 @@ namespace FennoVan.Tests
             Assert.Equal(new byte[] { 3, 5 }, Data.CurrentFWVersion);
             Assert.Equal(46.875, Data.IFTALatitude);
 
-            // Every field of main's settings comes back as it was saved.
+            // Every field of AppSettingsXml's own data comes back as it was saved.
             Settings.Save();
             var Again = new AppSettingsXml(Dir).Data;
             foreach (var Field in typeof(AppSettingsXml.DataStructure).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))

@@ -7,7 +7,7 @@ using Launcher;
 using Xamarin.Forms;
 using Xunit;
 
-// The pages (issue 6, PLAN jobs 5-14), driven through the launcher's host as a user would: each
+// The pages, driven through the launcher's host as a user would: each
 // opens from Home with its demo values when no adapter answers, and with the sample vehicle file
 // (stubs/vehicle.txt) Drive, Repair, Trip, Faults and Info show the values the app decoded from it.
 // The places stand-in for the dealer search listens on 127.0.0.1:18091.

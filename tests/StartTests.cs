@@ -6,7 +6,7 @@ using FennoVan;
 using Launcher;
 using Xunit;
 
-// The program's start (issue 6): EULA -> Splash -> Home, demo mode with no adapter, the nav bar,
+// The program's start: EULA -> Splash -> Home, demo mode with no adapter, the nav bar,
 // swipes and Back, and Back on Home ending the program, driven through the launcher's host.
 public class StartTests
 {
