@@ -209,9 +209,9 @@ namespace FennoVan
                         }
                         else if (IsDataGauge)
                         {
-                            float ddNum = App.VehicleDash.GetTextNumericData(TextGauge);
-                            string ddText = Helper.FormatNumber(ddNum, Decimals);
-                            TextGauge.Update(ddText, ddNum, true);
+                            float Value = App.VehicleDash.GetTextNumericData(TextGauge);
+                            string ValueText = Helper.FormatNumber(Value, Decimals);
+                            TextGauge.Update(ValueText, Value, true);
                         }
                         break;
                 }
@@ -251,16 +251,16 @@ namespace FennoVan
 
                 // The right panel and separator appear only when the text gauge also has a graphic
                 // gauge.
-                bool IsTG = TextGauge.IsGraphicGauge;
-                RightGaugeLayout.IsVisible = IsTG;
-                RightGaugeVScrollLayout.IsVisible = IsTG;
-                GaugeLayoutSeparator.IsVisible = IsTG;
+                bool HasGraphicGauge = TextGauge.IsGraphicGauge;
+                RightGaugeLayout.IsVisible = HasGraphicGauge;
+                RightGaugeVScrollLayout.IsVisible = HasGraphicGauge;
+                GaugeLayoutSeparator.IsVisible = HasGraphicGauge;
                 // The handler is attached to the newly created gauge instance, and it lets the
                 // left panel grow to the gauge's measured size.
                 TextGauge.SizeChanged += TextGauge_SizeChanged;
 
                 LeftGaugeLayout.IsVisible = true;
-                if (IsTG)
+                if (HasGraphicGauge)
                 {
                     LeftGaugeLayout.WidthRequest = -1;
                     RightGaugeVScrollLayout.WidthRequest = -1;
@@ -441,16 +441,16 @@ namespace FennoVan
             // clipped.
             if (LinearGauge.ShowLabels && LinearGauge.VerticalOrientation)
             {
-                double aa = LinearGauge.ScaleLabelFontSize;
-                RightGaugeLayout.HeightRequest += aa;
+                double LabelRoom = LinearGauge.ScaleLabelFontSize;
+                RightGaugeLayout.HeightRequest += LabelRoom;
             }
 
             if (ShowBothGauges)
             {
                 // In side-by-side mode, the scroll area is the gauge panel plus four label heights
                 // of room.
-                double aa = LinearGauge.ScaleLabelFontSize * 4;
-                RightGaugeVScrollLayout.HeightRequest = RightGaugeLayout.HeightRequest + aa;
+                double LabelRoom = LinearGauge.ScaleLabelFontSize * 4;
+                RightGaugeVScrollLayout.HeightRequest = RightGaugeLayout.HeightRequest + LabelRoom;
             }
             else
             {
@@ -461,9 +461,9 @@ namespace FennoVan
                 {
                     // For a vertical name/value gauge, the height is 600 scaled by SizeFactor,
                     // since (f-1)*600+600 = f*600. For example, a SizeFactor of 1.5 gives 900.
-                    double ddBaseHeight = 600.0;
-                    double HH = (SizeFactor - 1.0) * ddBaseHeight + ddBaseHeight;
-                    RightGaugeVScrollLayout.HeightRequest = HH;
+                    double BaseHeight = 600.0;
+                    double ScrollHeight = (SizeFactor - 1.0) * BaseHeight + BaseHeight;
+                    RightGaugeVScrollLayout.HeightRequest = ScrollHeight;
                 }
             }
 
@@ -482,9 +482,9 @@ namespace FennoVan
 
             // The live value is filled in last, after any test sweep, so the preview ends on
             // current data.
-            float ffAA = App.VehicleDash.GetLinearData(LinearGauge);
-            string ffText = Helper.FormatNumber(ffAA, Decimals);
-            LinearGauge.Update(ffAA, ffText, true);
+            float Value = App.VehicleDash.GetLinearData(LinearGauge);
+            string ValueText = Helper.FormatNumber(Value, Decimals);
+            LinearGauge.Update(Value, ValueText, true);
 
         }
 
@@ -633,17 +633,17 @@ namespace FennoVan
                     await CircularGauge.TestAsync();
                 }
 
-                float ffAA = App.VehicleDash.GetCircularData(CircularGauge);
-                string ffText = Helper.FormatNumber(ffAA, Decimals);
+                float Value = App.VehicleDash.GetCircularData(CircularGauge);
+                string ValueText = Helper.FormatNumber(Value, Decimals);
                 // A compass gauge takes its value as a whole-degree heading, so the fraction is
                 // truncated by the int cast.
                 if (CircularGauge.GaugeType == BfVehicleDash.GaugeTypes.Compass)
                 {
-                    CircularGauge.UpdateCompass((int)ffAA);
+                    CircularGauge.UpdateCompass((int)Value);
                 }
                 else
                 {
-                    CircularGauge.Update(ffAA, ffText, true);
+                    CircularGauge.Update(Value, ValueText, true);
                 }
 
                 CircularGauge.IsCircle = IsCircleGauge;
@@ -739,18 +739,18 @@ namespace FennoVan
         private float ConvertDemoData(string DemoData, int Decimals)
         {
             if (Decimals < 0) Decimals = 0;
-            if (!float.TryParse(DemoData, out var wi))
+            if (!float.TryParse(DemoData, out var Value))
             {
-                wi = -999;
+                Value = -999;
             }
             else
             {
                 // Math.Round rounds in double and uses banker's rounding by default, and the
                 // result is cast back to float.
-                wi = (float)Math.Round(wi, Decimals);
+                Value = (float)Math.Round(Value, Decimals);
             }
 
-            return wi;
+            return Value;
         }
         #endregion
     }
