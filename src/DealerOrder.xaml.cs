@@ -86,7 +86,7 @@ namespace FennoVan
 
         void SetDealerPickers(int Index)
         {
-            var linebreakdealerorder = new StackLayout
+            var dealerorderrow = new StackLayout
             {
                 Orientation = StackOrientation.Vertical,
                 VerticalOptions = LayoutOptions.Fill
@@ -94,7 +94,7 @@ namespace FennoVan
 
             // Row position as text, read back by DealerOrder_Clicked to know which slot was
             // tapped.
-            var linebreakdealerorder_order = new Label
+            var dealerorderslot = new Label
             {
                 Text = Index.ToString(),
                 IsVisible = false
@@ -152,18 +152,18 @@ namespace FennoVan
             TapGestureRecognizer dealorder_tgr = new TapGestureRecognizer();
             dealorder_tgr.NumberOfTapsRequired = 1;
             dealorder_tgr.Tapped += DealerOrder_Clicked;
-            linebreakdealerorder.GestureRecognizers.Add(dealorder_tgr);
+            dealerorderrow.GestureRecognizers.Add(dealorder_tgr);
 
-            BoxView dealerorderview = new BoxView() { HeightRequest = 2, Color = AppColor.LineSeparator };
+            BoxView dealerorderseparator = new BoxView() { HeightRequest = 2, Color = AppColor.LineSeparator };
 
 
 
-            linebreakdealerorder.Children.Add(linebreakdealerorder_order);
-            linebreakdealerorder.Children.Add(pickerdealerorder);
-            linebreakdealerorder.Children.Add(settingsContainerDealerOrder);
-            linebreakdealerorder.Children.Add(dealerorderview);
+            dealerorderrow.Children.Add(dealerorderslot);
+            dealerorderrow.Children.Add(pickerdealerorder);
+            dealerorderrow.Children.Add(settingsContainerDealerOrder);
+            dealerorderrow.Children.Add(dealerorderseparator);
 
-            DealersOrderLayout.Children.Add(linebreakdealerorder);
+            DealersOrderLayout.Children.Add(dealerorderrow);
 
             DealerOrderView[Index] = pickerdealerorder;
             DealerOrderPicker[Index] = dealerorderpicker;
@@ -186,12 +186,12 @@ namespace FennoVan
             // Ignores taps that arrive while another page is current.
             if (App.CurrentPage.ClassId != this.ClassId) return;
 
-            StackLayout sl = (StackLayout)sender;
+            StackLayout row = (StackLayout)sender;
             // The hidden first child of each row holds the slot number as text; the tap handler is
             // attached to the row itself, so sender is that row and Children[0] is this label.
-            Label l = (Label)sl.Children[0];
+            Label slot = (Label)row.Children[0];
 
-            DealerOrder_SelectedIndex = int.Parse(l.Text);
+            DealerOrder_SelectedIndex = int.Parse(slot.Text);
 
             ShowPickers();
             DealerOrderPicker[DealerOrder_SelectedIndex].Focus();

@@ -24,14 +24,14 @@ namespace FennoVan
             TPMSButton.IsVisible = App.Settings.Data.TPMSEnabled;
 
             // Worked numbers: Large gives factor 1.5, so 6 top/bottom padding and 36 spacing.
-            double padfactor = GetPaddingFactor();
-            double srt = 4 * padfactor;
-            double btm = 4 * padfactor;
-            double sp = 24 * padfactor;
+            double PaddingFactor = GetPaddingFactor();
+            double TopPadding = 4 * PaddingFactor;
+            double BottomPadding = 4 * PaddingFactor;
+            double ButtonSpacing = 24 * PaddingFactor;
 
-            Padding = new Thickness(0, 0, 0, btm);
-            NavButtons.Spacing = sp;        
-            NavButtons.Padding = new Thickness(5, srt, 5, btm);
+            Padding = new Thickness(0, 0, 0, BottomPadding);
+            NavButtons.Spacing = ButtonSpacing;        
+            NavButtons.Padding = new Thickness(5, TopPadding, 5, BottomPadding);
             NavScrollBar.WidthRequest = App.ScreenSize.Width();
 
             App.NavBar = this;
