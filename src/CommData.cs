@@ -1175,13 +1175,13 @@ namespace FennoVan
                 //High Resolution Fuel Consumption (Liquid)
                 case CANData.PGNs.HiResFuelConsumption :
                     if (! Helper.IsHexFF32(PGNData, 4))
-                        J1939.Data.HiResFuelUsed = (float) ((float)Helper.CAN2Int32(PGNData, 4) * 0.001f);
+                        J1939.Data.HiResFuelUsed = (float)Helper.CAN2Int32(PGNData, 4) * 0.001f;
                     break;
 
                 //Gaseous Fuel Consumption
                 case CANData.PGNs.GaseousFuelConsumption :
                     if (! Helper.IsHexFF32(PGNData, 4))
-                        J1939.Data.GaseousFuelUsed = (float) ((float)Helper.CAN2Int32(PGNData, 4) * 0.001f);
+                        J1939.Data.GaseousFuelUsed = (float)Helper.CAN2Int32(PGNData, 4) * 0.001f;
                     break;                
 
                 //Diesel Exhaust Fluid Tank 1 Information
@@ -1190,10 +1190,10 @@ namespace FennoVan
                         J1939.Data.DefLevel = (short)((float)PGNData[0] * 0.4f);
 
                     if (PGNData[1] != PidSizes.J1939NA)
-                        J1939.Data.DefTemp = (float)((float)PGNData[1] - 40f);
+                        J1939.Data.DefTemp = (float)PGNData[1] - 40f;
 
                     if (! Helper.IsHexFF16(PGNData, 2))
-                        J1939.Data.DefLevelMeasure = (float)((float)Helper.CAN2Int16(PGNData, 2) * 0.1f);
+                        J1939.Data.DefLevelMeasure = (float)Helper.CAN2Int16(PGNData, 2) * 0.1f;
                     break;
 
                 //Fan Drive State
@@ -1205,23 +1205,23 @@ namespace FennoVan
                 //After Treatment 1 Gas Sensor 1 Information
                 case CANData.PGNs.AfterTreatmentGas :
                     if (! Helper.IsHexFF16(PGNData, 0))
-                        J1939.Data.DPFIntakePressureHiRes = (float)((float)Helper.CAN2Int16(PGNData, 0) * 0.1f);
+                        J1939.Data.DPFIntakePressureHiRes = (float)Helper.CAN2Int16(PGNData, 0) * 0.1f;
                     break;
 
                 //Air Pressure
                 case CANData.PGNs.AirPressure :
                     if (PGNData[2] != PidSizes.J1939NA)
-                        J1939.Data.SvcBrake1AirPressure = (float)((float)PGNData[2] * 8f);
+                        J1939.Data.SvcBrake1AirPressure = (float)PGNData[2] * 8f;
 
                     if (PGNData[3] != PidSizes.J1939NA)
-                        J1939.Data.SvcBrake2AirPressure = (float)((float)PGNData[3] * 8f);            
+                        J1939.Data.SvcBrake2AirPressure = (float)PGNData[3] * 8f;            
                     break;
 
                 //Aftertreatment Information
                 case CANData.PGNs.AfterTreatmentInfo :
                     if (! Helper.IsHexFF32(PGNData, 0))
                     {
-                        J1939.Data.DefTotalUsed = (float)((float)Helper.CAN2Int32(PGNData, 0) * 0.5f);
+                        J1939.Data.DefTotalUsed = (float)Helper.CAN2Int32(PGNData, 0) * 0.5f;
                         SetSingleSourcePGN(Source);
                     }
 
@@ -1233,7 +1233,7 @@ namespace FennoVan
 
                     if (! Helper.IsHexFF32(PGNData, 36))
                     {
-                        J1939.Data.DPFRegenDistance = (float)((float)Helper.CAN2Int32(PGNData, 36) * 0.125f);
+                        J1939.Data.DPFRegenDistance = (float)Helper.CAN2Int32(PGNData, 36) * 0.125f;
                         SetSingleSourcePGN(Source);
                     }
                     break;
@@ -1267,7 +1267,7 @@ namespace FennoVan
                 // Vehicle Distance
                 case CANData.PGNs.VehicleDist :                    
                     if (! Helper.IsHexFF32(PGNData, 4))
-                        J1939.Data.LoResDistance = (float)((float)Helper.CAN2Int32(PGNData, 4) * 0.125f);
+                        J1939.Data.LoResDistance = (float)Helper.CAN2Int32(PGNData, 4) * 0.125f;
                     break;
 
                 // High Resolution Vehicle Distance
@@ -1275,40 +1275,40 @@ namespace FennoVan
                     if (Source == 0)
                     {
                         if (! Helper.IsHexFF32(PGNData, 0))
-                            J1939.Data.HiResDistance = (float)((float)Helper.CAN2Int32(PGNData, 0) * 5f);
+                            J1939.Data.HiResDistance = (float)Helper.CAN2Int32(PGNData, 0) * 5f;
                     }
                     else if (! Helper.IsHexFF32(PGNData, 0))
-                        J1939.Data.HiResOdometer = (float)((float)Helper.CAN2Int32(PGNData, 0) * 5f);
+                        J1939.Data.HiResOdometer = (float)Helper.CAN2Int32(PGNData, 0) * 5f;
                     break;
 
                 // Idle Operation
                 case CANData.PGNs.IdleOperation :
                     if (! Helper.IsHexFF32(PGNData, 0))
-                        J1939.Data.IdleFuelUsed = (float)((float)Helper.CAN2Int32(PGNData, 0) * 0.5f); 
+                        J1939.Data.IdleFuelUsed = (float)Helper.CAN2Int32(PGNData, 0) * 0.5f; 
 
                     if (! Helper.IsHexFF32(PGNData, 4))
-                        J1939.Data.IdleHours = (float)((float)Helper.CAN2Int32(PGNData, 4) * 0.05f); 
+                        J1939.Data.IdleHours = (float)Helper.CAN2Int32(PGNData, 4) * 0.05f; 
                     break;
 
                 //Engine Hours, Revolutions
                 case CANData.PGNs.EngineHoursRevolutions :
                     if (! Helper.IsHexFF32(PGNData, 0))
-                        J1939.Data.TotalHours = (float)((float)Helper.CAN2Int32(PGNData, 0) * 0.05f); 
+                        J1939.Data.TotalHours = (float)Helper.CAN2Int32(PGNData, 0) * 0.05f; 
                     break;
 
                 //Fuel Consumption (Liquid)
                 case CANData.PGNs.FuelConsumption :
                     if (! Helper.IsHexFF32(PGNData, 4))
-                        J1939.Data.NormalFuelUsed = (float)((float)Helper.CAN2Int32(PGNData, 4) * 0.5f); 
+                        J1939.Data.NormalFuelUsed = (float)Helper.CAN2Int32(PGNData, 4) * 0.5f; 
                     break;
 
                 //Engine Temperature 1
                 case CANData.PGNs.EngineTemp :
                     if (PGNData[0] != PidSizes.J1939NA)
-                        J1939.Data.CoolantTemp = (float)((float)PGNData[0] - 40f);
+                        J1939.Data.CoolantTemp = (float)PGNData[0] - 40f;
 
                     if (! Helper.IsHexFF16(PGNData, 2))
-                        J1939.Data.OilTemp = (float)((float)Helper.CAN2Int16(PGNData, 2) * 0.03125f - 273f);
+                        J1939.Data.OilTemp = (float)Helper.CAN2Int16(PGNData, 2) * 0.03125f - 273f;
                     break;
 
                 //Engine Fluid Level/Pressure
@@ -1394,13 +1394,13 @@ namespace FennoVan
                 // Fuel Economy
                 case CANData.PGNs.FuelEconomy :                    
                     if (! Helper.IsHexFF16(PGNData, 0))
-                        J1939.Data.FuelRate = (float)((float)Helper.CAN2Int16(PGNData, 0) * 0.05f);
+                        J1939.Data.FuelRate = (float)Helper.CAN2Int16(PGNData, 0) * 0.05f;
 
                     if (! Helper.IsHexFF16(PGNData, 2))
-                        J1939.Data.InstFuelEcon = (float)((float)Helper.CAN2Int16(PGNData, 2) / 512);
+                        J1939.Data.InstFuelEcon = (float)Helper.CAN2Int16(PGNData, 2) / 512;
 
                     if (! Helper.IsHexFF16(PGNData, 4))
-                        J1939.Data.InternalAvgFuelEcon = (float)((float)Helper.CAN2Int16(PGNData, 4) / 512);
+                        J1939.Data.InternalAvgFuelEcon = (float)Helper.CAN2Int16(PGNData, 4) / 512;
 
                     if (PGNData[6] != PidSizes.J1939NA)
                         J1939.Data.ThrottlePos = (short)((float)PGNData[6] * 0.4f);
@@ -1409,55 +1409,55 @@ namespace FennoVan
                 //Ambient Conditions
                 case CANData.PGNs.AmbientConditions :
                     if (PGNData[0] != PidSizes.J1939NA)
-                        J1939.Data.BarPressure = (float)((float)PGNData[0] * 0.5f);
+                        J1939.Data.BarPressure = (float)PGNData[0] * 0.5f;
                     break;
 
                 //Inlet/Exhaust Conditions
                 case CANData.PGNs.InletExhaustCond :
                     if (PGNData[0] != PidSizes.J1939NA)
-                        J1939.Data.DPFIntakePressureLoRes = (float)((float)PGNData[0] * 0.5f);
+                        J1939.Data.DPFIntakePressureLoRes = (float)PGNData[0] * 0.5f;
 
                     if (PGNData[1] != PidSizes.J1939NA)
-                        J1939.Data.IntakePressure = (float)((float)PGNData[1] * 2f);
+                        J1939.Data.IntakePressure = (float)PGNData[1] * 2f;
                     
                     if (PGNData[2] != PidSizes.J1939NA)
-                        J1939.Data.IntakeTemp = (float)((float)PGNData[2] - 40f);
+                        J1939.Data.IntakeTemp = (float)PGNData[2] - 40f;
 
                     if (! Helper.IsHexFF16(PGNData, 5))
-                        J1939.Data.ExhaustTemp = (float)((float)Helper.CAN2Int16(PGNData, 5) * 0.03125f - 273f);
+                        J1939.Data.ExhaustTemp = (float)Helper.CAN2Int16(PGNData, 5) * 0.03125f - 273f;
                     break;
 
                 //Vehicle Electrical Power
                 case CANData.PGNs.VehicleElectricalPower :
                     if (! Helper.IsHexFF16(PGNData, 4))
-                        J1939.Data.BatteryPotential = (float)((float)Helper.CAN2Int16(PGNData, 4) * 0.05f);
+                        J1939.Data.BatteryPotential = (float)Helper.CAN2Int16(PGNData, 4) * 0.05f;
                     break;
 
                 //Dash Display
                 case CANData.PGNs.DashDisplay :
                     if (PGNData[1] != PidSizes.J1939NA)
-                        J1939.Data.PrimaryFuelLevel = (float)((float)PGNData[1] * 0.4f);
+                        J1939.Data.PrimaryFuelLevel = (float)PGNData[1] * 0.4f;
 
                     if (PGNData[7] != PidSizes.J1939NA)
-                        J1939.Data.SecondaryFuelLevel = (float)((float)PGNData[7] * 0.4f);
+                        J1939.Data.SecondaryFuelLevel = (float)PGNData[7] * 0.4f;
                     break;
 
                 //Transmission Fluids
                 case CANData.PGNs.TransmissionFluids :                    
                     if (! Helper.IsHexFF16(PGNData, 4))
-                        J1939.Data.TransTemp = (float)((float)Helper.CAN2Int16(PGNData, 4) * 0.03125f - 273f);
+                        J1939.Data.TransTemp = (float)Helper.CAN2Int16(PGNData, 4) * 0.03125f - 273f;
                    break;
 
                 //Brakes
                 case CANData.PGNs.Brakes :                    
                     if (PGNData[0] != PidSizes.J1939NA)
-                        J1939.Data.BrakeApplicationPressure = (float)((float)PGNData[0] * 4f);
+                        J1939.Data.BrakeApplicationPressure = (float)PGNData[0] * 4f;
 
                     if (PGNData[1] != PidSizes.J1939NA)
-                        J1939.Data.Brake1AirPressure = (float)((float)PGNData[1] * 4f);
+                        J1939.Data.Brake1AirPressure = (float)PGNData[1] * 4f;
 
                     if (PGNData[2] != PidSizes.J1939NA)
-                        J1939.Data.Brake2AirPressure = (float)((float)PGNData[2] * 4f);
+                        J1939.Data.Brake2AirPressure = (float)PGNData[2] * 4f;
                     break;
 
                 //ECU Data

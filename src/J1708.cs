@@ -468,12 +468,12 @@ namespace FennoVan
 						if(MID==MIDs.Engine)
 						{
 							if(!Helper.IsHexFF32(MIDData ))
-								J1708Filter.Distance =(float)( (float) Helper.CANToInt32( MIDData ) * 0.161f );
+								J1708Filter.Distance =(float) Helper.CANToInt32( MIDData ) * 0.161f;
 						}
 						else
 						{
 							if(!Helper.IsHexFF32(MIDData ))
-								J1708Filter.Odometer =(float)( (float) Helper.CANToInt32( MIDData ) * 0.161f );
+								J1708Filter.Odometer =(float) Helper.CANToInt32( MIDData ) * 0.161f;
 						}
 						break;
 					
@@ -577,12 +577,12 @@ namespace FennoVan
 					
 					case PIDs.FuelUsed:
 						if(!Helper.IsHexFF32(MIDData) )
-							J1708Filter.LoResFuelUsed =(float)( (float)Helper.CANToInt32( MIDData ) * .473f ); //in Liters Note Conversion
+							J1708Filter.LoResFuelUsed =(float)Helper.CANToInt32( MIDData ) * .473f; //in Liters Note Conversion
 						break;
 					
 					case PIDs.IdleFuelUsed:
 						if(!Helper.IsHexFF32(MIDData) )
-							J1708Filter.IdleFuelUsed =(float)( (float)Helper.CANToInt32( MIDData ) * 0.473f );
+							J1708Filter.IdleFuelUsed =(float)Helper.CANToInt32( MIDData ) * 0.473f;
 						break;
 					
 					case PIDs.FuelRate:
@@ -609,12 +609,12 @@ namespace FennoVan
 					
 					case PIDs.TotalHours:
 						if(!Helper.IsHexFF32(MIDData) )
-							J1708Filter.TotalHours =(float)( (float) Helper.CANToInt32( MIDData ) * 0.05f );
+							J1708Filter.TotalHours =(float) Helper.CANToInt32( MIDData ) * 0.05f;
 						break;
 					
 					case PIDs.IdleHours:
 						if(!Helper.IsHexFF32(MIDData) )
-							J1708Filter.IdleHours =(float)( (float) Helper.CANToInt32( MIDData ) * 0.05f );
+							J1708Filter.IdleHours =(float) Helper.CANToInt32( MIDData ) * 0.05f;
 						break;
 
 					case PIDs.EngineLoad:

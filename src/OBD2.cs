@@ -154,7 +154,7 @@ namespace FennoVan
 
                         case PIDs.FuelLevel:
                             // Scales 0..255 to 0..100 percent, so a raw 255 gives 100.
-                            Data.PrimaryFuelLevel = (float)((float)OBDData[Ptr] * 100f / 255f);
+                            Data.PrimaryFuelLevel = (float)OBDData[Ptr] * 100f / 255f;
                             break;
 
                         case PIDs.FuelRate:
