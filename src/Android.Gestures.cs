@@ -111,8 +111,8 @@ namespace FennoVan
             
 
 			//Check if Swipe is within range
-			float DistanceX = (float) Math.Abs(e1.GetX() - e2.GetX());
-			float DistanceY = (float) Math.Abs(EventY0 - EventY1);
+			float DistanceX = Math.Abs(e1.GetX() - e2.GetX());
+			float DistanceY = Math.Abs(EventY0 - EventY1);
 			
 			//Ignore if swipes are outside valid ranges
 			if (DistanceX > Swipe_Max_DistanceX || DistanceY > Swipe_Max_DistanceY)

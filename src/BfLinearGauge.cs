@@ -173,8 +173,7 @@ namespace FennoVan
 		{
 			get
 			{
-				double Width = WidthRequest - Margin.Left - Margin.Right;
-				return Width;
+				return WidthRequest - Margin.Left - Margin.Right;
 			}
 		}
 
@@ -182,8 +181,7 @@ namespace FennoVan
 		{
 			get
 			{
-				double Height = HeightRequest + Margin.Top - Margin.Bottom;
-				return Height;
+				return HeightRequest + Margin.Top - Margin.Bottom;
 			}
 		}
 

@@ -42,7 +42,6 @@ namespace FennoVan
 		{
 			try
 			{
-				Web w = new Web();
 				if (!ClearPidData()) throw new Exception("Error Clearing Client PidData");
 				this.IsRemoting = true;
 				this.State = CommStates.Connected;

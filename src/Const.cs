@@ -509,7 +509,7 @@ namespace FennoVan
 				Sources.Clear();
 				for (int i = 0; i < lines.Count; i++)
 				{
-					string[] info = lines[i].ToString().Split('~');
+					string[] info = lines[i].Split('~');
 					Sources.Add(Convert.ToInt32(info[0]), info[1]);
 				}
 				// SPNS
@@ -524,7 +524,7 @@ namespace FennoVan
 				SPNs.Clear();
 				for (int i = 0; i < lines.Count; i++)
 				{
-					string[] info = lines[i].ToString().Split('~');
+					string[] info = lines[i].Split('~');
 					SPNs.Add(Convert.ToInt32(info[0]), info[1]);
 				}
 				// FMIS
@@ -539,7 +539,7 @@ namespace FennoVan
 				FMIs.Clear();
 				for (int i = 0; i < lines.Count; i++)
 				{
-					string[] info = lines[i].ToString().Split('~');
+					string[] info = lines[i].Split('~');
 					FMIs.Add(Convert.ToInt32(info[0]), info[1]);
 				}
 				// PIDS
@@ -554,7 +554,7 @@ namespace FennoVan
 				PIDs.Clear();
 				for (int i = 0; i < lines.Count; i++)
 				{
-					string[] info = lines[i].ToString().Split('~');
+					string[] info = lines[i].Split('~');
 					PIDs.Add(Convert.ToInt32(info[0]), info[1]);
 				}
 				// SIDS
@@ -569,7 +569,7 @@ namespace FennoVan
 				SIDs.Clear();
 				for (int i = 0; i < lines.Count; i++)
 				{
-					string[] info = lines[i].ToString().Split('~');
+					string[] info = lines[i].Split('~');
 					int mid = Convert.ToInt32(info[0]);
 					int sid = Convert.ToInt32(info[1]);
 					uint m = (uint)((mid * 1000) + sid);

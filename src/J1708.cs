@@ -640,35 +640,35 @@ namespace FennoVan
 					case PIDs.CruiseControl:
 						// Each of the eight bits is one switch, shifted down to 0 or 1 before it
 						// is cast to SwitchStates.
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x01 ) ); 
+						State =(SwitchStates)((int)MIDData[0] & 0x01); 
 						if( State != SwitchStates.NA )
 							Data.CruiseSwitch = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x02 ) >> 1); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x02) >> 1); 
 						if(State != SwitchStates.NA)
 							Data.CruiseSet = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x04 ) >> 2); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x04) >> 2); 
 						if(State != SwitchStates.NA)
 							Data.CruiseCoast = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x08 ) >> 3); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x08) >> 3); 
 						if(State != SwitchStates.NA)
 							Data.CruiseResume = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x10 ) >> 4); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x10) >> 4); 
 						if(State != SwitchStates.NA)
 							Data.CruiseAccel = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x20 ) >> 5); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x20) >> 5); 
 						if(State != SwitchStates.NA)
 							Data.BrakeSwitch = State;
 						
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x40 ) >> 6); 
+						State =(SwitchStates)(((int)MIDData[0] & 0x40) >> 6); 
 						if(State != SwitchStates.NA)
 							Data.ClutchSwitch = State;
 
-						State =(SwitchStates)((int) ( (int)MIDData[0] & 0x80 ) >> 7);
+						State =(SwitchStates)(((int)MIDData[0] & 0x80) >> 7);
 						if(State != SwitchStates.NA)
 							Data.CruiseActive = State;		//Cruise Active
 						break;
@@ -702,7 +702,7 @@ namespace FennoVan
 						break;
 					
 					case PIDs.ParkingBrake:
-						State =(SwitchStates)((int) (((int) MIDData[0]) & 0x01));
+						State =(SwitchStates)((int)MIDData[0] & 0x01);
 						if(State != SwitchStates.NA)
 							Data.ParkBrakeSwitch = State;
 						break;

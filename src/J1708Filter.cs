@@ -316,8 +316,7 @@ namespace FennoVan
 				else {
 					// Distance only counts up. Any value below the last accepted one is treated
 					// like a jump and must repeat before it is accepted.
-					float val = value;
-					if ((value < 0 || val > Distance_Max)) {
+					if ((value < 0 || value > Distance_Max)) {
 						Distance_Count = 0;
 						return;
 					}
@@ -363,14 +362,13 @@ namespace FennoVan
 					J1708.Data.LoResOdometer = value;
 				}
 				else {
-					float val = value;
 					// An out-of-range value leaves here, so the second identical check below only
 					// runs for in-range values.
-					if ((value < 0 || val > Distance_Max)) {
+					if ((value < 0 || value > Distance_Max)) {
 						Distance_Count = 0;
 						return;
 					}
-					if ((value < 0 || val > Distance_Max)) {
+					if ((value < 0 || value > Distance_Max)) {
 						Odometer_Count = 0;
 						return;
 					}

@@ -24,8 +24,8 @@ namespace FennoVan
                 Acr.UserDialogs.UserDialogs.Init(this);
 
                 AppBase.ScreenSize = new ScreenSize();
-                AppBase.ScreenSize.WidthPixels = (int)Resources.DisplayMetrics.WidthPixels;
-                AppBase.ScreenSize.HeightPixels = (int)Resources.DisplayMetrics.HeightPixels;
+                AppBase.ScreenSize.WidthPixels = Resources.DisplayMetrics.WidthPixels;
+                AppBase.ScreenSize.HeightPixels = Resources.DisplayMetrics.HeightPixels;
                 // Turns pixels into density-independent units, e.g. 1080 px at density 3.0 is 360.
                 AppBase.ScreenSize.Width = Resources.DisplayMetrics.WidthPixels / Resources.DisplayMetrics.Density;
                 AppBase.ScreenSize.Height = Resources.DisplayMetrics.HeightPixels / Resources.DisplayMetrics.Density;

@@ -76,8 +76,8 @@ namespace FennoVan
 			TankFuelLevelFullEntry.Text = App.Settings.Data.TankFuelLevelFull.ToString();
 			TankFuelLevelNotFullEntry.Text = App.Settings.Data.TankFuelLevelNotFull.ToString();
 
-			TankFuelLevelFull = (short)App.Settings.Data.TankFuelLevelFull;
-			TankFuelLevelNotFull = (short)App.Settings.Data.TankFuelLevelNotFull;
+			TankFuelLevelFull = App.Settings.Data.TankFuelLevelFull;
+			TankFuelLevelNotFull = App.Settings.Data.TankFuelLevelNotFull;
 		}
 
 		protected override void OnDisappearing()

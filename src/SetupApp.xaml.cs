@@ -47,8 +47,7 @@ namespace FennoVan
 
         private void ShowPage()
         {
-            string Path1 = System.IO.Path.Combine("", "logoSplash.png");
-            SplashImage.Source = Path1;
+            SplashImage.Source = "logoSplash.png";
             SplashImage.Aspect = Aspect.AspectFit;
             SplashImage.BackgroundColor = Color.White;
             
