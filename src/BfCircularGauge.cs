@@ -128,10 +128,10 @@ namespace FennoVan
         public bool IsAdapterBuffer;    //True = Adapter connection buffer record
         public bool IsTextGaugeInDash;    //If true, TextGauge is used in the dashboard, not the CircularGauge
 
-        public double StartAngle = 140;      //Scale start angle
-        public double SweepAngle = 260;      //Scale sweep angle
-        public double RimWidth = 5;          //Rim thickness
-        public double RangeWidth = 20;       //Range indicator width
+        public double StartAngle = StartAngleDefault;      //Scale start angle
+        public double SweepAngle = SweepAngleDefault;      //Scale sweep angle
+        public double RimWidth = RimWidthDefault;          //Rim thickness
+        public double RangeWidth = RangeWidthDefault;       //Range indicator width
         public double GaugePercent = 100;    //Gauge size in percent
         public double GaugeWidth = -999;     //Gauge width before scaling
         public double GaugeHeight = -999;    //Gauge height before scaling

@@ -15,10 +15,10 @@ namespace FennoVan
 		const double DefaultTextOnlyWidth = 16;
 		const double DefaultTextOnlyHeight = 35;
 
-		public static double BaseWidth = 26;
-		public static double BaseHeight = 63;
-		public static double BaseTextOnlyWidth = 16;
-		public static double BaseTextOnlyHeight = 35;
+		public static double BaseWidth = DefaultBaseWidth;
+		public static double BaseHeight = DefaultBaseHeight;
+		public static double BaseTextOnlyWidth = DefaultTextOnlyWidth;
+		public static double BaseTextOnlyHeight = DefaultTextOnlyHeight;
 
 		public const double MinPercentSize = 10;
 		public const double MaxPercentSize = 1000;

@@ -220,15 +220,15 @@ namespace FennoVan
                 byte PacketType;
                 byte[] buf;
                 short length;
-                if (DataLength <= 16)
+                if (DataLength <= ClientPacket1Length)
                 {
                     PacketType = ClientPacket1;
-                    length = 16;
+                    length = ClientPacket1Length;
                 }
-                else if (DataLength <= 32)
+                else if (DataLength <= ClientPacket2Length)
                 {
                     PacketType = ClientPacket2;
-                    length = 32;
+                    length = ClientPacket2Length;
                 }
                 else if (DataLength <= MaxReceiveLength)
                 {

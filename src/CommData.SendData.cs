@@ -373,7 +373,7 @@ namespace FennoVan
 
         public void RequestPGN(CANData.Sources Source, CANData.PGNs PGN)
         {
-          CANData.PGNs Dest = (CANData.PGNs)(59904 + (byte)Source);
+          CANData.PGNs Dest = CANData.PGNs.Request + (byte)Source;
 
           byte[] PktData = new byte[8];
           PktData[0] = (byte)((int)PGN & 255);

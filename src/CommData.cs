@@ -1776,7 +1776,7 @@ namespace FennoVan
 
         private void SendCTS(CANData.Sources Source, CANData.PGNs RequestedPGN, byte PacketNo)
         {
-            CANData.PGNs Dest = (CANData.PGNs)(60416 + (byte)Source);
+            CANData.PGNs Dest = CANData.PGNs.TP_CM + (byte)Source;
             byte[] PktData = new byte[8];
 
             PktData[0] = 0x11; // CTS
@@ -1792,7 +1792,7 @@ namespace FennoVan
                     
         private void SendEOM(CANData.Sources Source, CANData.PGNs RequestedPGN, short Length, byte PacketCount)
         {
-            CANData.PGNs Dest = (CANData.PGNs)(60416 + (byte)Source);
+            CANData.PGNs Dest = CANData.PGNs.TP_CM + (byte)Source;
             byte[] PktData = new byte[8];
 
             PktData[0] = 0x13; // EOM
@@ -1808,7 +1808,7 @@ namespace FennoVan
 
         public void SendAbort(CANData.Sources Source, CANData.PGNs RequestedPGN)
         {
-            CANData.PGNs Dest = (CANData.PGNs)(60416 + (byte)Source);
+            CANData.PGNs Dest = CANData.PGNs.TP_CM + (byte)Source;
             byte[] PktData = new byte[8];
 
             PktData[0] = byte.MaxValue; // Abort

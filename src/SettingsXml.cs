@@ -152,7 +152,7 @@ namespace FennoVan
 
             public bool IsAlwaysNightMode = false;
             public bool IsAutoNightMode = false;
-            public int AutoNightModeLevel = 30;
+            public int AutoNightModeLevel = AutoNightModeLevelDefault;
             public int AutoNightModeInterval = 3;
             public bool IsTimeNightMode = false;
             public string NightBegin = "0:00";
@@ -748,7 +748,7 @@ namespace FennoVan
 
             s.IsAlwaysNightMode = false;
             s.IsAutoNightMode = false;
-            s.AutoNightModeLevel = 30;
+            s.AutoNightModeLevel = AutoNightModeLevelDefault;
             s.AutoNightModeInterval = 3;
             s.IsTimeNightMode = false;
             s.NightBegin = "0:00";
