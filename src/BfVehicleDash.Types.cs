@@ -240,11 +240,11 @@ namespace FennoVan
             public BFPIDs Pid = BFPIDs.NA;
 
             // F&S specific
-            public float TripMeterSetDistance = -999; // in miles or km
+            public float TripMeterSetDistance = TripMeterSetDefault; // in miles or km
             /// <summary>
             /// -999 means no trip fuel amount has been set.
             /// </summary>
-            public float TripMeterSetFuelUsed = -999; // in gallons or liters
+            public float TripMeterSetFuelUsed = TripMeterSetDefault; // in gallons or liters
             public string Name = "";
             public bool IsTextOnly = false;
             /// <summary>
@@ -279,7 +279,7 @@ namespace FennoVan
             /// <summary>
             /// -999 means no decimal count has been chosen for this item.
             /// </summary>
-            public int Decimals = -999;
+            public int Decimals = NoValueMaxInt;
             public FontAttributes NameFontAttribute = FontAttributes.None;
             public FontAttributes ValueFontAttribute = FontAttributes.None;
             public double NameFontSize = 24;
@@ -411,7 +411,7 @@ namespace FennoVan
             /// <summary>
             /// -999 means no decimal count has been chosen for this gauge.
             /// </summary>
-            public int Decimals = -999;
+            public int Decimals = NoValueMaxInt;
             public double StartRange = 0;
             public double EndRange = 0;
             public double StartAngle = 140;
