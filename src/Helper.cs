@@ -1437,14 +1437,14 @@ namespace FennoVan
 
 		#region Web Functions
 
-		public static XmlDocument GetWebResults(StringBuilder HTMLString)
+		public static XmlDocument GetWebResults(StringBuilder Url)
 		{
 			XmlDocument XMLDoc = new XmlDocument();
 
 			try
 			{
 				// The string is the URL of the results, which XmlReader.Create loads.
-				XmlReader Reader = XmlReader.Create(HTMLString.ToString());
+				XmlReader Reader = XmlReader.Create(Url.ToString());
 				XMLDoc.Load(Reader);
 			}
 			catch (Exception Ex)
