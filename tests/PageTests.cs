@@ -366,6 +366,11 @@ public class PageTests
 		host.Command("adapter on");
 		Assert.True(host.WaitFor(Text.Alert_Reconnected, 60), host.Screen());
 		Assert.True(HomeBase.CommMessaging.IsConnected);
+
+		// Back on Home ends the program, so the next test starts it afresh and not on the rebuilt link.
+		GoHome();
+		host.Command("back");
+		if (!SpinWait.SpinUntil(() => host.Ended, 10000)) host.Quit();
 	}
 
 	[Fact]
