@@ -180,19 +180,13 @@ namespace FennoVan
 
 			DashDownload.DashLayout DashLayout = (DashDownload.DashLayout)SelectedDash;
 
-			// This relies on the child order built by DashLayout. The first row is the Name row,
-			// and its second child is the value label, which exists only when the name is not
-			// empty.
-			StackLayout Row1 = (StackLayout)DashLayout.Children[0];
-			Label NameLabel = Row1.Children.Count > 1 ? (Label)Row1.Children[1] : new Label { Text = "" };
-
 			await App.DisablePage();
 
 			// The current dash is saved before the download, so the Restore call below can put it
 			// back on any failure. That includes a cancel at the confirmation prompt.
 			App.VehicleDash.Dash.Backup();
 
-			bool DownloadSuccessful = await DownloadDash(DashLayout.Dash.Id, NameLabel.Text);
+			bool DownloadSuccessful = await DownloadDash(DashLayout.Dash.Id, DashLayout.Dash.Name);
 
 			await App.EnablePage();
 
