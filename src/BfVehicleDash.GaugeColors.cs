@@ -34,7 +34,7 @@ namespace FennoVan {
                 case GaugeTypes.CoolantLevel: return App.Vehicle.CoolantLevel;
                 case GaugeTypes.FuelLevel: return App.Vehicle.FuelLevel;
                 case GaugeTypes.FuelTank1: return App.Vehicle.PrimaryFuelLevel;
-                case GaugeTypes.FuelTank2: return App.Vehicle.SecondaryFuelCapacity;
+                case GaugeTypes.FuelTank2: return App.Vehicle.SecondaryFuelLevel;
                 case GaugeTypes.DefLevel: return App.Vehicle.DefLevel;
                 case GaugeTypes.Battery: return App.Vehicle.BatteryPotential;
                 case GaugeTypes.CoolantTemp: return App.Vehicle.CoolantTemp;
@@ -85,7 +85,7 @@ namespace FennoVan {
                 case GaugeTypes.CoolantLevel: return App.Vehicle.CoolantLevel;
                 case GaugeTypes.FuelLevel: return App.Vehicle.FuelLevel;
                 case GaugeTypes.FuelTank1: return App.Vehicle.PrimaryFuelLevel;
-                case GaugeTypes.FuelTank2: return App.Vehicle.SecondaryFuelCapacity;
+                case GaugeTypes.FuelTank2: return App.Vehicle.SecondaryFuelLevel;
                 case GaugeTypes.DefLevel: return App.Vehicle.DefLevel;
                 case GaugeTypes.Battery: return App.Vehicle.BatteryPotential;
                 case GaugeTypes.CoolantTemp: return App.Vehicle.CoolantTemp;

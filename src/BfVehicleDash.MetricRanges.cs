@@ -664,7 +664,7 @@ namespace FennoVan
                     case TextTypes.DistanceToEmpty:
                         return App.Vehicle.DistanceRemaining;
                     case TextTypes.DefDistRemaining:
-                        return App.Vehicle.DefRemaining;
+                        return App.Vehicle.DefDistRemaining;
 
                     case TextTypes.TripDistance:
                         return TripEngine.Distance();
