@@ -123,6 +123,10 @@ namespace FennoVan
 			try
 			{
 				DealerSearch.GetDealerDetail(SearchResult);
+				// A zero road distance means none is known yet, so one lookup is tried; if that
+				// also returns zero the straight-line distance is shown instead.
+				if (SearchResult.RoadDistance == 0)
+					SearchResult.RoadDistance = DealerSearch.GetDistance(SearchResult);
 			}
 			catch
 			{
@@ -174,12 +178,6 @@ namespace FennoVan
 			
 			DealerInfo.Append(SearchResult.Name    + "\r\n");
 			DealerInfo.Append(SearchResult.Address + "\r\n");
-			// A zero road distance means none is known yet, so one lookup is tried; if that also
-			// returns zero the straight-line distance is shown instead.
-			if (SearchResult.RoadDistance == 0)
-				SearchResult.RoadDistance = DealerSearch.GetDistance(SearchResult);
-
-
 			if (SearchResult.RoadDistance == 0)
 				DealerInfo.Append(Helper.FormatNumber(SearchResult.AirDistance, 1) + " air " + DistanceUM);
 			else

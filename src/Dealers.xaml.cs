@@ -59,7 +59,7 @@ namespace FennoVan
 			}
 		}
 
-		async void CheckGPS()
+		async Task CheckGPS()
 		{
 			if (GPSData.Exists)
 			{
@@ -189,13 +189,13 @@ namespace FennoVan
 			}
 		}
 
-		void SearchDealers()
+		async void SearchDealers()
 		{
 			if (!AppData.Network.IsAvailable)
 			{
 				App.Alert.ShowAlert (Language.Base.Faults_NoNetwork);
 			}
-			CheckGPS ();
+			await CheckGPS ();
 			if (!GPSData.Exists || !AppData.Network.IsAvailable)
 			{
 				return;
