@@ -122,11 +122,11 @@ namespace FennoVan
 
             TextParameter.IsMapGauge = IsMapOnlyGauge;
             TextParameter.IsTimeGauge = IsTimeGauge;
+            TextParameter.IsTripMeter = IsTripMeter;
             // Trip meter values are written only while the gauge is a trip meter, so turning it
             // off leaves the earlier settings stored.
             if (IsTripMeter)
             {
-                TextParameter.IsTripMeter = IsTripMeter;
                 TextParameter.IsFullTripMeter = IsFullTripMeter;
                 TextParameter.TripMeterSetDistance = TripMeterSetDistance;
                 TextParameter.TripMeterSetFuelUsed = TripMeterSetFuelUsed;
