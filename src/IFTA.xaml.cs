@@ -467,10 +467,10 @@ namespace FennoVan
 		{
 			AppBase.Alert.ShowQuickInfoMessage(Language.Base.IFTA_Emailing);
 			SendEmailThread = new System.Threading.Thread(SendLogFile);
-			SendEmailThread.Start();
-			// The flag is set after the thread starts. SendLogFile then overwrites it with the
+			// The flag is set before the thread starts. SendLogFile then overwrites it with the
 			// logger's own e-mailing state, so this value holds only until the send finishes.
 			IsEmailingFile = true;
+			SendEmailThread.Start();
 			SetStartLoggingButton();
 		}
 
