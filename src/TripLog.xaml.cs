@@ -650,6 +650,7 @@ namespace FennoVan
 						if (IsEndButton == false)
 						{
 							IsEndButton = true;
+							IsCancelButton = false;
 							IsShowButtons = true;
 						}
 					}
@@ -683,6 +684,9 @@ namespace FennoVan
 
 				if (IsCancelButton == true || IsEndButton == true)
 				{
+					// The running trip's button is Cancel or End from now on, no longer Start.
+					IsStartButton = false;
+
 					// When Email is showing, the active trip's buttons must be redrawn to hide it.
 					// This happens after leaving a previous trip.
 					if (EmailButton.IsVisible == true) IsShowButtons = true;
