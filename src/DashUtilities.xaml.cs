@@ -345,10 +345,16 @@ namespace FennoVan
 				}
 				App.VehicleDash.Data.Notes = Notes;
 				// The button is disabled so a second tap cannot start an overlapping save. Every
-				// failure path through SaveException re-enables it.
+				// failure re-enables it: SaveException after an exception, and the alert below
+				// after a save or copy that failed without one.
 				SaveButton.IsEnabled = false;
 
-				if (await SaveDash(SaveFileName) == false) return false;
+				if (await SaveDash(SaveFileName) == false)
+				{
+					if (SaveButton.IsEnabled == false) await App.Alert.ShowAlert(Language.Base.Dash_Customize_Save, Language.Base.Dash_Customize_SaveFailed);
+					SaveButton.IsEnabled = true;
+					return false;
+				}
 
 				if (IsUploadingDash == true)
 				{
@@ -436,7 +442,9 @@ namespace FennoVan
 
 			try
 			{
-				if (await CheckEmail() == false) return "";
+				// An address that is not set or not validated yet is the status shown by the caller.
+				EmailStatus = Email.GetValidationMessage();
+				if (EmailStatus != "") return EmailStatus;
 
 				// Indicate working are processing
 				App.Alert.ShowQuickInfoMessage(Language.Base.Dash_Customize_ShareSending, true);
@@ -1558,12 +1566,14 @@ namespace FennoVan
 			else
 			{
 				Msg = Language.Base.Gauges_Customize_DeleteFailed;
+				// The selected backup is still there, so it can be restored or removed again. A
+				// rebuilt list has nothing selected until a backup is tapped.
+				RestoreButton.IsEnabled = true;
+				RemoveButton.IsEnabled = true;
 			}
 			const bool IsLongDelay = false;
 			App.Alert.ShowQuickInfoMessage(Msg, true, IsLongDelay);
 
-			RestoreButton.IsEnabled = true;
-			RemoveButton.IsEnabled = true;
 			if (NoMoreGauges == true) await App.NavigateBack();
 
 		}

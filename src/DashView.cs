@@ -733,9 +733,11 @@ namespace FennoVan
                 case BfVehicleDash.TextTypes.TPMS:
                 case BfVehicleDash.TextTypes.TireTemp:
                 case BfVehicleDash.TextTypes.TirePressure:
-                    // Tire data is requested only for vehicles with trailer tires.
+                    // Tire data is requested as on the TPMS page: the first tires always, the
+                    // trailer's only for vehicles with trailer tires.
+                    AddPID(BFPIDs.SPNS_Tire1);
                     if (App.Vehicle.HasTrailerTires)
-                    { AddPID(BFPIDs.ImpellerSpeed); }
+                    { AddPID(BFPIDs.SPNS_Tire7); }
                     break;
             }
         }
