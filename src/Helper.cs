@@ -237,7 +237,8 @@ namespace FennoVan
 			}
 			else
 			{
-				Array.Copy(UInt32ToBytes((uint)Convert.ToInt32(NumberString[1])), 0, Bytes, 4, 4);
+				// A UInt32 holds nine digits at most; a GPS position's further digits are dropped.
+				Array.Copy(UInt32ToBytes((uint)Convert.ToInt32(NumberString[1].Substring(0, Math.Min(9, NumberString[1].Length)))), 0, Bytes, 4, 4);
 			}
 			return Bytes;
 		}

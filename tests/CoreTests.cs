@@ -133,5 +133,13 @@ namespace FennoVan.Tests
             Assert.True(J1587.ProcessPid((byte)J1587.MIDs.Engine, (int)J1587.PIDs.Diagnostics, 4, new byte[] { 100, 0x23, 100, 0x33 }));
             Assert.Equal(2, J1587.Data.ActiveFaults.Count);
         }
+
+        [Fact]
+        public void GpsPositionIsPackedForTheTechnicianAsDegreesAndDecimals()
+        {
+            // Whole degrees, then the digits after the point, each a big-endian UInt32; a phone's
+            // full-precision fix keeps its first nine decimals.
+            Assert.Equal(new byte[] { 0, 0, 0, 46, 0x34, 0x49, 0x89, 0x87 }, Helper.DoubleToBytes(46.877234567891));
+        }
     }
 }
